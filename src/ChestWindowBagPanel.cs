@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+public class ChestWindowBagPanel : MonoBehaviour {
+   
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Every listed button opens the upgrade window.
+/// </summary>
+public class CommonUpgradeButtonHandler : MonoBehaviour
+{
+    public List<Button> button;
+
+    public void Start()
+    {
+        button.ForEach(delegate(Button button1)
+        {
+            button1.onClick.AddListener(OnClick);
+        });
+    }
+
+    private void OnClick()
+    {
+        UpgradeWindow.Instance.Show();
+    }
+}

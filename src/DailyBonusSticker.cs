@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class DailyBonusSticker : MonoBehaviour
+{
+    public bool isCursor;
+    public StickerTutorial stickerTutorial;
+
+    public void Click()
+    {
+        isCursor = !isCursor;
+        if (isCursor)
+            ShowArrow();
+    }
+
+    private void OnDisable()
+    {
+        HideArrow();
+    }
+
+    private void ShowArrow()
+    {
+        stickerTutorial.OnOpen();
+    }
+
+    private void HideArrow()
+    {
+        stickerTutorial.OnClose();
+    }
+}

@@ -1,0 +1,431 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using DG.Tweening;
+namespace DiggyDog.EnemyObject.MoveRoundBlock
+{
+  /// <summary>
+  /// Spiked block that moves around a closed track of unit grid cells and damages any Healthable it
+  /// touches. Its state is written to and read from the level database per level.
+  /// </summary>
+  public class MoveRoundBlock : ICanBeInTemplate
+  {
+    public Transform spikeTransform;
+    private DBDataRoundMoveBlock _data;
+    private GuidForObject guidForObject;
+    public GameObject graphicObject;
+    public Rigidbody2D rb;
+    public float speedMove;
+    public int LastPoint;
+    public int NextPoint;
+    private int _typeBlock;
+    public Vector2[] WayPoints;
+    public float _damage;
+    /// <summary>
+    /// Holds every live block so SaveAll can reach each one. Start adds the block, and both
+    /// OnDestroy and DestroyCor remove it.
+    /// </summary>
+    public static List<MoveRoundBlock> moveRoundBlockList = new List<MoveRoundBlock>();
+    public static bool isHorizontal = false;
+    private Dictionary<Collider2D, Healthable> currentDamagedObjects = new Dictionary<Collider2D, Healthable>();
+    /// <summary>
+    /// Buffer of track cells gathered during level generation. SearchLine consumes it.
+    /// </summary>
+    public static List<MoveRoundBlockData> pointList = new List<MoveRoundBlockData>();
+    public static GameObject prefabTemplate = (GameObject) null;
+    public DBDataRoundMoveBlock data
+    {
+      get
+      {
+        return this._data;
+      }
+      // Assigning data rebuilds the waypoints straight away and moves the block onto the first
+      // one.
+      set
+      {
+        this._data = value;
+        this.LoadData();
+      }
+    }
+
+    public GuidForObject GuidForObject
+    {
+      get
+      {
+        if ((UnityEngine.Object) this.guidForObject == (UnityEngine.Object) null)
+          this.guidForObject = this.GetComponent<GuidForObject>();
+        return this.guidForObject;
+      }
+    }
+
+    public System.Guid ItemGUID
+    {
+      get
+      {
+        return this.GuidForObject.ItemGUID;
+      }
+    }
+
+    public string ItemGUIDString
+    {
+      get
+      {
+        return this.GuidForObject.ItemGUIDString;
+      }
+    }
+
+    /// <summary>
+    /// Points at WayPoints[NextPoint] with length speedMove. An empty track gives zero, so the
+    /// block stays still.
+    /// </summary>
+    private Vector2 moveVector
+    {
+      get
+      {
+        if (this.WayPoints.Length == 0)
+          return Vector2.zero;
+        return (this.WayPoints[this.NextPoint] - (Vector2) this.transform.position).normalized * this.speedMove;
+      }
+    }
+
+    private void Start()
+    {
+      MoveRoundBlock.moveRoundBlockList.Add(this);
+    }
+
+    private void OnDestroy()
+    {
+      MoveRoundBlock.moveRoundBlockList.Remove(this);
+    }
+
+    public static void SaveAll()
+    {
+      if (MoveRoundBlock.moveRoundBlockList.Count <= 0)
+        return;
+      MoveRoundBlock.moveRoundBlockList.ForEach((Action<MoveRoundBlock>) (x => x.Save()));
+    }
+
+    /// <summary>
+    /// Only interior points whose two neighbours lie less than 1.8 apart are kept. Neighbours on a
+    /// straight run are 2 apart, so only corners and the first point survive. The list is then
+    /// padded with Vector2.zero up to four entries. LoadData counts the non-zero entries and
+    /// rebuilds the straight runs between them.
+    /// </summary>
+    public void Save()
+    {
+      if (this._data == null)
+        this._data = new DBDataRoundMoveBlock();
+      this._data.positionX = this.transform.position.x;
+      this._data.positionY = this.transform.position.y;
+      this._data.velocityX = this.rb.velocity.x;
+      this._data.velocityY = this.rb.velocity.y;
+      this._data.TypeBlock = this._typeBlock;
+      List<Vector2> vector2List = new List<Vector2>();
+      vector2List.Add(this.WayPoints[0]);
+      for (int index = 1; index < this.WayPoints.Length - 1; ++index)
+      {
+        // Corner example: (0,0),(1,0),(1,1) gives a neighbour distance of about 1.41, so (1,0) is
+        // kept. On a straight run, (0,0),(1,0),(2,0) gives 2, so (1,0) is dropped.
+        if ((double) Vector2.Distance(this.WayPoints[index - 1], this.WayPoints[index + 1]) < 1.79999995231628)
+          vector2List.Add(this.WayPoints[index]);
+      }
+      while (vector2List.Count < 4)
+        vector2List.Add(Vector2.zero);
+      this._data.WayPoints = vector2List.ToArray();
+      Singleton<DBController>.Instance.AddObject<DBDataRoundMoveBlock>(this._data, false);
+    }
+
+    /// <summary>
+    /// Rebuilds every block stored for the current level from the location's moveRoundBlock prefab.
+    /// Any failure, such as a missing prefab entry, is only written to the console, and the
+    /// remaining blocks are skipped.
+    /// </summary>
+    public static void Load()
+    {
+      MoveRoundBlock.moveRoundBlockList.Clear();
+      try
+      {
+        GameObject prefab = LevelController.currentMainUniLocationData.prefabList.Find( (PrefabLibrary.PrefabData x) => x.type == PrefabLibrary.PrefabType.moveRoundBlock).prefab;
+        List<DBDataRoundMoveBlock> objects = Singleton<DBController>.Instance.GetObjects<DBDataRoundMoveBlock>(LevelController.currentLevel);
+        foreach (DBDataRoundMoveBlock roundMoveBlock in objects)
+        {
+          GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(prefab, new Vector3(roundMoveBlock.positionX, roundMoveBlock.positionY, 0.0f), Quaternion.identity);
+          gameObject.GetComponent<MoveRoundBlock>().data = roundMoveBlock;
+          gameObject.transform.SetParent(Singleton<Map>.Instance.transform);
+        }
+      }
+      catch (Exception ex)
+      {
+        Console.WriteLine((object) ex);
+      }
+    }
+
+    /// <summary>
+    /// Expands the saved corners into one point per unit cell. The last corner is joined back to
+    /// the first, which closes the loop. A corner at exactly (0,0) counts as padding and is lost.
+    /// Example: corners (0,0)... are not usable. Corners (1,1),(3,1),(3,2),(1,2) give 1,1 2,1 3,1
+    /// 3,2 2,2 1,2.
+    /// </summary>
+    private void LoadData()
+    {
+      if (this._data == null)
+        return;
+      this._typeBlock = this._data.TypeBlock;
+      List<Vector2> vector2List = new List<Vector2>();
+      int num1 = 0;
+      for (int index = 0; index < this._data.WayPoints.Length; ++index)
+      {
+        if (this._data.WayPoints[index] != Vector2.zero)
+          ++num1;
+      }
+      for (int index1 = 0; index1 < num1; ++index1)
+      {
+        int num2 = (int) this._data.WayPoints[index1].x;
+        int num3 = (int) this._data.WayPoints[index1].y;
+        int x;
+        int y;
+        if (index1 < num1 - 1)
+        {
+          x = (int) this._data.WayPoints[index1 + 1].x;
+          y = (int) this._data.WayPoints[index1 + 1].y;
+        }
+        else
+        {
+          x = (int) this._data.WayPoints[0].x;
+          y = (int) this._data.WayPoints[0].y;
+        }
+        // Consecutive corners must share x or y. If they differ on both axes, the y-walk runs at
+        // the old x, and the next segment starts from a position that doesn't line up.
+        if (num3 == y)
+        {
+          int num4 = (int) Mathf.Sign((float) (x - num2));
+          for (int x1 = num2; x1 != x; x1 += num4)
+            vector2List.Add(new Vector2((float) x1, (float) num3));
+        }
+        else
+        {
+          int num4 = (int) Mathf.Sign((float) (y - num3));
+          for (int y1 = num3; y1 != y; y1 += num4)
+            vector2List.Add(new Vector2((float) num2, (float) y1));
+        }
+      }
+      this.WayPoints = vector2List.ToArray();
+      this.transform.position = (Vector3) this.WayPoints[0];
+      this.LastPoint = 0;
+      this.NextPoint = 1;
+      this.rb.velocity = this.moveVector;
+    }
+
+    public void Destroy()
+    {
+      this.StartCoroutine(this.DestroyCor());
+    }
+
+    /// <summary>
+    /// Waits until the end of the frame before queuing the record for deletion and destroying the
+    /// object, so nothing is removed partway through the current frame.
+    /// </summary>
+    private IEnumerator DestroyCor()
+    {
+      yield return (object) new WaitForEndOfFrame();
+      Singleton<DBController>.Instance.AddToDeletableList((DBDataAbstract) this._data);
+      MoveRoundBlock.moveRoundBlockList.Remove(this);
+      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+    }
+
+    public void OnEnable()
+    {
+      // A 360° spin over 2 s that loops forever. It restarts on every enable.
+      this.spikeTransform.DORotate(new Vector3(0.0f, 0.0f, 360f), 2f, RotateMode.FastBeyond360).SetEase<Tweener>(Ease.Linear).SetLoops<Tweener>(-1, LoopType.Restart);
+    }
+
+    private void FixedUpdate()
+    {
+      this.Move();
+    }
+
+    private void OnDisable()
+    {
+    }
+
+    /// <summary>
+    /// Snaps onto the next waypoint once the block is at least 1 unit from the last one. Snapping
+    /// stops float drift from accumulating along the path. The index wraps to 0 at the end, so the
+    /// track stays closed.
+    /// </summary>
+    private void CheckChange()
+    {
+      if (this.WayPoints.Length == 0 || (double) (this.WayPoints[this.LastPoint] - (Vector2) this.transform.position).magnitude < 1.0)
+        return;
+      this.transform.position = (Vector3) this.WayPoints[this.NextPoint];
+      this.LastPoint = this.NextPoint;
+      ++this.NextPoint;
+      if (this.NextPoint >= this.WayPoints.Length)
+        this.NextPoint = 0;
+      this.rb.velocity = this.moveVector;
+    }
+
+    private void OnDrawGizmos()
+    {
+    }
+
+    private void Move()
+    {
+      this.CheckChange();
+      this.rb.velocity = this.moveVector;
+    }
+
+    /// <summary>
+    /// Each entry deals damage once. Stay removes the collider after hitting it, so a touch costs
+    /// _damage a single time until the collider exits and enters again.
+    /// </summary>
+    private void OnTriggerEnter2D(Collider2D collider)
+    {
+      Healthable component = (Healthable) collider.gameObject.GetComponent(typeof (Healthable));
+      
+      if (component == null)
+        return;
+      
+      if (!this.currentDamagedObjects.ContainsKey(collider))
+        this.currentDamagedObjects.Add(collider, component);
+      this.OnTriggerStay2D(collider);
+    }
+
+    private void OnTriggerStay2D(Collider2D collider)
+    {
+      if (!this.currentDamagedObjects.ContainsKey(collider))
+        return;
+      this.currentDamagedObjects[collider].AddHealth(-this._damage);
+      this.currentDamagedObjects.Remove(collider);
+    }
+
+    private void OnTriggerExit2D(Collider2D collider)
+    {
+      if (!this.currentDamagedObjects.ContainsKey(collider))
+        return;
+      this.currentDamagedObjects.Remove(collider);
+    }
+
+    /// <summary>
+    /// Clears terrain at the spawn point before placing a copy of this block there.
+    /// </summary>
+    public override void Spawn(float posX, float posY, List<KeyValuePairSer> spawnParam = null)
+    {
+      MapController.Instance.ExplodeZone(0, new Vector2(posX, posY), false, false, new Vector3?(), false, false, false, true);
+      GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.gameObject, new Vector3(posX, posY, 0.0f), Quaternion.identity);
+      gameObject.transform.SetParent(Singleton<Map>.Instance.transform);
+      gameObject.SetActive(true);
+    }
+
+    public static void ClearGenerateData()
+    {
+      MoveRoundBlock.pointList.Clear();
+    }
+
+    public static void AddGeneratePoint(MoveRoundBlockData moveRoundBlockData, GameObject prefab)
+    {
+      MoveRoundBlock.prefabTemplate = prefab;
+      MoveRoundBlock.pointList.Add(moveRoundBlockData);
+    }
+
+    /// <summary>
+    /// Marks a generated point as the start of its track. First throws if no point matches both the
+    /// position and the number.
+    /// </summary>
+    public static void AddStartPoint(Vector2 startPosition, int number)
+    {
+      MoveRoundBlock.pointList.First<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (p => Vector2.Distance(p.Position, startPosition) <= Mathf.Epsilon && p.Number == number)).StartPosition = true;
+    }
+
+    public static void GenerateBufferFlush()
+    {
+      MoveRoundBlock.SearchLine();
+    }
+
+    /// <summary>
+    /// Builds one closed track from the start-marked point, spawns a block on it, then calls itself
+    /// again for the next start point. It stops when the buffer is empty or no start point remains.
+    /// </summary>
+    public static void SearchLine()
+    {
+      if (MoveRoundBlock.pointList.Count <= 0)
+        return;
+      List<Vector2> line = new List<Vector2>();
+      MoveRoundBlockData blockData = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (p => p.StartPosition == true));
+      if (blockData == null)
+        return;
+      List<Vector2> list = MoveRoundBlock.SearchLineRecurs(line, blockData);
+      // If the walk ends more than 1.2 from its start, the last point is replaced with a straight
+      // run back toward the start. This closes the loop, and the two ends must share a row or
+      // column.
+      if ((double) Vector2.Distance(list[0], list[list.Count - 1]) > 1.20000004768372)
+      {
+        int x1 = (int) list[list.Count - 1].x;
+        int y1 = (int) list[list.Count - 1].y;
+        int x2 = (int) list[0].x;
+        int y2 = (int) list[0].y;
+        list.RemoveAt(list.Count - 1);
+        if (y1 == y2)
+        {
+          int num = (int) Mathf.Sign((float) (x2 - x1));
+          for (int x3 = x1; x3 != x2; x3 += num)
+            list.Add(new Vector2((float) x3, (float) y1));
+        }
+        else
+        {
+          int num = (int) Mathf.Sign((float) (y2 - y1));
+          for (int y3 = y1; y3 != y2; y3 += num)
+            list.Add(new Vector2((float) x1, (float) y3));
+        }
+      }
+      // Shoelace sum over the path. A negative value means the points run clockwise, so the order
+      // is reversed while list[0] stays first. The block therefore always circles
+      // counter-clockwise.
+      float num1 = 0.0f;
+      for (int index = 0; index < list.Count - 1; ++index)
+        num1 = num1 + list[index].x * list[index + 1].y - list[index + 1].x * list[index].y;
+      if ((double) num1 < 0.0)
+      {
+        List<Vector2> v2List = new List<Vector2>();
+        v2List.Add(list[0]);
+        for (int index = list.Count - 1; index > 0; --index)
+          v2List.Add(list[index]);
+        list = v2List;
+      }
+      GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(MoveRoundBlock.prefabTemplate);
+      MoveRoundBlock component = gameObject.GetComponent<MoveRoundBlock>();
+      gameObject.transform.position = (Vector3) blockData.Position;
+      component.transform.position = (Vector3) blockData.Position;
+      component.LastPoint = 0;
+      component.NextPoint = 1;
+      component.WayPoints = list.ToArray();
+      MoveRoundBlock.SearchLine();
+    }
+
+    /// <summary>
+    /// Depth-first walk over the 4-neighbour cells that carry the same Number. Each visited point
+    /// is removed from pointList, so no cell is added twice. The recursion depth grows with the
+    /// length of the track.
+    /// </summary>
+    public static List<Vector2> SearchLineRecurs(List<Vector2> line, MoveRoundBlockData startPoint)
+    {
+      line.Add(startPoint.Position);
+      MoveRoundBlock.pointList.Remove(startPoint);
+      MoveRoundBlockData blockData1 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x + 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      if (blockData1 != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, blockData1);
+      MoveRoundBlockData blockData2 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x - 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      if (blockData2 != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, blockData2);
+      MoveRoundBlockData blockData3 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y + 1f) && el.Number == startPoint.Number));
+      if (blockData3 != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, blockData3);
+      MoveRoundBlockData blockData4 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y - 1f) && el.Number == startPoint.Number));
+      if (blockData4 != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, blockData4);
+      return line;
+    }
+  }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour
+{
+    void Awake()
+    {
+        // Keeps this object alive across scene loads.
+        DontDestroyOnLoad(this);
+    }
+
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using UnityEngine;
+/// <summary>
+/// Shows the enemy stat animation every 1.5 s while a player stays inside the trigger.
+/// </summary>
+public class EnemyStatsInvoker : MonoBehaviour
+{
+    private IEnumerator StatsCoroutine()
+    {
+        while (true)
+        {
+            StatsController.instance.ShowEnemyStatAnim();
+            yield return (object) new WaitForSeconds(1.5f);
+        }
+    }
+
+    public virtual void OnTriggerExit2D(Collider2D other)
+    {
+        PlayerController component = other.gameObject.GetComponent<PlayerController>();
+        if (!(bool)((UnityEngine.Object)component))
+            return;
+        // This stops every coroutine on the component, not only the stats loop.
+        this.StopAllCoroutines();
+    }
+
+    public virtual void OnTriggerEnter2D(Collider2D other)
+    {
+        PlayerController component = other.gameObject.GetComponent<PlayerController>();
+        if (!(bool)((UnityEngine.Object)component))
+            return;
+        this.StartCoroutine(this.StatsCoroutine());
+    }
+}

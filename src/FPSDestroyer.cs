@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A component with no members.
+/// </summary>
+public class FPSDestroyer : MonoBehaviour
+{
+
+}

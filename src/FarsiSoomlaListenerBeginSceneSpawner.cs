@@ -1,0 +1,9 @@
+using Soomla.Profile;
+using UnityEngine;
+
+public class FarsiSoomlaListenerBeginSceneSpawner : MonoBehaviour 
+{
+    void Awake()
+    {
+    }
+}

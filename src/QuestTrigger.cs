@@ -1,0 +1,11 @@
+using MiriZa.SDK.ExEvent;
+using UnityEngine;
+using Assets.Scripts.Engine;
+using MiriZa.SDK.Extensions.IEnumerableExtensions;
+
+/// <summary>
+/// Holds only a reference to a canvas object for other scripts to use.
+/// </summary>
+public class QuestTrigger : MonoBehaviour {
+    public GameObject Canvas;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a string field as a unique id.
+/// </summary>
+public class UniqueIdentifierAttribute : PropertyAttribute {
+}
