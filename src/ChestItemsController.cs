@@ -1,4 +1,3 @@
-using Handlers;
 using UnityEngine;
 
 /// <summary>

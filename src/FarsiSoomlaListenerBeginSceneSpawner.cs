@@ -1,4 +1,3 @@
-using Soomla.Profile;
 using UnityEngine;
 
 public class FarsiSoomlaListenerBeginSceneSpawner : MonoBehaviour 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using KingBird.SDK.ExEvent;
+using MiriZa.SDK.ExEvent;
 
 /// <summary>
 /// Holds the save folder and file names for the level editor. Start and Update do nothing.

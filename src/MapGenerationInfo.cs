@@ -1,6 +1,5 @@
 using UnityEngine.SceneManagement;
 using UnityEngine;
-using ArabicSupport;
 
 /// <summary>
 /// Has no members. It only serves as a component marker.

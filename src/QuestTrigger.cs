@@ -1,6 +1,5 @@
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
-using Assets.Scripts.Engine;
 using MiriZa.SDK.Extensions.IEnumerableExtensions;
 
 /// <summary>

@@ -7,6 +7,9 @@ public enum SpriteFlags
 	CanBeMoved = 1 << 0,
 	OnLeftSide = 1 << 1,
 	IsEditable = 1 << 2,
+	Left = 1 << 3, Top = 1 << 4, Right = 1 << 5, Bottom = 1 << 6,
+	Angle1 = 1 << 7, Angle2 = 1 << 8, Angle3 = 1 << 9, Angle4 = 1 << 10,
+	Rev1 = 1 << 11, Rev2 = 1 << 12, Rev3 = 1 << 13, Rev4 = 1 << 14,
 }
 
 public static class SpriteFlagsExt

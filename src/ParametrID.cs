@@ -1,0 +1,8 @@
+/// <summary>
+/// Ids of the game's saved parameters (DBParametrData).
+/// </summary>
+public enum ParametrID
+{
+    GAME_VERSION = 1,
+    LAUNCH_COUNTER = 2
+}

@@ -1,0 +1,14 @@
+// Replacement for the SmartLocalization library, written from its callers.
+namespace SmartLocalization
+{
+    public class LanguageManager
+    {
+    }
+}
+
+namespace SmartLocalization.Editor
+{
+    public class LocalizedText : UnityEngine.MonoBehaviour
+    {
+    }
+}

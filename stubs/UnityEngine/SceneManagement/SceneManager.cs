@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.SceneManagement: the active scene's name. Loading a scene by name
+// destroys every root object not kept with DontDestroyOnLoad; scenes themselves are not written.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        static Scene _active;
+
+        public static Scene GetActiveScene()
+        {
+            return _active;
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            Engine.UnloadScene();
+            _active = new Scene { name = sceneName };
+        }
+
+        internal static void Reset()
+        {
+            _active = new Scene();
+        }
+    }
+}
