@@ -1,5 +1,6 @@
 // Stand-ins for the engine's script attributes: SerializeField marks a private field the engine
-// copies on Instantiate; RequireComponent adds the named components first.
+// copies on Instantiate; RequireComponent adds the named components first; the editor's
+// attributes (Header, ExecuteInEditMode, AddComponentMenu) change nothing at run time.
 using System;
 
 namespace UnityEngine
@@ -22,5 +23,29 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute
     {
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+
+        public HeaderAttribute(string header)
+        {
+            this.header = header;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
     }
 }

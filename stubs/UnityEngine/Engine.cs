@@ -86,6 +86,7 @@ namespace UnityEngine
             Time.frameCount = 0;
             Application.quitRequested = false;
             SceneManagement.SceneManager.Reset();
+            Screen.Reset();
         }
 
         internal static void Broadcast(string message)
@@ -98,6 +99,17 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             _objects.Add(go);
+        }
+
+        /// <summary>The enabled behaviours of type T on active objects, in the order their objects were made.</summary>
+        internal static List<T> Active<T>() where T : Behaviour
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in _objects)
+                foreach (Component c in go.components)
+                    if (c is T && ((T)c).isActiveAndEnabled)
+                        found.Add((T)c);
+            return found;
         }
 
         internal static void UnloadScene()

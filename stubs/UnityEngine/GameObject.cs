@@ -103,11 +103,24 @@ namespace UnityEngine
                 foreach (Type required in ((RequireComponent)a).types)
                     if (required != null && GetComponent(required) == null)
                         AddComponent(required);
+            if (typeof(Transform).IsAssignableFrom(type))
+                return AddTransform(type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
             Engine.OnComponentAdded(c);
             return c;
+        }
+
+        Component AddTransform(Type type)
+        {
+            if (type.IsInstanceOfType(_transform))
+                return _transform;
+            Transform t = (Transform)Activator.CreateInstance(type, true);
+            _transform.HandOver(t);
+            _transform.destroyed = true;
+            ReplaceTransform(t);
+            return t;
         }
 
         public T GetComponent<T>()

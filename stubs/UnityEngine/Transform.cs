@@ -65,6 +65,22 @@ namespace UnityEngine
                 Engine.Activate(gameObject);
         }
 
+        /// <summary>Hands this transform's place, values and children to t, which replaces it (a RectTransform added).</summary>
+        internal void HandOver(Transform t)
+        {
+            t.localPosition = localPosition;
+            t.localRotation = localRotation;
+            t.localScale = localScale;
+            t._parent = _parent;
+            if (_parent != null)
+                _parent.children[_parent.children.IndexOf(this)] = t;
+            foreach (Transform child in children)
+                child._parent = t;
+            t.children.AddRange(children);
+            children.Clear();
+            _parent = null;
+        }
+
         static float Div(float a, float b)
         {
             return b == 0f ? a : a / b;
