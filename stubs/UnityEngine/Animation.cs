@@ -79,7 +79,7 @@ namespace UnityEngine
                 AnimationState state;
                 if (_states.TryGetValue(name, out state))
                     return state;
-                AnimationClip c = clips.Find(x => x != null && x.name == name);
+                AnimationClip c = clip != null && clip.name == name ? clip : clips.Find(x => x != null && x.name == name);
                 if (c == null)
                 {
                     c = new AnimationClip { name = name };

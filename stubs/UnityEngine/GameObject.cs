@@ -117,9 +117,10 @@ namespace UnityEngine
             if (type.IsInstanceOfType(_transform))
                 return _transform;
             Transform t = (Transform)Activator.CreateInstance(type, true);
-            _transform.HandOver(t);
-            _transform.destroyed = true;
+            Transform old = _transform;
+            old.HandOver(t);
             ReplaceTransform(t);
+            old.destroyed = true;
             return t;
         }
 

@@ -2,7 +2,6 @@
 // MovePosition moves its object; the host or a test sends OnTriggerEnter2D and the like as the
 // engine would. Physics2D.OverlapPointNonAlloc finds the active colliders whose box (size and
 // offset, scaled with the object) holds the point.
-
 namespace UnityEngine
 {
     public class Collider2D : Behaviour
