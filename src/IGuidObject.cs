@@ -1,0 +1,7 @@
+/// <summary>
+/// An object known by the GUID of its prefab.
+/// </summary>
+public interface IGuidObject
+{
+    string ItemGUIDString { get; }
+}
