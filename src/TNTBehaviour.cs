@@ -50,7 +50,6 @@ public class TNTBehaviour : AbstractItem
             return;
         }
         _exploded = true;
-        CancelInvoke();
         MapController.Instance.ExplodeZone(level, transform.position, true, false, null, false, true);
         if (isTutotoralTnt && TutorialSceneController.Instance != null)
         {
