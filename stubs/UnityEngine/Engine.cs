@@ -203,8 +203,8 @@ namespace UnityEngine
             go.transform.destroyed = true;
             go.destroyed = true;
             if (go.transform.parent != null)
-                go.transform.parent.children.Remove(go.transform);
-            _objects.Remove(go);
+                RemoveReference(go.transform.parent.children, go.transform);
+            RemoveReference(_objects, go);
         }
 
         internal static void DestroyComponent(Component c)
@@ -218,10 +218,18 @@ namespace UnityEngine
                 StopCoroutines(mb);
                 if (mb.awakened)
                     CallMessage(mb, "OnDestroy", null);
-                _behaviours.Remove(mb);
+                RemoveReference(_behaviours, mb);
             }
             c.destroyed = true;
-            c.gameObject.components.Remove(c);
+            RemoveReference(c.gameObject.components, c);
+        }
+
+        /// <summary>Removes this very object; Equals would also match any other destroyed one.</summary>
+        internal static void RemoveReference<T>(List<T> list, T item) where T : class
+        {
+            int index = list.FindIndex(x => ReferenceEquals(x, item));
+            if (index >= 0)
+                list.RemoveAt(index);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

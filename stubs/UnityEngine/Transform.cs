@@ -47,7 +47,7 @@ namespace UnityEngine
             Vector3 worldScale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
             if (_parent != null)
-                _parent.children.Remove(this);
+                Engine.RemoveReference(_parent.children, this);
             _parent = p;
             if (p != null)
                 p.children.Add(this);
