@@ -1,0 +1,49 @@
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Places the keys, chests and boxes of the map. A key is an item buried in its ground cell; a
+/// chest stands in its cell; a box, made from the prefab of its type, may hold the key of a
+/// layer. Each record gets what it needs to be saved.
+/// </summary>
+public class BoxesAndChestsController : Singleton<BoxesAndChestsController>
+{
+    public KeyBehaviour[] keyPrefabs;
+    /// <summary>
+    /// One prefab for each BoxTypes value, in its order.
+    /// </summary>
+    public BoxBehaviour[] boxPrefabs;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Instance = this;
+    }
+
+    public void SpawnKey(string guid, int x, int y, FilledBlockController block, DBDataKey data)
+    {
+        KeyBehaviour prefab = keyPrefabs.First(k => k.ItemGUIDString == guid);
+        Singleton<ItemsController>.Instance.SpawnItem(block, prefab.gameObject);
+        data.PositionX = x;
+        data.PositionY = y;
+        data.Guid = guid;
+    }
+
+    public void SpawnChest(FilledBlockController block, ChestBehaviour chest, DBDataBox data, bool inGround)
+    {
+        ChestBehaviour spawned = Instantiate(chest, block.transform.position, Quaternion.identity);
+        spawned.transform.SetParent(Singleton<Map>.Instance.transform);
+        data.inGround = inGround;
+    }
+
+    /// <summary>
+    /// keyInside is the GUID of the key the box holds, or null.
+    /// </summary>
+    public void SpawnBox(int x, int y, string keyInside, DBDataBox data)
+    {
+        BoxBehaviour box = Instantiate(boxPrefabs[(int)data.type], new Vector3(x, y, 0), Quaternion.identity);
+        box.transform.SetParent(Singleton<Map>.Instance.transform);
+        data.Guid = keyInside;
+        box.data = data;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The kinds of scene objects that BackgroundController keeps registered by type.
+/// </summary>
+public enum GameObjectTypes
+{
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+/// <summary>
+/// Places stones in the map. A stone fills its ground cell (ContainType): an admin stone is rock
+/// that the cell keeps; any other is a DropStoneBehaviour made from stonePrefab. The stone's
+/// record gets its place and kind.
+/// </summary>
+public class StonesController : Singleton<StonesController>
+{
+    public DropStoneBehaviour stonePrefab;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Instance = this;
+    }
+
+    /// <summary>
+    /// Does nothing outside the map (block null). isCircle is the stone's shape, which only its
+    /// art shows.
+    /// </summary>
+    public void SpawnStone(FilledBlockController block, bool isCircle, bool isAdmin, bool isFullUndigableAdmin, DBDataStone data, bool unDestroy = false)
+    {
+        if (block == null)
+            return;
+        block.ContainType = isAdmin ? ContainObjectType.AdminStone : ContainObjectType.Stone;
+        data.PositionX = block.Position.x;
+        data.PositionY = block.Position.y;
+        data.IsAdmin = isAdmin;
+        data.IsFullUndigableAdmin = isFullUndigableAdmin;
+        data.IsUnDestroy = unDestroy;
+        if (!isAdmin)
+            Spawn(data);
+    }
+
+    /// <summary>
+    /// A round stone on its own at world cell (x, y), not in a ground cell, drawn with the named
+    /// sprite.
+    /// </summary>
+    public void SpawnCircleStoneFree(int x, int y, DBDataStone data, string sprite, bool unDestroy)
+    {
+        data.PositionX = x;
+        data.PositionY = y;
+        data.Circle = true;
+        data.Sprite = sprite;
+        data.IsUnDestroy = unDestroy;
+        Spawn(data);
+    }
+
+    void Spawn(DBDataStone data)
+    {
+        DropStoneBehaviour stone = Instantiate(stonePrefab, new Vector3(data.PositionX, data.PositionY, 0), Quaternion.identity);
+        stone.transform.SetParent(Singleton<Map>.Instance.transform);
+        stone.IsUnDestroy = data.IsUnDestroy;
+        stone.data = data;
+    }
+}
