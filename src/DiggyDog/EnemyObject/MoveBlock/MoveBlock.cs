@@ -64,7 +64,7 @@ namespace DiggyDog.EnemyObject.MoveBlock
                 }
                 line.Sort(new Vector2Comparer());
                 GameObject go = Instantiate(prefabTemplate, line[0], Quaternion.identity);
-                go.transform.SetParent(Singleton<Map>.Instance.transform);
+                go.transform.SetParent(Singleton<global::Map>.Instance.transform);
                 MoveBlock block = go.GetComponent<MoveBlock>();
                 block.startPosition = line[0];
                 block.endPosition = line[line.Count - 1];
