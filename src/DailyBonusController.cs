@@ -1,0 +1,30 @@
+/// <summary>
+/// The daily bonus window, opened by the DAILY world button.
+/// </summary>
+public class DailyBonusController : AbstractWindow<DailyBonusController>
+{
+    public static DailyBonusController instance;
+
+    public DailyBonusController()
+    {
+        instance = this;
+        Instance = this;
+    }
+
+    public void Open()
+    {
+        Show();
+    }
+
+    protected override void ContinueShow()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public override void Hide()
+    {
+        base.Hide();
+        gameObject.SetActive(false);
+        OnHide();
+    }
+}

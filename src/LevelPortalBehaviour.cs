@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// The portal of a level, with the portal parts lying on the ground about it.
+/// </summary>
+public class LevelPortalBehaviour : Singleton<LevelPortalBehaviour>
+{
+    public GameObject[] PartsOnGround;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Instance = this;
+    }
+}

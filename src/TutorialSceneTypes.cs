@@ -1,0 +1,42 @@
+/// <summary>
+/// The stages of the scene tutorial. Saved as int, so the order of the values must stay.
+/// </summary>
+public enum TutorialSceneTypes
+{
+    BALL_GET,
+    BUY_FIRST_BAG,
+    DIALOG_BALL_MAN,
+    DIALOG_MAN,
+    DIALOG_MAN4,
+    DOG_BARK1,
+    DOG_BARK2,
+    DOG_BARK3,
+    EXPLODE,
+    FIRST_ITEM_LEO,
+    FIRST_ITEM_SELL_DIALOG,
+    FIRST_ITEM_SELL_SAM,
+    GIVE_PART_PORTAL,
+    GOTO_PART_PORTAL,
+    GOTO_RAGS,
+    GO_OUT_FROM_EXPLODE,
+    LOW_FOOD,
+    MAN_PARAMETERS2,
+    MAN_PARAMETERS3,
+    MAN_PARAMETERS4,
+    MAN_PARAMETERS5,
+    MINIMAP_CLICK,
+    NONE,
+    ONLY_SHOW_PORTAL,
+    SECOND_ITEM_DIALOG_TNT,
+    SECOND_ITEM_DIG_AROUND,
+    SECOND_ITEM_GET,
+    SECOND_ITEM_GET_TNT,
+    SECOND_ITEM_MAN,
+    SECOND_ITEM_MAN_DIALOG,
+    SECOND_ITEM_SAM,
+    SEE_PORTAL_PARTS,
+    START_EXPLODE,
+    START_LOCATION_DIALOG,
+    STOP_TUTORIAL1,
+    TUTORIAL_STOP
+}
