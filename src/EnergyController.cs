@@ -21,7 +21,7 @@ public class EnergyController : Singleton<EnergyController>
     public float Value
     {
         get { return _value; }
-        set { _value = Mathf.Clamp(value, 0, maxValue); }
+        set { _value = Mathf.Min(Mathf.Max(value, 0), maxValue); }
     }
 
     protected override void Awake()

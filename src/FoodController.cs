@@ -18,7 +18,7 @@ public class FoodController : Singleton<FoodController>
     public float Value
     {
         get { return _value; }
-        set { _value = Mathf.Clamp(value, 0, Upgrader.GetMaxValue()); }
+        set { _value = Mathf.Min(Mathf.Max(value, 0), Upgrader.GetMaxValue()); }
     }
 
     protected override void Awake()

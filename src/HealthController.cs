@@ -18,7 +18,7 @@ public class HealthController : Singleton<HealthController>
         get { return _value; }
         set
         {
-            _value = Mathf.Clamp(value, 0, Upgrader.GetMaxValue());
+            _value = Mathf.Min(Mathf.Max(value, 0), Upgrader.GetMaxValue());
             if (_value <= 0)
                 Singleton<DeathContoller>.Instance.Die();
         }
