@@ -7,5 +7,5 @@ using System;
 public class Collection
 {
     public string name;
-    public string[] itemGUIDs;
+    public string[] itemGUIDs = new string[0];
 }

@@ -9,7 +9,7 @@ public class CollectionController : Singleton<CollectionController>
 {
     private const string KEY = "collection_";
 
-    public Collection[] collections;
+    public Collection[] collections = new Collection[0];
 
     protected override void Awake()
     {

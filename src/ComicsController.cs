@@ -12,7 +12,7 @@ public class ComicsController : MonoBehaviour
     public static ComicsController instance;
 
     public AudioSource comicsSource;
-    public AbstractComics[] comicses;
+    public AbstractComics[] comicses = new AbstractComics[0];
 
     private AbstractComics _currentComics;
 

@@ -8,7 +8,6 @@ public class DailyBonusController : AbstractWindow<DailyBonusController>
     public DailyBonusController()
     {
         instance = this;
-        Instance = this;
     }
 
     public void Open()

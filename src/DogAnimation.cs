@@ -15,7 +15,7 @@ public class DogAnimation
 
     public string DogName;
     public bool isFree;
-    public SoundEntry BarkEntry;
+    public SoundEntry BarkEntry = new SoundEntry();
 
     /// <summary>
     /// A locked dog can only be played during a trial (TrialDogManager).

@@ -67,7 +67,7 @@ public class DogBehaviour : MonoBehaviour
     /// <summary>The dog's position, updated once a frame.</summary>
     public static Vector3 DOG_POS_IN_CURRENT_FRAME;
 
-    public DogAnimator dogAnimator;
+    public DogAnimator dogAnimator = new DogAnimator();
     /// <summary>Cells a second.</summary>
     public float runSpeed = 3f;
     public float digSpeed = 1f;

@@ -11,7 +11,7 @@ public class DogsController : Singleton<DogsController>
 {
     private const string CURRENT_DOG_KEY = "DogsController_current";
 
-    public DogAnimation[] dogs;
+    public DogAnimation[] dogs = new DogAnimation[0];
 
     private static bool _isInit;
     private static DogAnimation _currentDog;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class LevelPortalBehaviour : Singleton<LevelPortalBehaviour>
 {
-    public GameObject[] PartsOnGround;
+    public GameObject[] PartsOnGround = new GameObject[0];
 
     protected override void Awake()
     {
