@@ -1,4 +1,6 @@
-// Replacement for MiriZa.SDK.Extensions.IEnumerableExtensions, written from its callers.
+// Replacement for the MiriZa SDK's IEnumerableExtensions (namespace
+// MiriZa.SDK.Extensions.IEnumerableExtensions), written from its callers: ToList on an array. Where
+// System.Linq is imported too, this one is picked for arrays (the closer match), so nothing clashes.
 using System.Collections.Generic;
 
 namespace MiriZa.SDK.Extensions.IEnumerableExtensions
