@@ -4,5 +4,6 @@
 public enum ParametrID
 {
     GAME_VERSION = 1,
-    LAUNCH_COUNTER = 2
+    LAUNCH_COUNTER = 2,
+    IDTASKLOCATION = 5700
 }

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Valdavio;
+
+/// <summary>
+/// The hub of the game screen's interface. It keeps the windows registered as opened (the last
+/// one is on top), hides the background elements behind windows and the down panel behind
+/// full-screen windows, holds the shared screens (award screen, alert, hint text, screen arrow)
+/// and the settings of each world button type.
+/// </summary>
+public class InterfaceController : MonoBehaviour
+{
+    public static InterfaceController instance;
+
+    public Transform trashUITransform;
+    public Canvas mainUiCanvas;
+    public GameObject downPanel;
+    public GameObject[] backGroundElements;
+    public GameObject bowCloud;
+
+    public RollAwardScreen awardScreen;
+    public UniversalAlertWindow UniversalAlertWindow;
+    public TutorialText tutorialText;
+    public IngameTutorialScreenArrow screenArrow;
+
+    public WorldButtonSettings[] worldButtonSettings;
+
+    private readonly List<GameObject> openedWindows = new List<GameObject>();
+
+    public static Camera MainCamera
+    {
+        get { return Camera.main; }
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void RegisterOpenedValue(GameObject window, bool opened)
+    {
+        openedWindows.Remove(window);
+        if (opened)
+        {
+            openedWindows.Add(window);
+        }
+    }
+
+    public bool IsAnyWindowsOpened()
+    {
+        return GetAnyWindowOpen() != null;
+    }
+
+    /// <summary>
+    /// The window registered last, or null; destroyed windows are dropped.
+    /// </summary>
+    public GameObject GetAnyWindowOpen()
+    {
+        openedWindows.RemoveAll(window => window == null);
+        return openedWindows.Count > 0 ? openedWindows[openedWindows.Count - 1] : null;
+    }
+
+    public void DownPanelShow(bool show)
+    {
+        downPanel.SetActive(show);
+    }
+
+    public void SetActiveBackGroundElements(bool value, Action onComplete = null)
+    {
+        foreach (GameObject element in backGroundElements)
+        {
+            element.SetActive(value);
+        }
+        if (onComplete != null)
+        {
+            onComplete();
+        }
+    }
+
+    /// <summary>
+    /// A window has been placed in the interface.
+    /// </summary>
+    public void OnShow(WindowType type, GameObject window)
+    {
+        if (type == WindowType.FULLSCREEN)
+        {
+            DownPanelShow(false);
+        }
+    }
+
+    /// <summary>
+    /// A window has been taken out of the interface.
+    /// </summary>
+    public void OnHide(WindowType type, GameObject window)
+    {
+        if (type == WindowType.FULLSCREEN)
+        {
+            DownPanelShow(true);
+        }
+    }
+
+    public void ShowBowCloud()
+    {
+        bowCloud.SetActive(true);
+    }
+
+    public void HideBowCloud()
+    {
+        bowCloud.SetActive(false);
+    }
+
+    /// <summary>
+    /// The settings of the type, or null when the type has none.
+    /// </summary>
+    public WorldButtonSettings GetSettingsForType(WorldButtonsTypes type)
+    {
+        foreach (WorldButtonSettings settings in worldButtonSettings)
+        {
+            if (settings.type == type)
+            {
+                return settings;
+            }
+        }
+        return null;
+    }
+
+    public void DisableWorldButton(WorldButton button)
+    {
+        button.gameObject.SetActive(false);
+    }
+}

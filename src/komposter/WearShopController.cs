@@ -1,0 +1,26 @@
+namespace komposter
+{
+    /// <summary>
+    /// The wear shop window, opened from the kennel's wear sticker.
+    /// </summary>
+    public class WearShopController : AbstractWindow<WearShopController>
+    {
+        protected override void Awake()
+        {
+            base.Awake();
+            Instance = this;
+        }
+
+        protected override void ContinueShow()
+        {
+            gameObject.SetActive(true);
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+            gameObject.SetActive(false);
+            OnHide();
+        }
+    }
+}
