@@ -7,7 +7,7 @@ public class BirdController : MonoBehaviour
 {
     private static BirdController instance;
 
-    public RuntimeAnimatorController[] animators;
+    public RuntimeAnimatorController[] animators = new RuntimeAnimatorController[0];
 
     void Awake()
     {

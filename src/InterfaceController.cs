@@ -16,7 +16,7 @@ public class InterfaceController : MonoBehaviour
     public Transform trashUITransform;
     public Canvas mainUiCanvas;
     public GameObject downPanel;
-    public GameObject[] backGroundElements;
+    public GameObject[] backGroundElements = new GameObject[0];
     public GameObject bowCloud;
 
     public RollAwardScreen awardScreen;
@@ -24,7 +24,7 @@ public class InterfaceController : MonoBehaviour
     public TutorialText tutorialText;
     public IngameTutorialScreenArrow screenArrow;
 
-    public WorldButtonSettings[] worldButtonSettings;
+    public WorldButtonSettings[] worldButtonSettings = new WorldButtonSettings[0];
 
     private readonly List<GameObject> openedWindows = new List<GameObject>();
 

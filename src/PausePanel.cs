@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The pause screen. ShowPause shows pauseGO with its "In" clip and stops game time; Close brings
 /// time back to normal (when SpeedRaiseUp allows it) and hides pauseGO after the "Out" clip. The
-/// clips run on real time while time is stopped. Called with fromPanel set (by the panel's own
-/// buttons), the pause button also swaps its icon.
+/// clips run on real time while game time is stopped. Called with fromPanel set (by the panel's
+/// own buttons), the pause button also swaps its icon.
 /// </summary>
 public class PausePanel : Singleton<PausePanel>
 {
@@ -21,8 +21,6 @@ public class PausePanel : Singleton<PausePanel>
     public GameObject pauseGO;
     public PauseButtonController pauseButton;
     public Animation anim;
-
-    private string currentClip = IN;
 
     protected override void Awake()
     {
@@ -42,9 +40,9 @@ public class PausePanel : Singleton<PausePanel>
         }
         StopAllCoroutines();
         pauseGO.SetActive(true);
-        PlayClip(IN);
         Time.timeScale = 0;
         SoundsController.instance.OnWindowOrPauseOpen();
+        StartCoroutine(PlayClip(IN, false));
     }
 
     public void Close(bool fromPanel)
@@ -57,36 +55,30 @@ public class PausePanel : Singleton<PausePanel>
         {
             pauseButton.OnClickForce();
         }
+        StopAllCoroutines();
         if (SpeedRaiseUp)
         {
             Time.timeScale = 1;
         }
         SoundsController.instance.OnWindoworPauseClose();
-        PlayClip(OUT);
-        StartCoroutine(HideWhenPlayed());
+        StartCoroutine(PlayClip(OUT, true));
     }
 
-    void PlayClip(string clip)
+    IEnumerator PlayClip(string clip, bool hideAfter)
     {
-        currentClip = clip;
         anim[clip].time = 0;
         anim.Play(clip);
-    }
-
-    IEnumerator HideWhenPlayed()
-    {
         while (anim.isPlaying)
         {
+            if (Time.timeScale == 0)
+            {
+                anim[clip].time += Time.unscaledDeltaTime;
+            }
             yield return null;
         }
-        pauseGO.SetActive(false);
-    }
-
-    void Update()
-    {
-        if (anim.isPlaying && Time.timeScale == 0)
+        if (hideAfter)
         {
-            anim[currentClip].time += Time.unscaledDeltaTime;
+            pauseGO.SetActive(false);
         }
     }
 }

@@ -10,8 +10,8 @@ namespace UI
     public class QuestInfoWindow : AbstractWindow<QuestInfoWindow>
     {
         public Text taskText;
-        public Image[] awardIcons;
-        public Text[] awardCounts;
+        public Image[] awardIcons = new Image[0];
+        public Text[] awardCounts = new Text[0];
         public GameObject breakButton;
 
         protected override void Awake()
