@@ -21,6 +21,9 @@ public class SoundsController : MonoBehaviour
         UI
     }
 
+    /// <summary>
+    /// The clips of one sound.
+    /// </summary>
     [Serializable]
     public class SoundEntry
     {

@@ -8,6 +8,9 @@ namespace Valdavio
     /// </summary>
     public class IngameTutorialEvents
     {
+        /// <summary>
+        /// A lesson went from oldState to newState.
+        /// </summary>
         public sealed class ChangeStateTutorial : BaseEvent
         {
             public ChangeStateTutorial(IngameTutorial.IngameTutorialTypes tutorial, IngameTutorialState oldState, IngameTutorialState newState)
@@ -27,6 +30,9 @@ namespace Valdavio
             }
         }
 
+        /// <summary>
+        /// A running lesson was reset (the dog died, or its chest window closed without TNT).
+        /// </summary>
         public sealed class ResetTutorial : BaseEvent
         {
             public ResetTutorial(IngameTutorial.IngameTutorialTypes tutorial)
@@ -42,6 +48,9 @@ namespace Valdavio
             }
         }
 
+        /// <summary>
+        /// The grandfather's screen was closed.
+        /// </summary>
         public sealed class OnCloseGFScreen : BaseEvent
         {
             public static void Call()
@@ -50,6 +59,9 @@ namespace Valdavio
             }
         }
 
+        /// <summary>
+        /// Asks to finish the lesson, if it is the one running.
+        /// </summary>
         public sealed class FinishTutorial : BaseEvent
         {
             public FinishTutorial(IngameTutorial.IngameTutorialTypes tutorial)
