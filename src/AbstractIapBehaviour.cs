@@ -1,5 +1,3 @@
-using SimpleJSON;
-using Soomla.Purchasing;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using MiriZa.SDK.ExEvent;
-using MiriZa.SDK.Singleton;
 
 using SmartLocalization;
 

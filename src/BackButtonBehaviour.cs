@@ -115,7 +115,7 @@ public class BackButtonBehaviour : MonoBehaviour
         {
             if (Singleton<ItemPanelController>.Instance.IsOpened())
             {
-                Singleton<ItemPanelController>.Instance.Close();
+                Singleton<ItemPanelController>.Instance.Close(false);
             }
             else if (!PausePanel.Instance.pauseGO.activeInHierarchy)
             {

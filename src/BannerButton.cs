@@ -5,7 +5,6 @@ using SmartLocalization;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// A cross-promotion banner that the player can collapse into a bone button. The collapsed state is

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using SmartLocalization;
-using MiriZa.SDK.Singleton;
 
 public class ComeHomeLowEnergyTrigger : Singleton<ComeHomeLowEnergyTrigger> {
 	public ComeHomeLowEnergyTrigger() {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core;
 using DorlenexFunctions;
-using I2.Loc;
 using SmartLocalization;
 using SmartLocalization.Editor;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using B83.SecureDataPlayerPref;
 using DG.Tweening;
-using UltimateStore;
 using UnityEngine;
 
 public class DonatPopupMainMenu : MonoBehaviour

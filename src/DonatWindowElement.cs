@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using B83.SecureDataPlayerPref;
 using SmartLocalization.Editor;
-using UltimateStore;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -42,7 +42,7 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
 
 
 
-    public void SpawnDoor(string guid, int x, int y, bool isClosed, DBDataDoor data)
+    public void SpawnDoor(string guid, int x, int y, bool isClosed, DBDataDoor data = null)
     {
         DoorBehaviour doorPrefab = DoorsPrefabs.First(e => e.ItemGUIDString == guid);
         DoorBehaviour doorSpawned = doorPrefab.SpawnDoor(x, y , isClosed);

@@ -1,4 +1,4 @@
-using KingBird.SDK.ExEvent;
+using MiriZa.SDK.ExEvent;
 using UnityEngine;
 
 public class GrandmaAnimatorTrigger : Singleton<GrandmaAnimatorTrigger>

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public class GrandmaQuestTrigger : Singleton<GrandmaQuestTrigger>
 {
     public ProgressBarController progressBarAchievement;

@@ -23,7 +23,7 @@ public class GroundLayer
     public BoxTypeEntry[] boxes = new BoxTypeEntry[0];
     public ItemCountEntry[] items = new ItemCountEntry[0];
     public GenerateTemplate[] chestTemplates;
-    public GameObject scroll;
+    public AbstractItem scroll;
     public int crystalsCount;
     public int Thicket;
     public int FailingFloor;

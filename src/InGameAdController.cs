@@ -203,7 +203,7 @@ public class InGameAdController : EventBehaviour
         return Mathf.Abs((float)(UnbiasedTime.UtcNow() - GetDateTime(type)).TotalHours) < ColdownHoursForAd[type];
     }
 
-    public static double GetLeftTime(AD_SOURCES type)
+    public static float GetLeftTime(AD_SOURCES type)
     {
         if (ColdownHoursForAd[type] == 0)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Valdavio;
+using ExEvent = MiriZa.SDK.ExEvent;
 using SmartLocalization.Editor;
 using UnityEngine;
 

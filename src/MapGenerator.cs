@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using DiggyDog.EnemyObject.Big;
 using DiggyDog.EnemyObject.DangerDoor;
 using DiggyDog.EnemyObject.Idol;
 using DiggyDog.EnemyObject.MoveRoundBlock;
@@ -125,7 +124,7 @@ public class MapGenerator : System.IDisposable
                         if (kvp != null && kvp.value == "1")
                             DrawStone(x + i, y + j, false, true);
                         else
-                            DrawStone(x + i, y + j);
+                            DrawStone(x + i, y + j, false);
                         break;
 
                     case GenerateTemplateDesignations.S:

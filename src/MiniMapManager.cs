@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using KingBird.SDK.ExEvent;
+using MiriZa.SDK.ExEvent;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -44,7 +44,7 @@ public class MultipleTrigger : Singleton<MultipleTrigger>
         transform.position = new Vector3(transform.position.x - 1, transform.position.y, transform.position.z);
     }
 
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
     public void OnFinishLoad(ApplicationEvents.OnFinishLoad e)
     {
         // After loading, the stickers stay only if the player is in the zone and awake.

@@ -2,7 +2,6 @@ using Spine;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using AssemblyCSharp.Scripts.UIScripts.Windows;
 using MiriZa.SDK.Extensions.IEnumerableExtensions;
 
 /// <summary>

@@ -41,7 +41,7 @@ public class QuestBushTrigger : EventBehaviour
     [ExEventHandler(typeof(AchievementEvents.OnProgressAdd))]
     public void StopTimer(AchievementEvents.OnProgressAdd e)
     {
-        if (e!=null && e.type == AssemblyCSharp.AchievementConditionTypes.PEE_ON_TREE)
+        if (e!=null && e.type == AchievementConditionTypes.PEE_ON_TREE)
         {
             minuteWaited = false;
             StopAllCoroutines();

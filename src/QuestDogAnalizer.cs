@@ -50,7 +50,7 @@ public class QuestDogAnalizer : MonoBehaviour
         // past 2 units it sends 2, and so on. At most one event is sent per frame.
         if(fallStatistic > nextSendEventFall)
         {
-            AchievementEvents.OnProgressAdd.Call(AssemblyCSharp.AchievementConditionTypes.DOG_FALL, nextSendEventFall);
+            AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.DOG_FALL, nextSendEventFall);
             nextSendEventFall += 1;
         }
 
@@ -58,7 +58,7 @@ public class QuestDogAnalizer : MonoBehaviour
         // sends 1 and keeps 0.3. At most one step is sent per frame.
         if (runStatistic > 1)
         {
-            AchievementEvents.OnProgressAdd.Call(AssemblyCSharp.AchievementConditionTypes.DOG_RUN, 1);
+            AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.DOG_RUN, 1);
             runStatistic -= 1;
         }
         oldPos = transform.position;

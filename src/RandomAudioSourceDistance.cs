@@ -1,4 +1,3 @@
-using MiriZa.SDK.Ads;
 using UnityEngine;
 
 [RequireComponent(typeof (AudioSource))]

@@ -14,6 +14,7 @@ public enum TopObjectTypes
     LOCATION_PORTAL,
     COMICSES,
     ROLL,
+    PORTAL_CLOUD,
 }
 public class TopObjectPlace : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using DiggyDog.Tunnel;
-using DaldaVik.Sound;
 using UnityEngine;
 
 [RequireComponent(typeof(TunnelBehaviour))]

@@ -1,4 +1,3 @@
-using JetBrains.Annotations;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
 

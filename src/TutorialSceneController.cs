@@ -2,12 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using KingBird.SDK.ExEvent;
-using Localization;
-using SandboxByFreakF.Scripts.CMS;
-using UI.SpecialTrigger;
+using MiriZa.SDK.ExEvent;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Drives the scene tutorial as a sequence of stages; only one stage is current at a time, and each
@@ -88,7 +84,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         Singleton<TutorialSceneController>.Instance = this;
     }
 
-  [KingBird.SDK.ExEvent.ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
+  [MiriZa.SDK.ExEvent.ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
   public void OnFinishLoad(ApplicationEvents.OnFinishLoad e)
   {
     if (Singleton<DBController>.Instance.GetGameVersion() < 2290)
@@ -107,7 +103,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
       CheckOtherTutorials();
   }
 
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnClickWearButton))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnClickWearButton))]
   public void OnClickWearButton(TutorialEvents.OnClickWearButton e)
   {
     if (_currentTutorial == null)
@@ -120,7 +116,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
     }
   }
 
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(UIEvents.OnWindowHide))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(UIEvents.OnWindowHide))]
     public void OnWindowHide(UIEvents.OnWindowHide e)
     {
         // Closing a window while the bag is still not bought passes BUY_FIRST_BAG to OnTrigger,
@@ -138,13 +134,13 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         }
     }
     
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(UIEvents.OnWindowShow))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(UIEvents.OnWindowShow))]
     public void OnWindowShow(UIEvents.OnWindowShow e)
     {
         
     }
 
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnFinishTutorialText))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnFinishTutorialText))]
     public void OnFinishTutorialText(TutorialEvents.OnFinishTutorialText e)
     {
         if (_currentTutorial != null && _currentTutorial.type == TutorialSceneTypes.START_EXPLODE)
@@ -153,7 +149,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         }
     }
     
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnWearState))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnWearState))]
     public void OnWearState(TutorialEvents.OnWearState e)
     {
         // Only wear events for the stage's own item move the arrow; events for other items are
@@ -185,7 +181,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         }
     }
     
-    [KingBird.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnStartWearShopWindow))]
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(TutorialEvents.OnStartWearShopWindow))]
     public void OnStartWearShopWindow(TutorialEvents.OnStartWearShopWindow e)
     {
         if (_currentTutorial != null && _currentTutorial.type == TutorialSceneTypes.BUY_FIRST_BAG)

@@ -1,6 +1,5 @@
 using Assets.Scripts.Engine;
 using MiriZa.SDK.ExEvent;
-using Scripts.Platform;
 using SmartLocalization;
 using System;
 using System.Collections.Generic;

@@ -34,6 +34,18 @@ public class UpgradeBehaviour : MonoBehaviour
         return UpgradeValue;
     }
 
+    /// <summary>True while a next level exists.</summary>
+    public bool CanUpgrade()
+    {
+        return CostPerUpgrade != null && CostPerUpgrade.Length > UpgradeValue + 1;
+    }
+
+    /// <summary>The cost of the next level; 0 at the last one.</summary>
+    public int GetPrice()
+    {
+        return CanUpgrade() ? CostPerUpgrade[UpgradeValue + 1] : 0;
+    }
+
     public void Load(int key)
     {
         loadKey = key;

@@ -7,7 +7,6 @@ using SmartLocalization.Editor;
 using Stores.Shop;
 using UnityEngine;
 using UnityEngine.UI;
-using DaldaVik.Sound;
 
 [Serializable]
 public class WorldButtonSettings

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using AssemblyCSharp;
 using UnityEngine;
 using AssetBundles;
 using Assets.Scripts.Engine;

@@ -17,6 +17,12 @@ namespace AssetBundles
             return new AssetBundleLoadOperation();
         }
 
+        /// <summary>No bundle ships, so the asset is not found.</summary>
+        public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, System.Type type)
+        {
+            return new AssetBundleLoadAssetOperation();
+        }
+
         public static void UnloadAssetBundle(string assetBundleName)
         {
             UnloadedBundles.Add(assetBundleName);
@@ -43,6 +49,14 @@ namespace AssetBundles
         public bool IsDone()
         {
             return true;
+        }
+    }
+
+    public class AssetBundleLoadAssetOperation : AssetBundleLoadOperation
+    {
+        public T GetAsset<T>() where T : UnityEngine.Object
+        {
+            return null;
         }
     }
 }

@@ -90,6 +90,20 @@ namespace UnityEngine.Purchasing
 
         public ProductDefinition definition { get; private set; }
         public bool availableToPurchase { get; internal set; }
+
+        /// <summary>The stand-in store knows no prices.</summary>
+        public ProductMetadata metadata
+        {
+            get { return new ProductMetadata(); }
+        }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString
+        {
+            get { return string.Empty; }
+        }
     }
 
     public class ProductCollection

@@ -20,6 +20,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
+        public bool loop;
         public AudioMixerGroup outputAudioMixerGroup;
         [NonSerialized] private bool _playing;
         [NonSerialized] private float _time;
@@ -37,7 +38,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return _playing && clip != null && time < clip.length; }
+            get { return _playing && clip != null && (loop || time < clip.length); }
         }
 
         public void Play()

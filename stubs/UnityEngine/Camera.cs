@@ -24,6 +24,13 @@ namespace UnityEngine
             Vector3 p = transform.position;
             return new Vector3(p.x + (position.x - Screen.width / 2f) * unitsPerPixel, p.y + (position.y - Screen.height / 2f) * unitsPerPixel, p.z + position.z);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
+            Vector3 p = transform.position;
+            return new Vector3(Screen.width / 2f + (position.x - p.x) * pixelsPerUnit, Screen.height / 2f + (position.y - p.y) * pixelsPerUnit, position.z - p.z);
+        }
     }
 
     public class Canvas : Behaviour

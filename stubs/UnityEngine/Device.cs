@@ -12,6 +12,12 @@ namespace UnityEngine
             Reset();
         }
 
+        /// <summary>The whole screen: the stand-in has no notch.</summary>
+        public static Rect safeArea
+        {
+            get { return new Rect(0f, 0f, width, height); }
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;

@@ -1,5 +1,5 @@
-// Stand-ins for UnityEngine.Rect, Bounds and Vector4: real values of an area, a box and a
-// 4-vector.
+// Stand-ins for UnityEngine.Rect, RectOffset, Bounds and Vector4: real values of an area, its
+// insets, a box and a 4-vector.
 using System;
 
 namespace UnityEngine
@@ -18,6 +18,24 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
+        }
+    }
+
+    /// <summary>Insets of a rectangle, as UI layouts use them.</summary>
+    [Serializable]
+    public class RectOffset
+    {
+        public int left;
+        public int right;
+        public int top;
+        public int bottom;
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
         }
     }
 

@@ -1,8 +1,15 @@
-// Stand-in for UnityEngine.Audio.AudioMixerGroup: the mixer output an AudioSource is routed to;
-// nothing is mixed.
+// Stand-ins for UnityEngine.Audio.AudioMixerGroup (the mixer output an AudioSource is routed to)
+// and AudioMixerSnapshot (a mixer state to move to); nothing is mixed.
 namespace UnityEngine.Audio
 {
     public class AudioMixerGroup : Object
     {
+    }
+
+    public class AudioMixerSnapshot : Object
+    {
+        public void TransitionTo(float timeToReach)
+        {
+        }
     }
 }

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using UnityEngine;
-using DiggyDog.Map;
-using DaldaVik.Sound;
-using DiggyDog.Databases;
 
 namespace DiggyDog.EnemyObject.Thicket
 {
