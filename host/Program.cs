@@ -18,6 +18,20 @@ public static class Program
 
         SceneManager.LoadScene("Main");
         new GameObject("MemoryController", typeof(MemoryController));
+        // The interface: the hub with its down panel, the sounds, the back key, the pause panel and
+        // its button, and the touch area that drives the dog.
+        InterfaceController ui = new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>();
+        ui.downPanel = new GameObject("DownPanel");
+        new GameObject("SoundsController", typeof(SoundsController));
+        new GameObject("BackButton", typeof(BackButtonBehaviour));
+        PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
+        pause.anim = pause.GetComponent<Animation>();
+        pause.pauseGO = new GameObject("Pause");
+        pause.pauseGO.SetActive(false);
+        pause.pauseButton = new GameObject("PauseButton", typeof(Animation), typeof(PauseButtonController)).GetComponent<PauseButtonController>();
+        pause.pauseButton.animation = pause.pauseButton.GetComponent<Animation>();
+        pause.pauseButton.panel = pause;
+        new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
         new GameObject("LevelController", typeof(LevelController));
 

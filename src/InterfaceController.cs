@@ -5,9 +5,9 @@ using Valdavio;
 
 /// <summary>
 /// The hub of the game screen's interface. It keeps the windows registered as opened (the last
-/// one is on top), hides the background elements behind windows and the down panel behind
-/// full-screen windows, holds the shared screens (award screen, alert, hint text, screen arrow)
-/// and the settings of each world button type.
+/// one is on top), hides the background elements (the down panel) behind windows, holds the
+/// shared screens (award screen, alert, hint text, screen arrow) and the settings of each world
+/// button type.
 /// </summary>
 public class InterfaceController : MonoBehaviour
 {
@@ -16,7 +16,6 @@ public class InterfaceController : MonoBehaviour
     public Transform trashUITransform;
     public Canvas mainUiCanvas;
     public GameObject downPanel;
-    public GameObject[] backGroundElements = new GameObject[0];
     public GameObject bowCloud;
 
     public RollAwardScreen awardScreen;
@@ -61,17 +60,22 @@ public class InterfaceController : MonoBehaviour
         return openedWindows.Count > 0 ? openedWindows[openedWindows.Count - 1] : null;
     }
 
+    /// <summary>
+    /// Shows or hides the down panel; a screen without one has nothing to do.
+    /// </summary>
     public void DownPanelShow(bool show)
     {
-        downPanel.SetActive(show);
+        if (downPanel != null)
+            downPanel.SetActive(show);
     }
 
+    /// <summary>
+    /// Hides the game screen's elements behind a window (the down panel), or shows them again;
+    /// a window forced closed shows the down panel itself.
+    /// </summary>
     public void SetActiveBackGroundElements(bool value, Action onComplete = null)
     {
-        foreach (GameObject element in backGroundElements)
-        {
-            element.SetActive(value);
-        }
+        DownPanelShow(value);
         if (onComplete != null)
         {
             onComplete();

@@ -3,13 +3,12 @@ using UnityEngine;
 /// <summary>
 /// The window to choose a location. It is not one of the game's AbstractWindows, as it opens over
 /// other windows and in the start scenes too; it reports itself shown and hidden (UIEvents), so
-/// the back key closes it.
+/// the back key closes it. The instance is set on construction, as it is reached while hidden.
 /// </summary>
 public class LocationChoiseWindow : Singleton<LocationChoiseWindow>, IWindow
 {
-    protected override void Awake()
+    public LocationChoiseWindow()
     {
-        base.Awake();
         Instance = this;
     }
 

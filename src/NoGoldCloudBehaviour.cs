@@ -8,11 +8,11 @@ public class NoGoldCloudBehaviour : MonoBehaviour
 	private float timer;
 
 	/// <summary>
-	/// Shows the gold or crystal icon. Ignored while a transition into CloudAnim is under way.
+	/// Shows the gold or crystal icon. Ignored while CloudAnim plays.
 	/// </summary>
 	public void Show(bool gold)
 	{
-		if (animator.GetAnimatorTransitionInfo(0).IsName("CloudAnim"))
+		if (animator.GetCurrentAnimatorStateInfo(0).IsName("CloudAnim"))
 			return;
 		goldSprite.SetActive(gold);
 		crystalSprite.SetActive(!gold);
@@ -24,13 +24,13 @@ public class NoGoldCloudBehaviour : MonoBehaviour
 			AudioTypes.DOG_REACTION_4
 		});
 		animator.Play("CloudAnim");
-		// Update plays the reverse animation after 3.5 s. A new Show restarts the count.
+		// Update plays the reverse animation after 3.5 s.
 		timer = 3.5f;
 	}
 
 	public void Hide()
 	{
-		if (animator.GetAnimatorTransitionInfo(0).IsName("CloudAnimReverse"))
+		if (animator.GetCurrentAnimatorStateInfo(0).IsName("CloudAnimReverse"))
 			return;
 		animator.Play("CloudAnimReverse");
 	}

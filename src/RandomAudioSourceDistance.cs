@@ -21,7 +21,8 @@ public class RandomAudioSourceDistance : MonoBehaviour {
     }
 
 	void Update () {
-        if (!source.isPlaying) return;
+        // A source that works by itself goes on to pick a random clip once its clip has ended.
+        if (!source.isPlaying && !autoWork) return;
         if (Time.timeScale == 0) return;
 
         if (dogTransform == null) return;

@@ -8,7 +8,7 @@ public class RaycastDisabler : MonoBehaviour
 {
     private GraphicRaycaster raycaster;
     public bool DefaultValue;
-    private bool DisableOnMove;
+    public bool DisableOnMove;
     private bool outSideBool = true;
     private bool mySelfValue = true;
     
@@ -37,8 +37,8 @@ public class RaycastDisabler : MonoBehaviour
 
     private void InstanceOnOnDirectionChange(Direction newDir, Direction oldDir)
     {
-        // Raycasts are enabled only while the touch has a defined direction.
-        SetRaycastValue(newDir != Direction.Undefined);
+        // With DisableOnMove, its own flag is off while the touch holds a direction.
+        SetRaycastValue(newDir == Direction.Undefined);
     }
 
     private void SetRaycastValue(bool value)
