@@ -32,14 +32,14 @@ public abstract class AbstractChestDropSlot : SlotContainer, IDropHandler
             return;
         }
         
-        // Same item type: counts are summed and the slots are merged only when the total is below
-        // 1; otherwise nothing moves.
-        if (currentItem != null && currentItem.item.item == ChestWindowDraggableObject.draggableItem.item.item) // drop item identical to slot
+        // Same item type: counts are summed and the slots are merged when the total fits the slot's
+        // 85; otherwise nothing moves. A hidden view is an emptied slot's leftover, not an item.
+        if (currentItem != null && currentItem.gameObject.activeSelf && currentItem.item.item == ChestWindowDraggableObject.draggableItem.item.item) // drop item identical to slot
         {
             int from = ChestWindowDraggableObject.draggableItem.slot.slotNumber;
       
             var count = ChestWindowDraggableObject.draggableItem.item.count +(this is ChestWindowBagSlot? InventoryItemsController.Instance.GetItemsCountInInventory(slotNumber) : InventoryItemsController.Instance.GetItemsCountInChest(slotNumber));
-            if (count < 1)
+            if (count <= 85)
             {
                 InventoryItemsController.Instance.AddToSlot(this is ChestWindowBagSlot, slotNumber,
                     ChestWindowDraggableObject.draggableItem.item.count,85);

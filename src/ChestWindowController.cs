@@ -38,7 +38,7 @@ public class ChestWindowController : AbstractWindow<ChestWindowController>
 
     protected override void OnForceClose()
     {
-        SoundsController.instance.OnWindoworPauseClose();
+        base.OnForceClose();
         // An item still being dragged is put back into its slot before the content is hidden.
         if (ChestWindowDraggableObject.draggableItem != null)
         {

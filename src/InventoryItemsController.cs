@@ -1,17 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MiriZa.SDK.ExEvent;
 using UnityEngine;
 
 /// <summary>
 /// The player's usable items: the bag slots (shown by the item panel) and the chest slots at home
 /// (the chest window), slot number to ItemData. Some bag slots start blocked until unblocked. Every
-/// change raises its event and is saved in PlayerPrefs (items by GUID, resolved through
-/// UseableItemController).
+/// change raises its event and is saved in the database as parameter 105 (sub id 0 the bag, 1 the
+/// chest, 2 the unblocked slots; items by GUID, resolved through UseableItemController).
 /// </summary>
 public class InventoryItemsController : Singleton<InventoryItemsController>
 {
     private const string PLAYERPREFS_PREFIX = "InventoryItemsController_";
+    private const int PARAM_ID = 105;
     private const int MAX_COUNT = 85;
 
     public int bagSlotsCount = 6;
@@ -46,12 +48,13 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
     }
 
     /// <summary>
-    /// Loads after every Awake, when the item catalogue is ready; panels already showing get the
-    /// loaded slots through the change events.
+    /// Loads once the database is ready; panels already showing get the loaded slots through the
+    /// change events.
     /// </summary>
-    void Start()
+    [ExEventHandler(typeof(ApplicationEvents.OnFinishInitDB))]
+    public void OnFinishInitDB(ApplicationEvents.OnFinishInitDB e)
     {
-        foreach (string slot in PlayerPrefs.GetString(PLAYERPREFS_PREFIX + "unblocked", string.Empty).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string slot in Read(2).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
         {
             _unblockedSlots.Add(int.Parse(slot));
         }
@@ -71,8 +74,7 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
             return;
         }
         _unblockedSlots.Add(slot);
-        PlayerPrefs.SetString(PLAYERPREFS_PREFIX + "unblocked", string.Join("|", _unblockedSlots.Select(s => s.ToString()).ToArray()));
-        PlayerPrefs.Save();
+        Write(2, string.Join("|", _unblockedSlots.Select(s => s.ToString()).ToArray()));
         if (OnChangeBlockOfInventorySlot != null)
         {
             OnChangeBlockOfInventorySlot(slot, false);
@@ -274,14 +276,25 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
     /// </summary>
     private void Save(bool isBag)
     {
-        string value = string.Join("|", Slots(isBag).Select(pair => pair.Key + ":" + pair.Value.item.ItemGUIDString + ":" + pair.Value.count).ToArray());
-        PlayerPrefs.SetString(PLAYERPREFS_PREFIX + (isBag ? "bag" : "chest"), value);
-        PlayerPrefs.Save();
+        Write(isBag ? 0 : 1, string.Join("|", Slots(isBag).Select(pair => pair.Key + ":" + pair.Value.item.ItemGUIDString + ":" + pair.Value.count).ToArray()));
+    }
+
+    private static string Read(int sub)
+    {
+        DBParametrData param = Singleton<DBController>.Instance.GetParamData(PARAM_ID, sub);
+        return param == null || param.StringValue == null ? string.Empty : param.StringValue;
+    }
+
+    private static void Write(int sub, string value)
+    {
+        DBParametrData param = Singleton<DBController>.Instance.GetParamData(PARAM_ID, sub) ?? new DBParametrData(PARAM_ID, sub);
+        param.StringValue = value;
+        Singleton<DBController>.Instance.AddObject(param);
     }
 
     private void Load(bool isBag, Dictionary<int, ItemData> slots)
     {
-        foreach (string entry in PlayerPrefs.GetString(PLAYERPREFS_PREFIX + (isBag ? "bag" : "chest"), string.Empty).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string entry in Read(isBag ? 0 : 1).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
         {
             string[] parts = entry.Split(':');
             GameObject prefab = Singleton<UseableItemController>.Instance.GetItem(parts[1]);

@@ -46,11 +46,6 @@ public class TrashTrigger : MonoBehaviour
         }
     }
 
-    void Start()
-    {
-        transform.position = new Vector3(transform.position.x - 1, transform.position.y, transform.position.z);
-    }
-
     public virtual void OnTriggerEnter2D(Collider2D other)
     {
         // With an empty bag on entry, there is no flag, no subscription and no bar.

@@ -101,6 +101,7 @@ public class UpgradeBehaviour : MonoBehaviour
         {
             MoneyController.Instance.AddMoney(-CostPerUpgrade[UpgradeValue+1]);
             SetValue(newUpgrade);
+            Save();
             OnUpgrade?.Invoke();
         }
     }
