@@ -4,9 +4,8 @@
 /// </summary>
 public class UpgradeWindow : AbstractWindow<UpgradeWindow>
 {
-    protected override void Awake()
+    public UpgradeWindow()
     {
-        base.Awake();
         Instance = this;
     }
 
