@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -20,11 +21,41 @@ public static class Program
         new GameObject("MemoryController", typeof(MemoryController));
         new GameObject("DBController", typeof(DBController));
         new GameObject("LevelController", typeof(LevelController));
+        // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
+        // bag and chest, once the database is ready.
+        GameObject upgradeWindow = new GameObject("UpgradeWindow");
+        upgradeWindow.SetActive(false);
+        upgradeWindow.AddComponent<UpgradeWindow>();
+        new GameObject("SleepController", typeof(SleepController));
+        new GameObject("DeathContoller", typeof(DeathContoller));
+        new GameObject("MoneyController", typeof(MoneyController));
+        new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("BagController", typeof(BagController)).GetComponent<BagController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = new GameObject[0];
+        new GameObject("InventoryItemsController", typeof(InventoryItemsController));
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);
         Application.Quit();
         Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s of game time.");
         return 0;
+    }
+
+    /// <summary>A skill's row in the upgrade window; its costs and values are placeholders.</summary>
+    static UpgradeBehaviour Upgrader(GameObject window)
+    {
+        GameObject row = new GameObject("Upgrade", typeof(Slider), typeof(Text));
+        row.transform.SetParent(window.transform);
+        UpgradeBehaviour upgrader = row.AddComponent<UpgradeBehaviour>();
+        upgrader.Slider = row.GetComponent<Slider>();
+        upgrader.CostText = row.GetComponent<Text>();
+        upgrader.buyButton = new GameObject("Buy");
+        upgrader.buyButton.transform.SetParent(row.transform);
+        upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
+        upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
+        return upgrader;
     }
 }

@@ -282,7 +282,7 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
     private static string Read(int sub)
     {
         DBParametrData param = Singleton<DBController>.Instance.GetParamData(PARAM_ID, sub);
-        return param == null || param.StringValue == null ? string.Empty : param.StringValue;
+        return param == null ? string.Empty : param.StringValue ?? string.Empty;
     }
 
     private static void Write(int sub, string value)

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// The game screen's root objects that the bag, chest, skill and trash jobs reach (database,
@@ -13,6 +15,14 @@ public abstract class GameScreenTest : GameTest
     protected DogBehaviour dog;
     protected InventoryItemsController inventory;
     protected GameObject tnt;
+
+    /// <summary>Nothing the engine ran may have logged an exception or an error.</summary>
+    public override void Dispose()
+    {
+        List<string> errors = Logs.FindAll(l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        base.Dispose();
+        Assert.Empty(errors);
+    }
 
     protected void OpenScreen(params int[] blockedBagSlots)
     {
