@@ -20,6 +20,11 @@ public static class Program
         new GameObject("MemoryController", typeof(MemoryController));
         new GameObject("DBController", typeof(DBController));
         new GameObject("LevelController", typeof(LevelController));
+        // The camera, which the background layers follow, and the man on the surface.
+        new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera)).tag = "MainCamera";
+        GameObject man = new GameObject("Man", typeof(Spine.Unity.SkeletonAnimation), typeof(OnGroundCharacterController), typeof(OnGroundRandomAnimator));
+        man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
+        man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);

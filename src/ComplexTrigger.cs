@@ -33,8 +33,9 @@ public class ComplexTrigger : MonoBehaviour
 
     private void Add()
     {
-        // Joins only a group whose key is already present. A null set stored under that key is
-        // replaced first.
+        // The first trigger of a group adds its key with a null set, which is replaced below.
+        if (!TriggerGroups.ContainsKey(Group))
+            TriggerGroups.Add(Group, null);
         if (TriggerGroups.ContainsKey(Group))
         {
             var List = TriggerGroups[Group];
@@ -45,6 +46,14 @@ public class ComplexTrigger : MonoBehaviour
             }
             List.Add(this);
         }
+    }
+
+    private void OnDestroy()
+    {
+        // A destroyed trigger leaves its group, so ShowGroup and HideGroup reach live ones only.
+        HashSet<ComplexTrigger> list;
+        if (TriggerGroups.TryGetValue(Group, out list) && list != null)
+            list.Remove(this);
     }
 
     private void Show()
@@ -81,7 +90,7 @@ public class ComplexTrigger : MonoBehaviour
     {
         if(CheckCollider(other))
         {
-            
+            ShowGroup(Group);
         }
     }
 
@@ -89,7 +98,7 @@ public class ComplexTrigger : MonoBehaviour
     {
         if (CheckCollider(other))
         {
-            
+            HideGroup(Group);
         }
     }
 

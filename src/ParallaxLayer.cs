@@ -8,14 +8,26 @@ public class ParallaxLayer : MonoBehaviour
     public float parallaxFactor;
 
 
+    private ParallaxCamera _camera;
+
     /// <summary>
-    /// Each enable resets x to offset, discarding earlier moves.
+    /// Each enable resets x to offset, discarding earlier moves. While enabled, the layer follows
+    /// the moves of the ParallaxCamera on the main camera.
     /// </summary>
     void OnEnable()
     {
         var position = transform.position;
         position.x = offset;
         transform.position = position;
+        _camera = Camera.main != null ? Camera.main.GetComponent<ParallaxCamera>() : null;
+        if (_camera != null)
+            _camera.onCameraTranslate += Move;
+    }
+
+    void OnDisable()
+    {
+        if (_camera != null)
+            _camera.onCameraTranslate -= Move;
     }
 
     public void Move(float delta)

@@ -25,6 +25,12 @@ public class SimpleAnimatorTrigger : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // The wake-up handler is static: a destroyed zone must not react to a later wake-up.
+        SleepController.OnWakeUpStatic -= SleepControllerOnOnWakeUp;
+    }
+
     /// <summary>
     /// After a wake-up inside the zone, the bar restarts from zero if CanOpen still holds and the
     /// dog is idle.

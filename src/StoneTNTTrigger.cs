@@ -14,10 +14,8 @@ public class StoneTNTTrigger : WorldButtonTrigger
     public override void ShowButton()
     {
         base.ShowButton();
-        // After the base shows the button, it is set up for this stone and then offset by
-        // buttonPosition.
+        // After the base shows the button (offset by buttonPosition), it is set up for this stone.
         button.InitAsDropStoneButton(_dropStoneBehaviour);
-        button.transform.position += buttonPosition;
     }
 
     protected override bool CanOpen()

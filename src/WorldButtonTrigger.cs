@@ -1,10 +1,12 @@
+using DiggyDog.Gates;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
 
 /// <summary>
 /// A zone in the world with a context button. When the dog enters and CanOpen allows, the button
 /// is set up for this zone's type and shown at the zone, shifted by buttonPosition; it hides when
-/// the dog leaves. A timer button shows the time of timerSource (an ITimerSource).
+/// the dog leaves. A timer button shows the time of timerSource (an ITimerSource); a zone on a
+/// chest or a gate hands it to the button.
 /// </summary>
 public class WorldButtonTrigger : EventBehaviour
 {
@@ -38,6 +40,9 @@ public class WorldButtonTrigger : EventBehaviour
             button.InitAsTimer(type, (ITimerSource)timerSource);
         else
             button.Init(type);
+        // The chest or gate of this zone, if any, is what the button opens.
+        button.InitAsChest(GetComponent<ChestBehaviour>());
+        button.InitAsGateButton(GetComponent<GateBehaviour>());
         button.Show();
     }
 
