@@ -39,6 +39,13 @@ public class WorldButtonTests : GameTest
         button.gameObject.SetActive(false);
     }
 
+    public override void Dispose()
+    {
+        // The level is static, and a new LevelController starts from it.
+        LevelController.currentLevel = 0;
+        base.Dispose();
+    }
+
     T Zone<T>(WorldButtonsTypes type) where T : WorldButtonTrigger
     {
         T zone = Create<T>();

@@ -11,9 +11,13 @@ public class ZoneTriggerTests : GameTest
     Collider2D dogCollider;
     ProgressBarController bar;
 
-    /// <summary>The dog awake on an empty map, and a progress bar not shown yet.</summary>
+    /// <summary>
+    /// The dog awake on an empty map, and a progress bar not shown yet. Sleep is allowed, as at the
+    /// start of a run (a destroyed TutorialSceneController of an earlier test forbids it).
+    /// </summary>
     void World()
     {
+        TutorialSceneController.CAN_SLEEP = true;
         Create<Map>();
         Create<SleepController>();
         Create<DeathContoller>();
