@@ -50,6 +50,11 @@ public static class Program
         new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = new GameObject[0];
         new GameObject("InventoryItemsController", typeof(InventoryItemsController));
+        // The camera, which the background layers follow, and the man on the surface.
+        new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera)).tag = "MainCamera";
+        GameObject man = new GameObject("Man", typeof(Spine.Unity.SkeletonAnimation), typeof(OnGroundCharacterController), typeof(OnGroundRandomAnimator));
+        man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
+        man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);
