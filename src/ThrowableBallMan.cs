@@ -16,11 +16,24 @@ public class ThrowableBallMan : MonoBehaviour {
         animation.AnimationName = "Throw";
     }
 
+    private bool started;
+
     void Start() {
+        started = true;
+        OnEnable();
+        animation.state.SetAnimation(0, "Idle", true);
+    }
+
+    /// <summary>
+    /// Subscribes from Start on (the skeleton's state exists by then), and again on each later
+    /// enable, as OnDisable unsubscribes.
+    /// </summary>
+    void OnEnable() {
+        if (!started)
+            return;
         animation.state.Event += StateOnEvent;
         animation.state.End += StateOnEnd;
         animation.state.Complete += StateOnEnd;
-        animation.state.SetAnimation(0, "Idle", true);
     }
 
     /// <summary>
@@ -42,10 +55,6 @@ public class ThrowableBallMan : MonoBehaviour {
         callback.Invoke();
     }
 
-    /// <summary>
-    /// Unsubscribes only here, while Start subscribes once, so re-enabling does not reattach these
-    /// handlers.
-    /// </summary>
     private void OnDisable() {
         animation.state.Event -= StateOnEvent;
         animation.state.End -= StateOnEnd;

@@ -89,6 +89,8 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
   {
     if (Singleton<DBController>.Instance.GetGameVersion() < 2290)
       return;
+    // The database may be read only after Awake (the scene's objects wake before it opens).
+    Singleton<TutorialSceneController>.Instance = this;
     // Any exception while parsing the saved progress is swallowed, so corrupt data leaves the keys
     // that were parsed so far and the rest read as NOT_STARTED.
     try
@@ -725,11 +727,11 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
             InterfaceController.instance.tutorialText.localizedText.SetKey(
                 "TutorialScene.Text.4");
             InterfaceController.instance.tutorialText.StartScale();
-            // The tutorial TNT is put in a slot only when the inventory has none. FirstOrDefault
-            // can return null if no level-1 TNT is buyable.
-            if (!Singleton<InventoryItemsController>.Instance.IsHaveTntInInventory())
+            // The tutorial TNT is put in a slot only when the inventory has none and a level-1 TNT
+            // is buyable.
+            var tnt = Singleton<InventoryItemsController>.Instance.GetBuyableItems().FirstOrDefault(item => item is TNTBehaviour && ((item as TNTBehaviour).level == 1));
+            if (!Singleton<InventoryItemsController>.Instance.IsHaveTntInInventory() && tnt != null)
             {
-                var tnt = Singleton<InventoryItemsController>.Instance.GetBuyableItems().FirstOrDefault(item => item is TNTBehaviour && ((item as TNTBehaviour).level == 1));
                 (tnt as TNTBehaviour).isTutotoralTnt = true;
                 try
                 {
@@ -1019,7 +1021,8 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
     }
 
     /// <summary>
-    /// This sets the state and raises the change event. Saving is deferred until Save is called.
+    /// This sets the state and raises the change event; with save set, Save hands the states to the
+    /// database, which writes them at its next flush.
     /// </summary>
     public static void SetKey(TutorialSceneTypes key, TutorialState value, bool save = true)
     {
@@ -1028,6 +1031,8 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         if (!Singleton<TutorialSceneController>.Instance.keys.ContainsKey(key))
             Singleton<TutorialSceneController>.Instance.keys.Add(key, value);
         Singleton<TutorialSceneController>.Instance.keys[key] = value;
+        if (save)
+            Singleton<TutorialSceneController>.Instance.Save();
         if (OnSceneTutorialStateChange != null)
             OnSceneTutorialStateChange(key, value);
     }

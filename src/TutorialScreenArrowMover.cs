@@ -32,9 +32,10 @@ public class TutorialScreenArrowMover : MonoBehaviour
 
     void OnEnable()
     {
-        // Runs the placement at once on enable, so the arrow does not show for a frame in the
-        // wrong place.
-        Update();
+        // Runs the placement at once on a later enable, so the arrow does not show for a frame in
+        // the wrong place; the first placement waits for Start to record the placed position.
+        if (childObject != null)
+            Update();
     }
 
     void Update()
