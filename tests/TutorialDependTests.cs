@@ -4,6 +4,12 @@ using Xunit;
 
 public class TutorialDependTests : GameTest
 {
+    public override void Dispose()
+    {
+        base.Dispose();
+        TutorialSceneController.CAN_SLEEP = true;
+    }
+
     static TutorialDependObject Depend(bool ifNotTutorial, bool ifTutorial, bool destroy)
     {
         TutorialDependObject depend = Create<TutorialDependObject>();

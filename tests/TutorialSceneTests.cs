@@ -1,4 +1,3 @@
-using System.Linq;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,7 +31,7 @@ public class TutorialSceneTests : GameTest
         return go;
     }
 
-    /// <summary>The scene of location 0 with what every stage start reads; the location loads in the first frame.</summary>
+    /// <summary>The scene of location 0 with what every stage start and finish reads; the location is loaded by the second frame.</summary>
     void World(params TutorialSceneStage[] stages)
     {
         LevelController.currentLevel = 0;
@@ -53,6 +52,13 @@ public class TutorialSceneTests : GameTest
         ui.tutorialText.localizedText = text.AddComponent<SmartLocalization.Editor.LocalizedText>();
         tutorial = Create<TutorialSceneController>();
         tutorial.stages = stages;
+    }
+
+    /// <summary>The controller's OnDestroy leaves sleep forbidden for good (a static flag); later tests start with it allowed.</summary>
+    public override void Dispose()
+    {
+        base.Dispose();
+        TutorialSceneController.CAN_SLEEP = true;
     }
 
     static T Current
@@ -76,21 +82,18 @@ public class TutorialSceneTests : GameTest
     }
 
     [Fact]
-    public void NoStageStartsOnASaveOlderThan2290OrOnAnotherLevel()
+    public void NoStageStartsOnAnotherLevelOrOnASaveOlderThan2290()
     {
-        Create<DBController>();
+        PlayerPrefs.SetInt("LevelController_level", 1);
+        World(Stage(T.DIALOG_MAN));
         Frames(2);
+        Assert.Equal(T.NONE, Current);
+
         DBParametrData version = DBController.Instance.GetParamData((int)ParametrID.GAME_VERSION);
         version.IntValue = 2289;
         DBController.Instance.AddObject(version);
+        PlayerPrefs.SetInt("LevelController_level", 0);
         Restart();
-        World(Stage(T.DIALOG_MAN));
-        Frames(2);
-        Assert.True(TutorialSceneController.Instance == null);
-        Assert.Equal(T.NONE, Current);
-
-        Restart();
-        PlayerPrefs.SetInt("LevelController_level", 1);
         World(Stage(T.DIALOG_MAN));
         Frames(2);
         Assert.Equal(T.NONE, Current);

@@ -164,10 +164,9 @@ namespace UnityEngine
                 Activate(child.gameObject);
         }
 
+        /// <summary>Sends OnDisable down from an object that has just left the active hierarchy (its own activeSelf may already be false).</summary>
         internal static void Deactivate(GameObject go)
         {
-            if (!go.activeSelf)
-                return;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour)
                 {
@@ -175,7 +174,8 @@ namespace UnityEngine
                     StopCoroutines((MonoBehaviour)c);
                 }
             foreach (Transform child in go.transform.children.ToArray())
-                Deactivate(child.gameObject);
+                if (child.gameObject.activeSelf)
+                    Deactivate(child.gameObject);
         }
 
         internal static void OnEnabledChanged(Behaviour b)
