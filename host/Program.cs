@@ -56,16 +56,8 @@ public static class Program
         man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
         man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
 
-        // The scene tutorial of the first location, with what its start reads: the food (and the
-        // sleep and life its Update reads), the interface's screen arrow, and the first stage.
-        UpgradeBehaviour foodUpgrade = new GameObject("FoodUpgrade", typeof(UnityEngine.UI.Slider)).AddComponent<UpgradeBehaviour>();
-        foodUpgrade.Slider = foodUpgrade.GetComponent<UnityEngine.UI.Slider>();
-        foodUpgrade.ValuePerUpgrade = new[] { 100 };
-        new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = foodUpgrade;
-        new GameObject("SleepController", typeof(SleepController));
-        new GameObject("DeathContoller", typeof(DeathContoller));
-        new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>().screenArrow =
-            new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
+        // The scene tutorial of the first location, with the interface's screen arrow and the first stage.
+        ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
         new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
             new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
 
