@@ -19,6 +19,13 @@ public static class Program
         SceneManager.LoadScene("Main");
         new GameObject("MemoryController", typeof(MemoryController));
         new GameObject("DBController", typeof(DBController));
+        // The store with its product (the full game), billing, rewarded ads, the full-game and dog
+        // trials, and the dog list of the main menu.
+        GameObject shop = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
+        FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
+        fullGame.storeID = "full_game";
+        shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+        new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
         new GameObject("LevelController", typeof(LevelController));
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)

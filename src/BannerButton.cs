@@ -68,11 +68,12 @@ public class BannerButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Relies on _bannerInfo having been set by RefreshBanner. On other platforms only the click is
+    /// Does nothing until RefreshBanner has set _bannerInfo. On other platforms only the click is
     /// sent.
     /// </summary>
     public void Click()
     {
+        if (_bannerInfo == null) return;
         MiriZaAds.SendClick(BannerPlacement.BannerSquareInApp, 0);
         switch (Application.platform)
         {

@@ -16,6 +16,11 @@ public class BillingController : MonoBehaviour
     /// </summary>
     public static bool PurchaseNow;
 
+    /// <summary>
+    /// True while the store hands back the products bought before (RestoreCompletedTransactions).
+    /// </summary>
+    private bool _restoring;
+
     void Awake()
     {
         instance = this;
@@ -45,7 +50,9 @@ public class BillingController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only a purchase the store reports as paid grants its item.
+    /// Only a purchase the store reports as paid grants its item. A restored special offer gives
+    /// only what ActionBehaviour.FinishRestore gives again; another restored item is granted
+    /// without the award screen.
     /// </summary>
     public void OnFinishTransaction(string id, bool ok)
     {
@@ -61,11 +68,17 @@ public class BillingController : MonoBehaviour
             Debug.LogError("Purchase of an unknown product: " + id);
             return;
         }
-        item.FinishBuy(true);
+        ActionBehaviour action = item as ActionBehaviour;
+        if (_restoring && action != null)
+            action.FinishRestore();
+        else
+            item.FinishBuy(!_restoring);
     }
 
     public void RestoreCompletedTransactions()
     {
+        _restoring = true;
         Singleton<Purchaser>.Instance.RestorePurchases();
+        _restoring = false;
     }
 }

@@ -19,10 +19,8 @@ public class DonatPopupMainMenu : MonoBehaviour
 
    private void Awake()
    {
-      // The new array is one shorter than the serialized list and only indices below 5 are copied,
-      // so with six elements the sixth is hidden and dropped. More than six would overflow the new
-      // array.
-      DonatWindowElement[] newArray = new DonatWindowElement[_donatWindowElement.Length-1];
+      // Only the first 5 elements are kept; any further one is hidden and dropped.
+      DonatWindowElement[] newArray = new DonatWindowElement[Mathf.Min(_donatWindowElement.Length, 5)];
       for (int i = 0; i < _donatWindowElement.Length; i++)
       {
          if (i < 5)
@@ -89,6 +87,8 @@ public class DonatPopupMainMenu : MonoBehaviour
    {
       if (status)
       {
+         // The paid product, which need not be the one clicked last.
+         _item = Array.Find(Purchaser.Instance.items, e => e.storeID == id);
          var goodsName = "BUY_ITEM";
          Hashtable parameters = new Hashtable();
          parameters.Add("Name", _item.gameObject.name);

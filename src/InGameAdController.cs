@@ -203,7 +203,7 @@ public class InGameAdController : EventBehaviour
         return Mathf.Abs((float)(UnbiasedTime.UtcNow() - GetDateTime(type)).TotalHours) < ColdownHoursForAd[type];
     }
 
-    public static float GetLeftTime(AD_SOURCES type)
+    public static double GetLeftTime(AD_SOURCES type)
     {
         if (ColdownHoursForAd[type] == 0)
         {
@@ -237,16 +237,16 @@ public class InGameAdController : EventBehaviour
         }
         if (saves.ContainsKey(type))
         {
-            saves[type].DateTimeValue = DateTime.UtcNow;
+            saves[type].DateTimeValue = UnbiasedTime.UtcNow();
         }
         else
         {
-            saves.Add(type,new DBParametrData(AD_SAVE_BASE + (int)type, 0){DateTimeValue = DateTime.UtcNow});
+            saves.Add(type,new DBParametrData(AD_SAVE_BASE + (int)type, 0){DateTimeValue = UnbiasedTime.UtcNow()});
 
         }
         // Round-trip "o" format with invariant culture keeps the UTC kind when Load parses it
         // back.
-        PlayerPrefs.SetString(AD_SAVE_BASE + "_" + (int)type, DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString(AD_SAVE_BASE + "_" + (int)type, UnbiasedTime.UtcNow().ToString("o", CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 

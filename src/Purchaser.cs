@@ -147,9 +147,11 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
 	{
-		if (this._callback != null)
+		Action<string, bool> callback = this._callback;
+		this._callback = null;
+		if (callback != null)
 		{
-			this._callback(args.purchasedProduct.definition.id, true);
+			callback(args.purchasedProduct.definition.id, true);
 		}
 		else
 		{
@@ -160,7 +162,16 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 	
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
 	{
-		BillingController.instance.OnFinishTransaction(product.definition.id, false);
+		Action<string, bool> callback = this._callback;
+		this._callback = null;
+		if (callback != null)
+		{
+			callback(product.definition.id, false);
+		}
+		else
+		{
+			BillingController.instance.OnFinishTransaction(product.definition.id, false);
+		}
 		Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
 	}
 }

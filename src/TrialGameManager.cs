@@ -282,7 +282,7 @@ public class TrialGameManager : EventBehaviour
 		if (countParts < BLOCKED_COUNT_PARTS) return;
 		if (IsFullGameActive()) return;
 
-		TrialGameWindow.Instance.Show(true);
+		ShowTrialWindow(true);
 		_currentTimer = 0;
 		SaveTime();
 	}

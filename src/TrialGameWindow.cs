@@ -57,6 +57,7 @@ public class TrialGameWindow : MonoBehaviour
         if (onlyBuy)
         {
             _freeText.transform.parent.gameObject.SetActive(false);
+            _restoreButton.SetActive(true);
 
             if (InGameAdController.CanShowAD(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_ONE) ||
                 InGameAdController.CanShowAD(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_TWO))
@@ -69,7 +70,7 @@ public class TrialGameWindow : MonoBehaviour
                 _videoButton.SetActive(false);
                 _timerText.transform.parent.gameObject.SetActive(true);
                 // The countdown shows whichever ad source becomes available first.
-                _timer = Mathf.Min(InGameAdController.GetLeftTime(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_ONE),
+                _timer = (float)Math.Min(InGameAdController.GetLeftTime(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_ONE),
                     InGameAdController.GetLeftTime(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_TWO));
                 StartCoroutine((Timer()));
             }

@@ -1,7 +1,9 @@
 // Stand-in for the MiriZa cross-promotion banner SDK (MiriZa.Ads; its banner data in
-// MiriZaAssets.Code), written from its callers. There is no network and so no banner data: no
-// placement is ever ready, and Show answers at once with a Failed result and no banner. Clicks
-// are not sent anywhere.
+// MiriZaAssets.Code), written from its callers: a plain banner service with no network. Nothing is
+// ready before Initialize; the banners arrive at the next frame after it, and from then Show
+// answers at once with a Finished result and a placeholder banner (a store page that is no real
+// address, a blank picture). Before that, Show answers Failed with no banner. Clicks are not sent
+// anywhere.
 using System;
 
 namespace MiriZa.Ads
@@ -27,20 +29,25 @@ namespace MiriZa.Ads
 
     public static class MiriZaAds
     {
-        /// <summary>Without a network there is nothing to set up.</summary>
+        static bool _loaded;
+
         public static void Initialize(AdsInitOptions options)
         {
+            _loaded = false;
+            UnityEngine.Engine.Later(() => _loaded = true);
         }
 
         public static bool IsReady(BannerPlacement placement)
         {
-            return false;
+            return _loaded;
         }
 
         public static void Show(BannerPlacement placement, AdsShowOptions options)
         {
+            MiriZaAssets.Code.BannerClientData banner = !_loaded ? null : new MiriZaAssets.Code.BannerClientData(
+                new MiriZaAssets.Code.StoreData { storeUrl = "store://cross-promotion" }, new UnityEngine.Texture2D(1, 1, UnityEngine.TextureFormat.RGBA32, false));
             if (options != null && options.Complete != null)
-                options.Complete(new AdsShowResult(AdsShowResultType.Failed, null));
+                options.Complete(new AdsShowResult(banner != null ? AdsShowResultType.Finished : AdsShowResultType.Failed, banner));
         }
 
         public static void SendClick(BannerPlacement placement, int index)
@@ -113,7 +120,7 @@ namespace MiriZa.Ads
 
 namespace MiriZaAssets.Code
 {
-    /// <summary>A banner's data: its store page and picture. The stand-in never has any.</summary>
+    /// <summary>A banner's data: its store page and picture.</summary>
     public class BannerClientData
     {
         public StoreData storeData;

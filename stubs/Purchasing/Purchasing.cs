@@ -1,9 +1,14 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), written from its callers: a store that answers
 // unpaid. Initialization succeeds at once with the products the builder names (all available); a
-// builder with no products fails with NoProductsAvailable. A purchase is left pending and never
-// succeeds by itself: only a test's own call, UnityPurchasing.CompletePendingPurchase(), has the
-// store confirm it (ProcessPurchase); nothing in the game calls it. A second purchase while one is
-// pending fails with ExistingPurchasePending. Restoring finds nothing.
+// builder with no products fails with NoProductsAvailable. A purchase is left pending while the
+// buyer is at the store's payment sheet, and the store answers at the next frame: unpaid
+// (UserCancelled), as the buyer never pays. Only a test's own call,
+// UnityPurchasing.CompletePendingPurchase(), before that frame has the store confirm it
+// (ProcessPurchase); nothing in the game calls it. A second purchase while one is pending fails
+// with ExistingPurchasePending, and an unknown product with ProductUnavailable, also at the next
+// frame. Restoring (Apple) hands the non-consumables confirmed by this store since it was
+// initialized to ProcessPurchase again, then reports success; there is no account behind it, so
+// a new store restores nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing.Extension;
@@ -182,6 +187,8 @@ namespace UnityEngine.Purchasing
                 return false;
             Product product = _store.pending;
             _store.pending = null;
+            if (product.definition.type != ProductType.Consumable)
+                _store.bought.Add(product);
             _store.listener.ProcessPurchase(new PurchaseEventArgs(product));
             return true;
         }
@@ -190,6 +197,7 @@ namespace UnityEngine.Purchasing
         {
             internal readonly IStoreListener listener;
             internal Product pending;
+            internal readonly List<Product> bought = new List<Product>();
             readonly ProductCollection _products;
 
             internal Store(IStoreListener listener, ProductCollection products)
@@ -206,11 +214,20 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(Product product)
             {
                 if (product == null || !product.availableToPurchase)
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                    Engine.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
                 else if (pending != null)
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
+                    Engine.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
                 else
+                {
                     pending = product;
+                    Engine.Later(() =>
+                    {
+                        if (pending != product)
+                            return;
+                        pending = null;
+                        listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
+                    });
+                }
             }
 
             public T GetExtension<T>() where T : IStoreExtension
@@ -218,9 +235,10 @@ namespace UnityEngine.Purchasing
                 return (T)(object)this;
             }
 
-            /// <summary>Nothing was bought before, so the restore ends at once, successfully, having restored nothing.</summary>
             public void RestoreTransactions(Action<bool> callback)
             {
+                foreach (Product product in bought.ToArray())
+                    listener.ProcessPurchase(new PurchaseEventArgs(product));
                 if (callback != null)
                     callback(true);
             }

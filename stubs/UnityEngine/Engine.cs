@@ -237,6 +237,12 @@ namespace UnityEngine
             _timers.Add(new KeyValuePair<float, Action>(Time.time + delay, () => Object.Destroy(obj)));
         }
 
+        /// <summary>Runs the action at the next frame: a stand-in service answering later, as a real one does.</summary>
+        internal static void Later(Action action)
+        {
+            _timers.Add(new KeyValuePair<float, Action>(Time.time, action));
+        }
+
         internal static void Invoke(MonoBehaviour mb, string methodName, float delay)
         {
             _timers.Add(new KeyValuePair<float, Action>(Time.time + delay, () =>
