@@ -108,8 +108,9 @@ public class TrialDogManager : EventBehaviour
 	private void Start()
 	{
 
-		// Covers the case where both init events fired before this object existed.
-		if (DBController.Instance != null && DBController.Instance.IsInit())
+		// Covers the case where both init events fired before this object existed; when they came
+		// after its Awake, Init has run already and must not offer a second dog.
+		if (!_isInit && DBController.Instance != null && DBController.Instance.IsInit())
 		{
 			_dbInit = true;
 			if (DogsController.IsInit())
