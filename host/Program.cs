@@ -34,6 +34,13 @@ public static class Program
         pause.pauseButton.panel = pause;
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
+        // The store with its product (the full game), billing, rewarded ads, the full-game and dog
+        // trials, and the dog list of the main menu.
+        GameObject shop = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
+        FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
+        fullGame.storeID = "full_game";
+        shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+        new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
         new GameObject("LevelController", typeof(LevelController));
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
