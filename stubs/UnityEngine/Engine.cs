@@ -164,10 +164,9 @@ namespace UnityEngine
                 Activate(child.gameObject);
         }
 
+        /// <summary>Called once the object has left the hierarchy's active part; only live behaviours sleep.</summary>
         internal static void Deactivate(GameObject go)
         {
-            if (!go.activeSelf)
-                return;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour)
                 {
