@@ -365,7 +365,7 @@ public class ComicsBehaviour : Singleton<ComicsBehaviour>, IWindow
         (transform as RectTransform).sizeDelta = Vector2.zero;
         transform.localScale = Vector3.one;
         // Any leftover shown frames are hidden and returned to the pool.
-        if (diactiveImages.Any())
+        if (showdFrames.Any())
             ClearActiveImages();
         UIEvents.OnWindowShow.Call(this);
 

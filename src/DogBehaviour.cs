@@ -95,6 +95,9 @@ public class DogBehaviour : MonoBehaviour
     void Update()
     {
         DOG_POS_IN_CURRENT_FRAME = transform.position;
+        // The mini-map opens its fog round the cell the dog is in (column x, row -y).
+        if (MiniMapManager.IsFogInit && MiniMapManager.Instance != null)
+            MiniMapManager.Instance.OnEnterToCell(Mathf.RoundToInt(transform.position.x), -Mathf.RoundToInt(transform.position.y));
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public class MiniMapWindow : AbstractWindow<MiniMapWindow>
 	[SerializeField] private Transform _itemsWindow;
 	[SerializeField] private GameObject _tutorialArrow;
 
-	public void Hide()
+	public override void Hide()
 	{
 		base.Hide();
 		// The small panel fades back in only when the player is not sleeping.

@@ -147,9 +147,9 @@ public class PyramidController : Singleton<PyramidController>
             {
                 collectedParts = new List<string>();
             }
-            for (int i = 1; i <= collectedParts.Count; i++)
+            foreach (string part in collectedParts)
             {
-                StartCoroutine(ShowPart(i, false));
+                StartCoroutine(ShowPart(int.Parse(part), false));
             }
         }
 
@@ -195,6 +195,12 @@ public class PyramidController : Singleton<PyramidController>
         paramData.SetObjectContinedObject(data, typeof (DBDataPortal).ToString());
 
         Singleton<DBController>.Instance.AddObject(paramData, false);
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+            Save();
     }
 
 

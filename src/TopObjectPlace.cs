@@ -41,6 +41,10 @@ public class TopObjectRegistrator : Singleton<TopObjectRegistrator>
     {
         Instance = this;
     }
+    void Start()
+    {
+        StartCoroutine(RegisterAll());
+    }
     /// <summary>
     /// Registers one place per frame, spreading the spawns out. It must be run as a coroutine, or
     /// nothing registers.

@@ -70,11 +70,6 @@ public class TutorialSceneMapScreen : AbstractWindow<TutorialSceneMapScreen>
         _showCallback = callback;
     }
 
-    public void Show()
-    {
-        ContinueShow();
-    }
-
     /// <summary>
     /// The window only appears once the light controller has finished showing its collection
     /// effect, which then calls FinishShow.
