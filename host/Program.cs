@@ -2,8 +2,10 @@
 // scene "Main" with the root objects that scene holds, and runs frames for the given game time
 // (default 5 s), then quits. The game's own code does the rest; its log is printed.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,7 +43,23 @@ public static class Program
         fullGame.storeID = "full_game";
         shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
         new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
-        new GameObject("LevelController", typeof(LevelController));
+        new GameObject("Map", typeof(Map));
+        new GameObject("MapController", typeof(MapController), typeof(ItemsController));
+        new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
+        new GameObject("PyramidController", typeof(PyramidController));
+        MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
+        foreach (string field in new[] { "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage" })
+            Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
+        foreach (string field in new[] { "_content", "_contentWindow" })
+            Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
+
+        // Location 0: one ground layer, its background scene in the bundle "location0", a blank portal.
+        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] { new GroundLayer { endDepth = 19 } } };
+        location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = AssetLoadingManager.Assets.LOCATION0, assetName = "Location0" };
+        location.bgData.portalPrefab = new GameObject("Portal");
+        UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
+        location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
+        new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
@@ -88,5 +106,11 @@ public static class Program
         upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
         upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
         return upgrader;
+    }
+
+    /// <summary>Sets a serialized private field, as the scene would.</summary>
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
