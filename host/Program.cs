@@ -35,6 +35,12 @@ public static class Program
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
         new GameObject("LevelController", typeof(LevelController));
+        // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
+        // the days placeholders) and the Facebook helper, kept across scenes.
+        PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
+        push.daysForNotify = new[] { 1, 3, 7 };
+        push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
+        new GameObject("FBController", typeof(FBController));
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");

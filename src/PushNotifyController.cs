@@ -61,11 +61,11 @@ public class PushNotifyController : MonoBehaviour
 		}
 	}
 
-	private void Awake()
+	private void Start()
 	{
 		instance = this;
 		_PushesEnabled = PlayerPrefs.HasKey("PushEnabled") ? (PlayerPrefs.GetInt("PushEnabled") == 1) : _PushesEnabled;
-		if (_PushesEnabled && Singleton<DBController>.Instance.GetGameVersion() < 2252 || Singleton<DBController>.Instance.GetGameVersion() >= 2256)
+		if (_PushesEnabled && Singleton<DBController>.Instance.GetGameVersion() < 2252 || Singleton<DBController>.Instance.GetGameVersion() >= 2256 && !PlayerPrefs.HasKey("PushEnabled"))
 		{
 			PushesEnabled = true;
 		}
@@ -289,7 +289,8 @@ public class PushNotifyController : MonoBehaviour
 		
 		CrossPlatformNotification _crossPlatformNotification = CreateNotification(time, eNotificationRepeatInterval.NONE, string.Empty, text);
 		
-		NPBinding.NotificationService.ScheduleLocalNotification(_crossPlatformNotification);
+		if (_crossPlatformNotification != null)
+			NPBinding.NotificationService.ScheduleLocalNotification(_crossPlatformNotification);
 		
 		return time;
 	}
