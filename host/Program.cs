@@ -60,6 +60,12 @@ public static class Program
         UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
         location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
         new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
+        // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
+        // the days placeholders) and the Facebook helper, kept across scenes.
+        PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
+        push.daysForNotify = new[] { 1, 3, 7 };
+        push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
+        new GameObject("FBController", typeof(FBController));
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
