@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Places the keys, chests and boxes of the map. A key is an item buried in its ground cell; a
 /// chest stands in its cell; a box, made from the prefab of its type, may hold the key of a
-/// layer. Each record gets what it needs to be saved.
+/// layer. Each record gets what it needs and is written with the level.
 /// </summary>
 public class BoxesAndChestsController : Singleton<BoxesAndChestsController>
 {
@@ -27,6 +27,8 @@ public class BoxesAndChestsController : Singleton<BoxesAndChestsController>
         data.PositionX = x;
         data.PositionY = y;
         data.Guid = guid;
+        data.level = LevelController.currentLevel;
+        Singleton<DBController>.Instance.AddObject(data, false);
     }
 
     public void SpawnChest(FilledBlockController block, ChestBehaviour chest, DBDataBox data, bool inGround)
@@ -34,6 +36,7 @@ public class BoxesAndChestsController : Singleton<BoxesAndChestsController>
         ChestBehaviour spawned = Instantiate(chest, block.transform.position, Quaternion.identity);
         spawned.transform.SetParent(Singleton<Map>.Instance.transform);
         data.inGround = inGround;
+        Singleton<DBController>.Instance.AddObject(data, false);
     }
 
     /// <summary>
@@ -45,5 +48,6 @@ public class BoxesAndChestsController : Singleton<BoxesAndChestsController>
         box.transform.SetParent(Singleton<Map>.Instance.transform);
         data.Guid = keyInside;
         box.data = data;
+        Singleton<DBController>.Instance.AddObject(data, false);
     }
 }

@@ -104,9 +104,11 @@ public class DBController : Singleton<DBController>
         obj.OID = (long)Execute("SELECT last_insert_rowid()", null);
     }
 
-    /// <summary>The record's row is deleted at the next flush.</summary>
+    /// <summary>The record's row is deleted at the next flush; a record never made (null) has none.</summary>
     public void AddToDeletableList(DBDataAbstract obj)
     {
+        if (obj == null)
+            return;
         _saveList.Remove(obj);
         if (!_deletableList.Contains(obj))
             _deletableList.Add(obj);

@@ -6,8 +6,12 @@ public class GroundCheckBehaviour : MonoBehaviour {
 
         private void OnCollisionStay2D(Collision2D coll)
         {
-            // Unity calls this every physics step while contact lasts; nothing in this class sets
-            // the flag back to false.
+            // Unity calls this every physics step while contact lasts; the flag drops when it ends.
             IsCollisioned = (coll != null);
+        }
+
+        private void OnCollisionExit2D(Collision2D coll)
+        {
+            IsCollisioned = false;
         }
 }

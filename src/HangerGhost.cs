@@ -17,7 +17,7 @@ public class HangerGhost : MonoBehaviour {
 
     void FixedUpdate()
     {
-        if (_transform.localPosition != position)
+        if (_transform.position != position)
         {
             // MovePosition moves the body through the physics step, so contacts and joints react
             // to the move.

@@ -1,5 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using DiggyDog.EnemyObject.DangerDoor;
+using DiggyDog.EnemyObject.MoveRoundBlock;
+using DiggyDog.EnemyObject.Thicket;
 using UnityEngine;
 
 /// <summary>
@@ -31,8 +35,10 @@ public class MapController : Singleton<MapController>
     }
 
     /// <summary>
-    /// Clears the old map and builds the location's: Width by Height + 1 ground cells, filled by
-    /// MapGenerator over several frames, then the walls if the scene has them.
+    /// Clears the old map and builds the location's: Width by Height + 1 ground cells. A level is
+    /// generated once: MapGenerator fills it over several frames, and once its objects have
+    /// started the level is saved and marked generated. Later its saved doors and hazards are
+    /// loaded into fresh ground. Then the walls go up if the scene has them.
     /// </summary>
     public IEnumerator BuildMap(AbstractLocationData location)
     {
@@ -44,12 +50,49 @@ public class MapController : Singleton<MapController>
         MAP_WIDTH = location.Width;
         MAP_HEIGTH = location.Height;
         map.blocks = new BlockController[location.Width, location.Height + 1];
-        MapGenerator generator = new MapGenerator();
-        yield return generator.Genereate(location);
-        generator.Dispose();
+        DBController db = Singleton<DBController>.Instance;
+        if (db.GetParamData((int)ParametrID.MAP_GENERATED, LevelController.currentLevel) == null)
+        {
+            MapGenerator generator = new MapGenerator();
+            yield return generator.Genereate(location);
+            generator.Dispose();
+            yield return null;
+            SaveLevel();
+            db.AddObject(new DBParametrData((int)ParametrID.MAP_GENERATED, LevelController.currentLevel) { BoolValue = true });
+        }
+        else
+        {
+            GroundLayer last = location.layers[location.layers.Length - 1];
+            for (int y = 0; y <= location.Height; y++)
+                for (int x = 0; x < location.Width; x++)
+                    InitFilledBlockController(x, y, (location.layers.FirstOrDefault(l => y >= l.startDepth && y <= l.endDepth) ?? last).type);
+            if (Singleton<DoorsController>.Instance != null)
+                Singleton<DoorsController>.Instance.Load();
+            DangerDoorBehaviour.Load();
+            MoveRoundBlock.Load();
+            ThicketBehaviour.Load();
+        }
         if (Singleton<AdminWallController>.Instance != null)
             Singleton<AdminWallController>.Instance.SpawnWalls();
         loadingProgress = 100;
+    }
+
+    /// <summary>
+    /// Writes the level's doors and hazards; also when the game is paused.
+    /// </summary>
+    public void SaveLevel()
+    {
+        if (Singleton<DoorsController>.Instance != null)
+            Singleton<DoorsController>.Instance.NewSave();
+        DangerDoorBehaviour.SaveAll();
+        MoveRoundBlock.SaveAll();
+        ThicketBehaviour.SaveAll();
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+            SaveLevel();
     }
 
     public void InitFilledBlockController(int x, int y, BlockType type)

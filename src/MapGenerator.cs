@@ -72,9 +72,9 @@ public class MapGenerator : System.IDisposable
                             DrawChest(LevelController.currentLevelData.additiveChest, x + i, y + j);
                             break;
                         }
+                        // A template without chests places none.
                         if (template.chests.Length == 0)
                         {
-                            DrawChest(template.chests[0], x + i, y + j);
                             break;
                         }
                         var kvps = template.GetTileObject(i, j).parametrs;
@@ -494,10 +494,10 @@ public class MapGenerator : System.IDisposable
             // loop ends once the list is empty even when attempts are retried.
             var block = blocksForEnemyWihtoutBlocked[0];
             blocksForEnemyWihtoutBlocked.Remove(block);
-            if (MapController.Instance.CanSetEnemy(block))
+            if (!MapController.Instance.CanSetEnemy(block))
             {
-                // The j-- keeps the attempt from counting toward ShellEnemyCount, so another block
-                // is tried.
+                // A block that cannot take an enemy is skipped; the j-- keeps the attempt from
+                // counting toward ShellEnemyCount, so another block is tried.
                 j--;
             continue;
             }
@@ -758,7 +758,7 @@ public class MapGenerator : System.IDisposable
             {
                 for (int y = baseEndY; y < baseEndY + template.SizeY; y++)
                 {
-                    var controller = MapController.getBC(x, y) as FilledBlockController;
+                    var controller = Singleton<Map>.Instance.GetBlockController(x, y) as FilledBlockController;
                     if (controller != null)
                     {
                         blockedBlocks.Add(controller);
@@ -801,7 +801,7 @@ public class MapGenerator : System.IDisposable
         {
             for (int y = positionStart.y; y < positionStart.y + data.Height; y++)
             {
-                block = MapController.getBC(x, y) as FilledBlockController;
+                block = Singleton<Map>.Instance.GetBlockController(x, y) as FilledBlockController;
                 if (block != null)
                 { 
                     blockedBlocks.Add(block);
@@ -972,14 +972,15 @@ public class MapGenerator : System.IDisposable
         if (currentLocation is PreCreatedLocationData)
         {
             var pccld = currentLocation as PreCreatedLocationData;
-            // Uses blocks from row 1 to Height - 1 of the whole map.
+            // Uses blocks from row 1 to Height - 1 of the whole map, one block for each copy.
             var blocks = Singleton<ItemsController>.Instance.GetSpawnAbleBlocks(1, currentLocation.Height - 1, 1f);
+            int b = 0;
             if (pccld.items != null)
                 for (int i = 0; i < pccld.items.Length; i++)
                 {
                     for (int c = 0; c < pccld.items[i].count; c++)
                     {
-                        DrawItem(pccld.items[i].item,blocks[i]);
+                        DrawItem(pccld.items[i].item,blocks[b++]);
                     }
                 }
         }

@@ -7,12 +7,13 @@ using UnityEngine;
 public struct Neighbour
 {
 
+    [System.Flags]
     public enum NType
     {
-        Stone,
-        Block,
-        DestroyTrap,
-        None
+        Stone = 1,
+        Block = 2,
+        DestroyTrap = 4,
+        None = 8
     }
     public DropStoneBehaviour Stone;
     public BlockController BC;
@@ -62,8 +63,8 @@ public struct Neighbour
     }
 
     /// <summary>
-    /// One-slot buffer shared by every call, so only the first collider hit is kept and each call
-    /// overwrites it.
+    /// One-slot buffer shared by every call, so only the first collider hit is kept; a probe that
+    /// hits nothing reports no stone.
     /// </summary>
     public static Collider2D[] noAllocLoc = new Collider2D[1];
     /// <summary>
@@ -80,20 +81,20 @@ public struct Neighbour
         position.y -= (direction & Direction.Down) == Direction.Down ? overlap : 0;
 
         BlockController fbc = MapController.getBC(Mathf.RoundToInt(position.x), Mathf.RoundToInt(position.y));
-        Physics2D.OverlapPointNonAlloc(position, noAllocLoc,  _mapLayerMask);
+        int hits = Physics2D.OverlapPointNonAlloc(position, noAllocLoc,  _mapLayerMask);
         // Above ground, a downward probe that finds no block retries 0.3 lower. Example: 4.6
         // becomes 4.3, which rounds to cell 4 instead of 5.
         if (position.y > 0 && fbc == null && (direction & Direction.Down) == Direction.Down)
         {
             position.y -= 0.3f;
             fbc = MapController.getBC((int)Mathf.Round(position.x), (int)Mathf.Round(position.y));
-            Physics2D.OverlapPointNonAlloc(position, noAllocLoc,  _mapLayerMask);
+            hits = Physics2D.OverlapPointNonAlloc(position, noAllocLoc,  _mapLayerMask);
         }
 
         return new Neighbour()
         {
             BC = fbc,
-            Stone = noAllocLoc[0] ? noAllocLoc[0].GetComponent<DropStoneBehaviour>() : null
+            Stone = hits > 0 ? noAllocLoc[0].GetComponent<DropStoneBehaviour>() : null
         };
     }
 }

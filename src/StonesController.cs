@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Places stones in the map. A stone fills its ground cell (ContainType): an admin stone is rock
 /// that the cell keeps; any other is a DropStoneBehaviour made from stonePrefab. The stone's
-/// record gets its place and kind.
+/// record gets its place and kind and is written with the level.
 /// </summary>
 public class StonesController : Singleton<StonesController>
 {
@@ -29,6 +29,7 @@ public class StonesController : Singleton<StonesController>
         data.IsAdmin = isAdmin;
         data.IsFullUndigableAdmin = isFullUndigableAdmin;
         data.IsUnDestroy = unDestroy;
+        Singleton<DBController>.Instance.AddObject(data, false);
         if (!isAdmin)
             Spawn(data);
     }
@@ -44,6 +45,7 @@ public class StonesController : Singleton<StonesController>
         data.Circle = true;
         data.Sprite = sprite;
         data.IsUnDestroy = unDestroy;
+        Singleton<DBController>.Instance.AddObject(data, false);
         Spawn(data);
     }
 

@@ -1,3 +1,5 @@
+using DiggyDog.EnemyObject.DangerDoor;
+using DiggyDog.EnemyObject.Thicket;
 using UnityEngine;
 
 /// <summary>
@@ -51,6 +53,15 @@ public class TNTBehaviour : AbstractItem
         }
         _exploded = true;
         MapController.Instance.ExplodeZone(level, transform.position, true, false, null, false, true);
+        // The thickets and danger doors in the blast's cells go with it.
+        Vector2 centre = new Vector2(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.y));
+        for (int x = -level; x <= level; x++)
+            for (int y = -level; y <= level; y++)
+                if (x * x + y * y <= level * level)
+                {
+                    ThicketBehaviour.TNTDestroy(centre + new Vector2(x, y));
+                    DangerDoorBehaviour.TNTDestroy(centre + new Vector2(x, y));
+                }
         if (isTutotoralTnt && TutorialSceneController.Instance != null)
         {
             TutorialSceneController.Instance.OnExplodeTNT();

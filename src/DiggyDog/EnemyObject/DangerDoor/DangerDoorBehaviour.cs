@@ -131,7 +131,7 @@ namespace DiggyDog.EnemyObject.DangerDoor
         /// </summary>
         public static void TNTDestroy(Vector2 tntDestroyPosition)
         {
-            foreach (var element in elementList)
+            foreach (var element in elementList.ToArray())
             {
                 if (Mathf.RoundToInt(element.transform.position.x) == tntDestroyPosition.x)
                 {

@@ -108,10 +108,10 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     }
 
     /// <summary>
-    /// Only interior points whose two neighbours lie less than 1.8 apart are kept. Neighbours on a
-    /// straight run are 2 apart, so only corners and the first point survive. The list is then
-    /// padded with Vector2.zero up to four entries. LoadData counts the non-zero entries and
-    /// rebuilds the straight runs between them.
+    /// Only points whose two neighbours on the closed track (the last point's next is the first)
+    /// lie less than 1.8 apart are kept. Neighbours on a straight run are 2 apart, so only corners
+    /// and the first point survive. The list is then padded with Vector2.zero up to four entries.
+    /// LoadData counts the non-zero entries and rebuilds the straight runs between them.
     /// </summary>
     public void Save()
     {
@@ -124,11 +124,11 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       this._data.TypeBlock = this._typeBlock;
       List<Vector2> vector2List = new List<Vector2>();
       vector2List.Add(this.WayPoints[0]);
-      for (int index = 1; index < this.WayPoints.Length - 1; ++index)
+      for (int index = 1; index < this.WayPoints.Length; ++index)
       {
         // Corner example: (0,0),(1,0),(1,1) gives a neighbour distance of about 1.41, so (1,0) is
         // kept. On a straight run, (0,0),(1,0),(2,0) gives 2, so (1,0) is dropped.
-        if ((double) Vector2.Distance(this.WayPoints[index - 1], this.WayPoints[index + 1]) < 1.79999995231628)
+        if ((double) Vector2.Distance(this.WayPoints[index - 1], this.WayPoints[(index + 1) % this.WayPoints.Length]) < 1.79999995231628)
           vector2List.Add(this.WayPoints[index]);
       }
       while (vector2List.Count < 4)
@@ -380,12 +380,12 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
             list.Add(new Vector2((float) x1, (float) y3));
         }
       }
-      // Shoelace sum over the path. A negative value means the points run clockwise, so the order
-      // is reversed while list[0] stays first. The block therefore always circles
-      // counter-clockwise.
+      // Shoelace sum over the closed path, last point back to the first. A negative value means
+      // the points run clockwise, so the order is reversed while list[0] stays first. The block
+      // therefore always circles counter-clockwise.
       float num1 = 0.0f;
-      for (int index = 0; index < list.Count - 1; ++index)
-        num1 = num1 + list[index].x * list[index + 1].y - list[index + 1].x * list[index].y;
+      for (int index = 0; index < list.Count; ++index)
+        num1 = num1 + list[index].x * list[(index + 1) % list.Count].y - list[(index + 1) % list.Count].x * list[index].y;
       if ((double) num1 < 0.0)
       {
         List<Vector2> v2List = new List<Vector2>();
@@ -395,6 +395,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
         list = v2List;
       }
       GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(MoveRoundBlock.prefabTemplate);
+      gameObject.transform.SetParent(Singleton<Map>.Instance.transform);
       MoveRoundBlock component = gameObject.GetComponent<MoveRoundBlock>();
       gameObject.transform.position = (Vector3) blockData.Position;
       component.transform.position = (Vector3) blockData.Position;

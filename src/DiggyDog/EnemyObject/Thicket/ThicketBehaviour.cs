@@ -115,12 +115,11 @@ namespace DiggyDog.EnemyObject.Thicket
 
         /// <summary>
         /// Positions are rounded before they are compared, e.g. a bush at (3.4, -2.6) matches (3,
-        /// -3). Iterating the list is allowed because Destroy is deferred to the end of the frame,
-        /// so OnDestroy's Remove does not run inside this loop.
+        /// -3). The loop runs over a copy, since OnDestroy's Remove may run inside it.
         /// </summary>
         public static void TNTDestroy(Vector2 tntDestroyPosition)
         {
-            foreach(var t in elementList)
+            foreach(var t in elementList.ToArray())
             {
                 if (Mathf.RoundToInt(t.transform.position.x) == tntDestroyPosition.x)
                 {
