@@ -68,9 +68,12 @@ public class MapController : Singleton<MapController>
                     InitFilledBlockController(x, y, (location.layers.FirstOrDefault(l => y >= l.startDepth && y <= l.endDepth) ?? last).type);
             if (Singleton<DoorsController>.Instance != null)
                 Singleton<DoorsController>.Instance.Load();
-            DangerDoorBehaviour.Load();
-            MoveRoundBlock.Load();
-            ThicketBehaviour.Load();
+            if (db.GetObjectsAny<DBDataDangerDoor>(LevelController.currentLevel))
+                DangerDoorBehaviour.Load();
+            if (db.GetObjectsAny<DBDataRoundMoveBlock>(LevelController.currentLevel))
+                MoveRoundBlock.Load();
+            if (db.GetObjectsAny<DBDataThicket>(LevelController.currentLevel))
+                ThicketBehaviour.Load();
         }
         if (Singleton<AdminWallController>.Instance != null)
             Singleton<AdminWallController>.Instance.SpawnWalls();
