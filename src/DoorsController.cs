@@ -38,6 +38,7 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
         GameObject prefab = DoorKeysPrefabs.First(e => e.ItemGUIDString == guid).gameObject;
        
         DoorKeyBehaviour doorKeyBehaviour = ItemsController.Instance.SpawnItem(block, prefab) as DoorKeyBehaviour;
+        UpdateColorDoorKey(doorKeyBehaviour);
     }
 
 

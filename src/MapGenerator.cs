@@ -330,10 +330,11 @@ public class MapGenerator : System.IDisposable
     /// </summary>
     private void DrawStone(FilledBlockController block, bool isCircle, bool unDestroy = false)
     {
-        // The third argument is !isCircle. The first argument of the public overload is isCircle.
+        // Here isCircle true means a square block (BlocksCount), so the stone is spawned and
+        // recorded as !isCircle; the public overload passes its isCircle as it is.
         Singleton<StonesController>.Instance.SpawnStone(block, !isCircle, false, false, new DBDataStone()
         {
-            Circle = isCircle,
+            Circle = !isCircle,
             level = LevelController.currentLevel
         }, unDestroy);
     }

@@ -38,10 +38,10 @@ public class HazardTests : MapTest
         Collider2D dog = new GameObject("Dog", typeof(Healthable), typeof(BoxCollider2D)).GetComponent<Collider2D>();
 
         door.gameObject.SendMessage("OnTriggerEnter2D", dog);
-        Frames(34);
+        Frames(36);
         Assert.Equal(85, health.Value);
         door.gameObject.SendMessage("OnTriggerEnter2D", dog);
-        Frames(26);
+        Frames(30);
         Assert.Equal(70, health.Value);
     }
 

@@ -136,6 +136,7 @@ public class MapTests : MapTest
         Assert.Equal(new[] { 3, 1, 0 }, new[] { 0, 1, 2 }.Select(l => layerOf(OnMap<DropStoneBehaviour>()).Count(x => x == l)));
         Assert.Equal(new[] { 2, 3, 0 }, new[] { 0, 1, 2 }.Select(l => layerOf(OnMap<BoxBehaviour>()).Count(x => x == l)));
         Assert.Equal(new[] { 2, 1, 0 }, new[] { 0, 1, 2 }.Select(l => layerOf(OnMap<LocationItemData>()).Count(x => x == l)));
+        Assert.Equal(3, DBController.Instance.GetObjects<DBDataStone>(1).Count(s => s.Circle));
         Assert.Equal(new[] { 0 }, layerOf(OnMap<KeyBehaviour>()));
         Assert.Single(OnMap<BoxBehaviour>(), b => b.data.Guid == KEY && Row(b) >= 5);
         Assert.Equal(new Vector3(5, -7, 0), Assert.Single(OnMap<ChestBehaviour>()).transform.position);
