@@ -5,8 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -19,27 +21,90 @@ public static class Program
 
         SceneManager.LoadScene("Main");
         new GameObject("MemoryController", typeof(MemoryController));
+        // The interface: the hub with its down panel, the sounds, the back key, the pause panel and
+        // its button, and the touch area that drives the dog.
+        InterfaceController ui = new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>();
+        ui.downPanel = new GameObject("DownPanel");
+        new GameObject("SoundsController", typeof(SoundsController));
+        new GameObject("BackButton", typeof(BackButtonBehaviour));
+        PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
+        pause.anim = pause.GetComponent<Animation>();
+        pause.pauseGO = new GameObject("Pause");
+        pause.pauseGO.SetActive(false);
+        pause.pauseButton = new GameObject("PauseButton", typeof(Animation), typeof(PauseButtonController)).GetComponent<PauseButtonController>();
+        pause.pauseButton.animation = pause.pauseButton.GetComponent<Animation>();
+        pause.pauseButton.panel = pause;
+        new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
-        LevelController level = new GameObject("LevelController", typeof(LevelController)).GetComponent<LevelController>();
-
-        // The map: its grid, builder and spawners, the boundary walls, and location 0 (two ground
-        // layers). Prefabs sit under an inactive holder, as assets do; their art is blank.
+        // The store with its product (the full game), billing, rewarded ads, the full-game and dog
+        // trials, and the dog list of the main menu.
+        GameObject shop = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
+        FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
+        fullGame.storeID = "full_game";
+        shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+        new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+        // The map: its grid, its builder with the spawners, and the boundary walls. Prefabs sit under
+        // an inactive holder, as assets do; their art is blank.
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject map = new GameObject("Map", typeof(Map), typeof(MapController), typeof(StonesController), typeof(BoxesAndChestsController), typeof(ItemsController), typeof(EnemiesController), typeof(DoorsController));
-        map.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
-        map.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
+        new GameObject("Map", typeof(Map));
+        GameObject mapController = new GameObject("MapController", typeof(MapController), typeof(ItemsController), typeof(StonesController), typeof(BoxesAndChestsController), typeof(EnemiesController), typeof(DoorsController));
+        mapController.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
+        mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
         AdminWallController walls = new GameObject("AdminWalls").AddComponent<AdminWallController>();
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
         walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;
         walls.downWall = Prefab<SpriteRenderer>(prefabs, "DownWall").gameObject;
-        UniLocationData location0 = Prefab<UniLocationData>(prefabs, "Location0");
+        new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
+        new GameObject("PyramidController", typeof(PyramidController));
+        MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
+        foreach (string field in new[] { "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage" })
+            Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
+        foreach (string field in new[] { "_content", "_contentWindow" })
+            Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
+
+        // Location 0: two ground layers with their stones and boxes, its background scene in the
+        // bundle "location0", a blank portal.
+        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
+            new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
+            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
+        location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = AssetLoadingManager.Assets.LOCATION0, assetName = "Location0" };
+        location.bgData.portalPrefab = new GameObject("Portal");
+        UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
         location0.prefabList = new List<PrefabLibrary.PrefabData>();
-        location0.locations = new[] { new LocationVersionEntry { version = new List<PlatformVersionEntry> { new PlatformVersionEntry { platform = Platforms.GOOGLE_PLAY } },
-            location = new LocationData { Width = 20, Height = 10, layers = new[] {
-                new GroundLayer { endDepth = 4, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
-                new GroundLayer { startDepth = 5, endDepth = 9, StonesCount = 3, BlocksCount = 1 } } } } };
-        level.locations = new[] { location0 };
+        location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
+        new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
+        // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
+        // the days placeholders) and the Facebook helper, kept across scenes.
+        PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
+        push.daysForNotify = new[] { 1, 3, 7 };
+        push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
+        new GameObject("FBController", typeof(FBController));
+        // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
+        // bag and chest, once the database is ready.
+        GameObject upgradeWindow = new GameObject("UpgradeWindow");
+        upgradeWindow.SetActive(false);
+        upgradeWindow.AddComponent<UpgradeWindow>();
+        new GameObject("SleepController", typeof(SleepController));
+        new GameObject("DeathContoller", typeof(DeathContoller));
+        new GameObject("MoneyController", typeof(MoneyController));
+        new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("BagController", typeof(BagController)).GetComponent<BagController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = new GameObject[0];
+        new GameObject("InventoryItemsController", typeof(InventoryItemsController));
+        // The camera, which the background layers follow, and the man on the surface.
+        new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera)).tag = "MainCamera";
+        GameObject man = new GameObject("Man", typeof(Spine.Unity.SkeletonAnimation), typeof(OnGroundCharacterController), typeof(OnGroundRandomAnimator));
+        man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
+        man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
+
+        // The scene tutorial of the first location, with the interface's screen arrow and the first stage.
+        ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
+        new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
+            new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);
@@ -48,10 +113,31 @@ public static class Program
         return 0;
     }
 
+    /// <summary>A skill's row in the upgrade window; its costs and values are placeholders.</summary>
+    static UpgradeBehaviour Upgrader(GameObject window)
+    {
+        GameObject row = new GameObject("Upgrade", typeof(Slider), typeof(Text));
+        row.transform.SetParent(window.transform);
+        UpgradeBehaviour upgrader = row.AddComponent<UpgradeBehaviour>();
+        upgrader.Slider = row.GetComponent<Slider>();
+        upgrader.CostText = row.GetComponent<Text>();
+        upgrader.buyButton = new GameObject("Buy");
+        upgrader.buyButton.transform.SetParent(row.transform);
+        upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
+        upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
+        return upgrader;
+    }
+
     static T Prefab<T>(GameObject holder, string name) where T : Component
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(holder.transform);
         return go.AddComponent<T>();
+    }
+
+    /// <summary>Sets a serialized private field, as the scene would.</summary>
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

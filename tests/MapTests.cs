@@ -35,6 +35,14 @@ public abstract class MapTest : GameTest
         Create<EnemiesController>().shellEnemyPrefab = Prefab<Transform>("Shell").gameObject;
     }
 
+    public override void Dispose()
+    {
+        base.Dispose();
+        LevelController.currentLevel = LevelController.currentMainLevel = 0;
+        LevelController.currentLevelData = null;
+        LevelController.currentMainUniLocationData = null;
+    }
+
     protected T Prefab<T>(string name, string guid = null) where T : Component
     {
         GameObject go = new GameObject(name);

@@ -164,10 +164,9 @@ namespace UnityEngine
                 Activate(child.gameObject);
         }
 
+        /// <summary>Sends OnDisable down from an object that has just left the active hierarchy (its own activeSelf may already be false).</summary>
         internal static void Deactivate(GameObject go)
         {
-            if (!go.activeSelf)
-                return;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour)
                 {
@@ -175,7 +174,8 @@ namespace UnityEngine
                     StopCoroutines((MonoBehaviour)c);
                 }
             foreach (Transform child in go.transform.children.ToArray())
-                Deactivate(child.gameObject);
+                if (child.gameObject.activeSelf)
+                    Deactivate(child.gameObject);
         }
 
         internal static void OnEnabledChanged(Behaviour b)
@@ -235,6 +235,12 @@ namespace UnityEngine
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             _timers.Add(new KeyValuePair<float, Action>(Time.time + delay, () => Object.Destroy(obj)));
+        }
+
+        /// <summary>Runs the action at the next frame: a stand-in service answering later, as a real one does.</summary>
+        internal static void Later(Action action)
+        {
+            _timers.Add(new KeyValuePair<float, Action>(Time.time, action));
         }
 
         internal static void Invoke(MonoBehaviour mb, string methodName, float delay)
