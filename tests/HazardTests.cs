@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using DiggyDog.EnemyObject.DangerDoor;
 using DiggyDog.EnemyObject.MoveRoundBlock;
