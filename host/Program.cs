@@ -43,8 +43,18 @@ public static class Program
         fullGame.storeID = "full_game";
         shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
         new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+        // The map: its grid, its builder with the spawners, and the boundary walls. Prefabs sit under
+        // an inactive holder, as assets do; their art is blank.
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
         new GameObject("Map", typeof(Map));
-        new GameObject("MapController", typeof(MapController), typeof(ItemsController));
+        GameObject mapController = new GameObject("MapController", typeof(MapController), typeof(ItemsController), typeof(StonesController), typeof(BoxesAndChestsController), typeof(EnemiesController), typeof(DoorsController));
+        mapController.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
+        mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
+        AdminWallController walls = new GameObject("AdminWalls").AddComponent<AdminWallController>();
+        walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
+        walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;
+        walls.downWall = Prefab<SpriteRenderer>(prefabs, "DownWall").gameObject;
         new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
         new GameObject("PyramidController", typeof(PyramidController));
         MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
@@ -53,11 +63,15 @@ public static class Program
         foreach (string field in new[] { "_content", "_contentWindow" })
             Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
 
-        // Location 0: one ground layer, its background scene in the bundle "location0", a blank portal.
-        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] { new GroundLayer { endDepth = 19 } } };
+        // Location 0: two ground layers with their stones and boxes, its background scene in the
+        // bundle "location0", a blank portal.
+        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
+            new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
+            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
         location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = AssetLoadingManager.Assets.LOCATION0, assetName = "Location0" };
         location.bgData.portalPrefab = new GameObject("Portal");
         UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
+        location0.prefabList = new List<PrefabLibrary.PrefabData>();
         location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
         new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
         // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
@@ -112,6 +126,13 @@ public static class Program
         upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
         upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
         return upgrader;
+    }
+
+    static T Prefab<T>(GameObject holder, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(holder.transform);
+        return go.AddComponent<T>();
     }
 
     /// <summary>Sets a serialized private field, as the scene would.</summary>
