@@ -7,5 +7,5 @@ public enum ParametrID
     LAUNCH_COUNTER = 2,
     IDTASKLOCATION = 5700,
     /// <summary>Set, with the level as sub id, once the level's map has been generated.</summary>
-    MAP_GENERATED = 5800
+    MAP_GENERATED = 6000
 }
