@@ -66,7 +66,8 @@ public class AchievementStage : EventBehaviour {
 		if ( e.type == type ){
 
 			if (Singleton<DBController>.Instance.GetGameVersion()>=2284) {
-				if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != this
+				if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData() == null
+					|| Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != this
 					|| Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask() != TaskLocationState.STARTED
 					) {
 					return;
@@ -95,7 +96,8 @@ public class AchievementStage : EventBehaviour {
 			&& achievementData.conditions[indexInAchievement].item == e.item){
 			
 			if (Singleton<DBController>.Instance.GetGameVersion()>=2284) {
-				if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != this
+				if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData() == null
+					|| Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != this
 					|| Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask() != TaskLocationState.STARTED
 					) {
 					return;

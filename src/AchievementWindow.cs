@@ -131,15 +131,17 @@ public class AchievementWindow : AbstractWindow<AchievementWindow>{
 
 
 	/// <summary>
-	/// Rebinds the achievement's panel to the new stage.
+	/// Rebinds the achievement's panel to the new stage (FBLOGIN achievements have none).
 	/// </summary>
 	[MiriZa.SDK.ExEvent.ExEventHandler(typeof(AchievementEvents.OnStartNewStage))]
 	public void OnClickGetAwardItem(AchievementEvents.OnStartNewStage e ){
-		panels[e.stage.achievementData].Init(e.stage, false, false);
+		if ( panels.ContainsKey(e.stage.achievementData) )
+			panels[e.stage.achievementData].Init(e.stage, false, false);
 	}
 
 	[MiriZa.SDK.ExEvent.ExEventHandler(typeof(AchievementEvents.OnCloseAwardWindow))]
 	public void OnCloseAwardWindow(AchievementEvents.OnCloseAwardWindow e ){
-		panels[e.achievement].Init(true, true);
+		if ( panels.ContainsKey(e.achievement) )
+			panels[e.achievement].Init(true, true);
 	}
 }

@@ -59,11 +59,12 @@ public class AchievementsController : EventBehaviour {
 	}
 
 	/// <summary>
-	/// First run: every achievement starts at stage 0 and is queued for saving.
+	/// Every achievement without a save (all of them on the first run) starts at stage 0 and is
+	/// queued for saving.
 	/// </summary>
 	void FirstInit() {
 
-		foreach ( var ach in achievements ){
+		foreach ( var ach in achievements.Where(a => !achievementsData.ContainsKey(a.Guid)) ){
 			saveStagesInNextTime.Add(CreateAchievementStage(ach,0));			
 			achievementsData.Add(ach.Guid, new DBAchievementData(){
 				progress = 0,
@@ -93,8 +94,8 @@ public class AchievementsController : EventBehaviour {
 	}
 
 	/// <summary>
-	/// Saves whose guid matches no configured achievement are skipped; achievements added later get
-	/// no stage here.
+	/// Saves whose guid matches no configured achievement are skipped; achievements added later
+	/// start at stage 0.
 	/// </summary>
 	void Load() {
 		if (Singleton<DBController>.Instance.GetObjectsAny<DBAchievementData>() ){
@@ -108,9 +109,8 @@ public class AchievementsController : EventBehaviour {
 				}
 			}
 			CheckCompletedSticker();
-		} else {
-			FirstInit();
 		}
+		FirstInit();
 	}
 
 
@@ -185,6 +185,14 @@ public class AchievementsController : EventBehaviour {
 		saveStagesInNextTime.Clear();
 	}
 
+	void OnApplicationPause(bool pause) {
+		if (pause) Save();
+	}
+
+	void OnApplicationQuit() {
+		Save();
+	}
+
 	public List<AchievementStage> GetStages() {
 		return stages;
 	}
@@ -208,7 +216,8 @@ public class AchievementsController : EventBehaviour {
 		// With the task system, a completion only counts when this stage is the current started
 		// task.
 		if (Singleton<DBController>.Instance.GetGameVersion()>=2284) {
-			if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != e.stage
+			if ( Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData() == null
+				|| Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink != e.stage
 				|| Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask() != TaskLocationState.STARTED
 				) {
 				return;
@@ -233,11 +242,13 @@ public class AchievementsController : EventBehaviour {
 			return;
 		}
 
-		if ( Singleton<GrandmaCharacterController>.Instance != null ){
-			var vect = (Vector2)Singleton<GrandmaCharacterController>.Instance.transform.position;
-			foreach ( var item in e.stage.award ){
-				item.item.OnGetByRoll( item.countSize, true, vect );
-			}
+		// The award drops at grandma; without her the stage stays COMPLETED until it can be paid.
+		if ( Singleton<GrandmaCharacterController>.Instance == null ){
+			return;
+		}
+		var vect = (Vector2)Singleton<GrandmaCharacterController>.Instance.transform.position;
+		foreach ( var item in e.stage.award ){
+			item.item.OnGetByRoll( item.countSize, true, vect );
 		}
 
 		// AWARDED stops any further progress on this stage.
@@ -266,10 +277,11 @@ public class AchievementsController : EventBehaviour {
 			if ( !stages.Contains(newAchievementStage) ){
 				stages.Add(newAchievementStage);
 			}
-			// Carries the old stage's progress over into the new stage, when the next condition
-			// allows it.
+			// Carries the old stage's progress over into the new stage (only), when the next
+			// condition allows it.
 			if ( e.stage.achievementData.conditions[e.stage.indexInAchievement+1].CanGetPreviousProgress ){
-				AchievementEvents.OnProgressAdd.Call(newAchievementStage.type, e.stage.progress );
+				newAchievementStage.SetProgress( e.stage.progress );
+				newAchievementStage.CheckComplete();
 			}
 			Destroy(e.stage.gameObject);
 		}

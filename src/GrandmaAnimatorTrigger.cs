@@ -28,6 +28,12 @@ public class GrandmaAnimatorTrigger : Singleton<GrandmaAnimatorTrigger>
         }
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        SleepController.OnWakeUpStatic -= SleepControllerOnOnWakeUp;
+    }
+
     /// <summary>
     /// Reacts to an achievement award only while something is inside the zone.
     /// </summary>

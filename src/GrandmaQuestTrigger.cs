@@ -17,6 +17,12 @@ public class GrandmaQuestTrigger : Singleton<GrandmaQuestTrigger>
         SleepController.OnWakeUpStatic += SleepControllerOnOnWakeUp;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        SleepController.OnWakeUpStatic -= SleepControllerOnOnWakeUp;
+    }
+
     private void SleepControllerOnOnWakeUp()
     {
         if (wasTriggered)

@@ -79,11 +79,14 @@ public class QuestAwardWindow : AbstractWindow<QuestAwardWindow> {
     }
 
 	/// <summary>
-	/// The reward is granted before the window hides. Achievement rewards go through an event, and
+	/// The reward is granted before the window hides, once: taps that Hide would ignore (while In
+	/// plays or the window closes) grant nothing. Achievement rewards go through an event, and
 	/// task rewards through the task controller.
 	/// </summary>
 	public void OKButton()
 	{
+		if (closing || animator.state.GetCurrent(0).animation.name == "In")
+			return;
 		if (achievementMode)
             AchievementEvents.OnGetAwardAchievementStage.Call(currentStage);
         else

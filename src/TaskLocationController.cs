@@ -180,9 +180,12 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 		grandmaForce = false;
 	}
 
+	/// <summary>
+	/// Queues the record for the database's next write; called on every change.
+	/// </summary>
 	public void Save()
 	{
-		if (needSave)
+		if (needSave && currentData != null)
 		{
 			currentDataParam.BoolValue = currentData.QuestAvailableIsShow;
 			Singleton<DBController>.Instance.AddObject(currentDataParam, false);
@@ -199,8 +202,10 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 	private void MakeAvailableTask()
 	{
 		// Once the issue time has passed, the quest is offered at once; otherwise a coroutine
-		// waits for the time.
-		if (GetLeftTime().TotalSeconds <= 0)
+		// waits for the time. With no quest to give (too few stages) it stays unavailable.
+		if (currentData == null)
+			SetStateOfTask(TaskLocationState.WAIT_AVAILABLE);
+		else if (GetLeftTime().TotalSeconds <= 0)
 		{
             StickerAvailable.SetActive(currentData.QuestAvailableIsShow);
             _stickerFailed.SetActive(false);
@@ -348,6 +353,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 			                               currentData.AchievementStageLink.indexInAchievement + ":" + ((int) awardTypeId) + ":" + award.countSize;
 		}
 		needSave = true;
+		Save();
 		// The event fires after the stored state changes, so handlers read the new state.
 		TaskLocationEvents.OnTaskLocationStateChange.Call(oldState, state);
 	}
@@ -365,6 +371,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
                 currentDataParam.BoolValue = false;
                 StickerAvailable.SetActive(false);
                 needSave = true;
+                Save();
 				Singleton<QuestInfoWindow>.Instance.Show(needBreakButton);
 				break;
             case TaskLocationState.STARTED:
@@ -373,10 +380,11 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 				break;
             case TaskLocationState.WAIT_AWARD:
                 state = LanguageManager.Instance.GetTextValue("UI.Collections.Award.Title");
+				StartGetAward();
 				break;
         }
 
-		// Runs for every state, including WAIT_AWARD, which opens no window here.
+		// Runs for every state, including WAIT_AWARD, which opens the award window instead.
 		Singleton<QuestInfoWindow>.Instance.InitAsItems(currentData);
     }
 
@@ -455,7 +463,8 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
     }
 
     /// <summary>
-    /// Formats as [h:][mm:]ss and omits zero parts; 3725 seconds gives "1:02:05" and 45 gives "45".
+    /// Formats as [h:][mm:]ss and omits zero leading parts; 3725 seconds gives "1:02:05", 3605 gives
+    /// "1:00:05" and 45 gives "45".
     /// Negative spans clamp to zero.
     /// </summary>
     string GetTime(TimeSpan timeSpan)
@@ -480,7 +489,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
         if (ms.Length < 2)
             ms = "0" + minutes;
 
-        return (hours == 0 ? string.Empty : hours + ":") + (minutes == 0 ? string.Empty : ms + ":") + ss;
+        return (hours == 0 ? string.Empty : hours + ":") + (hours == 0 && minutes == 0 ? string.Empty : ms + ":") + ss;
     }
 
 
@@ -492,7 +501,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 		
 		dataQuest.QuestAvailableIsShow = true;
 
-        List<AchievementStage> list = AchievementsController.instance.GetStages();
+        List<AchievementStage> list = AchievementsController.instance.GetStages().ToList();
 
 		//only 3step id 21
 		list.Remove(list.FirstOrDefault(st => st.achievementData.numberInGameCenter == (int) AchievementID.MASSTEP));
@@ -515,7 +524,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
             
             // Stages are pooled from index 0 upward until the pool holds at least two; null when
             // even indices 0–2 together give fewer.
-            rretemp =  rretemp.Concat(list.Where(s => s.indexInAchievement == indexInAchievement));
+            rretemp =  rretemp.Concat(list.Where(s => s.indexInAchievement == indexInAchievement)).ToList();
             if (rretemp.Count() > 1)//at least 2 tasks that can be selected
             {
                 dataQuest.AchievementStageLink = Utility.Random(rretemp);

@@ -14,9 +14,11 @@ namespace UI
         public Text[] awardCounts = new Text[0];
         public GameObject breakButton;
 
-        protected override void Awake()
+        /// <summary>
+        /// Set at construction: the window waits inactive in the scene until it is first shown.
+        /// </summary>
+        public QuestInfoWindow()
         {
-            base.Awake();
             Instance = this;
         }
 
