@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -18,13 +19,57 @@ public static class Program
 
         SceneManager.LoadScene("Main");
         new GameObject("MemoryController", typeof(MemoryController));
+        // The interface: the hub with its down panel, the sounds, the back key, the pause panel and
+        // its button, and the touch area that drives the dog.
+        InterfaceController ui = new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>();
+        ui.downPanel = new GameObject("DownPanel");
+        new GameObject("SoundsController", typeof(SoundsController));
+        new GameObject("BackButton", typeof(BackButtonBehaviour));
+        PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
+        pause.anim = pause.GetComponent<Animation>();
+        pause.pauseGO = new GameObject("Pause");
+        pause.pauseGO.SetActive(false);
+        pause.pauseButton = new GameObject("PauseButton", typeof(Animation), typeof(PauseButtonController)).GetComponent<PauseButtonController>();
+        pause.pauseButton.animation = pause.pauseButton.GetComponent<Animation>();
+        pause.pauseButton.panel = pause;
+        new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
         new GameObject("LevelController", typeof(LevelController));
+        // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
+        // bag and chest, once the database is ready.
+        GameObject upgradeWindow = new GameObject("UpgradeWindow");
+        upgradeWindow.SetActive(false);
+        upgradeWindow.AddComponent<UpgradeWindow>();
+        new GameObject("SleepController", typeof(SleepController));
+        new GameObject("DeathContoller", typeof(DeathContoller));
+        new GameObject("MoneyController", typeof(MoneyController));
+        new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("BagController", typeof(BagController)).GetComponent<BagController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
+        new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = new GameObject[0];
+        new GameObject("InventoryItemsController", typeof(InventoryItemsController));
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);
         Application.Quit();
         Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s of game time.");
         return 0;
+    }
+
+    /// <summary>A skill's row in the upgrade window; its costs and values are placeholders.</summary>
+    static UpgradeBehaviour Upgrader(GameObject window)
+    {
+        GameObject row = new GameObject("Upgrade", typeof(Slider), typeof(Text));
+        row.transform.SetParent(window.transform);
+        UpgradeBehaviour upgrader = row.AddComponent<UpgradeBehaviour>();
+        upgrader.Slider = row.GetComponent<Slider>();
+        upgrader.CostText = row.GetComponent<Text>();
+        upgrader.buyButton = new GameObject("Buy");
+        upgrader.buyButton.transform.SetParent(row.transform);
+        upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
+        upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
+        return upgrader;
     }
 }
