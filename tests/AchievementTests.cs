@@ -57,10 +57,10 @@ public class AchievementTests : QuestTest
     public void FromVersion2284OnlyAStartedTaskStageProgresses()
     {
         Ach(7, BIRD, 3);
-        Start();
+        Start(DBController.GAME_VERSION, db => PlayerPrefs.SetString("next_quest_issue", System.DateTime.Now.ToBinary().ToString()));
         AchievementEvents.OnProgressAdd.Call(BIRD, 5);
         Assert.Equal(0f, Stage(7).progress);
-        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
+        Assert.Equal(TaskLocationState.WAIT_AVAILABLE, tasks.GetStateOfCurrentTask());
     }
 
     [Fact]
@@ -93,6 +93,5 @@ public class AchievementTests : QuestTest
         AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.FBLOGIN, 1);
         AchievementEvents.OnGetAwardAchievementStage.Call(Stage(9));
         Assert.Equal(1, Stage(9).indexInAchievement);
-        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
     }
 }

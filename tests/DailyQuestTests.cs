@@ -39,6 +39,5 @@ public class DailyQuestTests : QuestTest
         Assert.True(go.activeSelf);
         Frames(2);
         Assert.False(go.activeSelf);
-        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
     }
 }

@@ -28,6 +28,14 @@ public abstract class QuestTest : GameTest
         void C(TaskLocationEvents.OnTaskLocationStateChange e) { seen.Add(e.newValue.ToString()); }
     }
 
+    /// <summary>Nothing the game ran may have logged an exception.</summary>
+    public override void Dispose()
+    {
+        List<string> exceptions = Logs.FindAll(l => l.StartsWith("Exception"));
+        base.Dispose();
+        Xunit.Assert.Empty(exceptions);
+    }
+
     readonly List<AchievementCondition[]> specs = new List<AchievementCondition[]>();
     protected Recorder recorder;
     protected AchievementsController achievements;
@@ -49,7 +57,6 @@ public abstract class QuestTest : GameTest
 
     protected AchievementStage Stage(int n) => Stages.Single(s => s.achievementData.numberInGameCenter == n);
 
-    /// <summary>Starts the game on a save of the version, with what before writes into it.</summary>
     protected void Start(int version = DBController.GAME_VERSION, System.Action<DBController> before = null)
     {
         DBController db = Create<DBController>();
@@ -99,22 +106,17 @@ public abstract class QuestTest : GameTest
         dog.gameObject.AddComponent<BoxCollider2D>();
         dog.dogAnimator.skeleton = dog.gameObject.AddComponent<SkeletonAnimation>();
         QuestDogAnalizer analizer = dog.gameObject.AddComponent<QuestDogAnalizer>();
-        analizer.dogBehaviour = dog;
-        analizer.dogTransform = dog.transform;
+        analizer.dogBehaviour = dog; analizer.dogTransform = dog.transform;
         analizer.DeathContoller = Create<DeathContoller>();
         grandma = Create<GrandmaCharacterController>();
         grandma.anim = grandma.gameObject.AddComponent<SkeletonAnimation>();
-        grandma.idle = "Idle";
-        grandma.jump = "Jump";
-        grandma.speak = "Speak";
+        grandma.idle = "Idle"; grandma.jump = "Jump"; grandma.speak = "Speak";
 
         AbstractItem[] prizes = Enumerable.Range(0, 3).Select(i => (AbstractItem)Prefab<CrystalsAsGoods>(i + "f8fad5b-d9cb-469f-a165-70867728950e")).ToArray();
         foreach (AbstractItem prize in prizes)
             prize.icon = Sprite.Create(null, new Rect(0, 0, 2, 1), Vector2.zero, 100);
         InventoryItemsController inventory = Create<InventoryItemsController>();
-        inventory.crystalPrefab = crystal = prizes[0];
-        inventory.goldPrefab = prizes[1];
-        inventory.ball = prizes[2];
+        inventory.crystalPrefab = crystal = prizes[0]; inventory.goldPrefab = prizes[1]; inventory.ball = prizes[2];
         Create<UseableItemController>().items = prizes.Select(p => p.gameObject).ToArray();
         items = Create<ItemsController>();
         items.useableItemPrefab = Prefab<ItemBehaviour>(null);
@@ -145,9 +147,7 @@ public abstract class QuestTest : GameTest
         award.particles = award.particlesAfterShow = new ParticleSystem[0];
 
         tasks = Create<TaskLocationController>();
-        tasks.StickerAvailable = new GameObject();
-        tasks.StickerinProgress = new GameObject();
-        tasks.StickerCompleted = new GameObject();
+        tasks.StickerAvailable = new GameObject(); tasks.StickerinProgress = new GameObject(); tasks.StickerCompleted = new GameObject();
         typeof(TaskLocationController).GetField("_stickerFailed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tasks, new GameObject());
         tasks.windowAward = award;
         QuestInfoWindow info = Prefab<QuestInfoWindow>(null);

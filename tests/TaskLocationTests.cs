@@ -12,7 +12,7 @@ public class TaskLocationTests : QuestTest
 
     DBParametrData Saved => Singleton<DBController>.Instance.GetParamData((int)ParametrID.IDTASKLOCATION);
 
-    /// <summary>The current task as the controller writes it: "achievement:stage:award type:count".</summary>
+    /// <summary>The current task as written: "achievement:stage:award type:count".</summary>
     string Task()
     {
         AchievementStage stage = tasks.GetCurrentTaskQuestData().AchievementStageLink;
@@ -46,12 +46,13 @@ public class TaskLocationTests : QuestTest
         Restart();
         Assert.Equal(TaskLocationState.WAIT_AWARD, tasks.GetStateOfCurrentTask());
         Assert.True(tasks.StickerCompleted.activeSelf);
+        Assert.Equal(AchievementStageStatus.COMPLETED, tasks.GetCurrentTaskQuestData().AchievementStageLink.status);
         tasks.ShowTask();
         Frames(12);
         award.OKButton();
         Assert.Equal(new[] { "COMPLETED", "NOT_STARTED", "WAIT_AVAILABLE" }, recorder.seen.Skip(recorder.seen.Count - 3));
         Assert.InRange(MinutesToNext, 59.9, 60);
-        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error: ItemsController"));
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Error: ItemsController"));
     }
 
     [Fact]
