@@ -2,11 +2,11 @@
 // scene "Main" with the root objects that scene holds, and runs frames for the given game time
 // (default 5 s), then quits. The game's own code does the rest; its log is printed.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -37,7 +37,36 @@ public static class Program
         pause.pauseButton.panel = pause;
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
-        new GameObject("LevelController", typeof(LevelController));
+        // The store with its product (the full game), billing, rewarded ads, the full-game and dog
+        // trials, and the dog list of the main menu.
+        GameObject shop = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
+        FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
+        fullGame.storeID = "full_game";
+        shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+        new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+        new GameObject("Map", typeof(Map));
+        new GameObject("MapController", typeof(MapController), typeof(ItemsController));
+        new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
+        new GameObject("PyramidController", typeof(PyramidController));
+        MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
+        foreach (string field in new[] { "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage" })
+            Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
+        foreach (string field in new[] { "_content", "_contentWindow" })
+            Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
+
+        // Location 0: one ground layer, its background scene in the bundle "location0", a blank portal.
+        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] { new GroundLayer { endDepth = 19 } } };
+        location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = AssetLoadingManager.Assets.LOCATION0, assetName = "Location0" };
+        location.bgData.portalPrefab = new GameObject("Portal");
+        UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
+        location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
+        new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
+        // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
+        // the days placeholders) and the Facebook helper, kept across scenes.
+        PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
+        push.daysForNotify = new[] { 1, 3, 7 };
+        push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
+        new GameObject("FBController", typeof(FBController));
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
@@ -68,9 +97,19 @@ public static class Program
         tasks.StickerAvailable = Hidden("StickerAvailable");
         tasks.StickerinProgress = Hidden("StickerInProgress");
         tasks.StickerCompleted = Hidden("StickerCompleted");
-        typeof(TaskLocationController).GetField("_stickerFailed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tasks, Hidden("StickerFailed"));
-        GrandmaCharacterController grandma = new GameObject("Grandma", typeof(SkeletonAnimation), typeof(GrandmaCharacterController)).GetComponent<GrandmaCharacterController>();
-        grandma.anim = grandma.GetComponent<SkeletonAnimation>();
+        Set(tasks, "_stickerFailed", Hidden("StickerFailed"));
+        GrandmaCharacterController grandma = new GameObject("Grandma", typeof(Spine.Unity.SkeletonAnimation), typeof(GrandmaCharacterController)).GetComponent<GrandmaCharacterController>();
+        grandma.anim = grandma.GetComponent<Spine.Unity.SkeletonAnimation>();
+        // The camera, which the background layers follow, and the man on the surface.
+        new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera)).tag = "MainCamera";
+        GameObject man = new GameObject("Man", typeof(Spine.Unity.SkeletonAnimation), typeof(OnGroundCharacterController), typeof(OnGroundRandomAnimator));
+        man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
+        man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
+
+        // The scene tutorial of the first location, with the interface's screen arrow and the first stage.
+        ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
+        new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
+            new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);
@@ -117,5 +156,11 @@ public static class Program
         upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
         upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
         return upgrader;
+    }
+
+    /// <summary>Sets a serialized private field, as the scene would.</summary>
+    static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
