@@ -96,6 +96,7 @@ public abstract class QuestTest : GameTest
     void Scene()
     {
         LevelController.currentLevel = 0;
+        TutorialSceneController.CAN_SLEEP = true;
         foreach (System.Type type in new[] { typeof(DBController), typeof(LevelController), typeof(SoundsController), typeof(SleepController), typeof(EnergyController),
             typeof(Map), typeof(InterfaceController), typeof(AutoEatController), typeof(VegetableAutoSleepController) })
             new GameObject(type.Name, type);
