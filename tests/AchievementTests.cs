@@ -18,6 +18,7 @@ public class AchievementTests : QuestTest
             AchievementEvents.OnProgressAdd.Call(BIRD, 1);
         AchievementStage stage = Stage(7);
         Assert.Equal(AchievementStageStatus.COMPLETED, stage.status);
+        AchievementEvents.OnProgressAdd.Call(BIRD, 1);
         Assert.Single(recorder.seen, "complete");
 
         AchievementEvents.OnClickGetAwardForAchievementStage.Call(stage);
