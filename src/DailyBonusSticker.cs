@@ -10,6 +10,8 @@ public class DailyBonusSticker : MonoBehaviour
         isCursor = !isCursor;
         if (isCursor)
             ShowArrow();
+        else
+            HideArrow();
     }
 
     private void OnDisable()

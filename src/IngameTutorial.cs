@@ -127,6 +127,8 @@ public class IngameTutorial : Singleton<IngameTutorial>
     [ExEvent.ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
     public void InitByLocation(ApplicationEvents.OnFinishLoad e)
     {
+        // From version 2256 the block is set here, before the first lesson below is tried.
+        if (Singleton<DBController>.Instance.GetGameVersion() >= 2256) TutorialBlocked = true;
         // Marks one of the two TNT lessons finished, depending on the game version. Above 2000
         // only TNT_EXPLODE_NEW can still run, and otherwise only TNT_EXPLODE can.
         if (Singleton<DBController>.Instance.GetGameVersion() > 2000)
@@ -178,7 +180,7 @@ public class IngameTutorial : Singleton<IngameTutorial>
             text.StartReverseScale();
         }
     }
-    void Disable()
+    void OnDisable()
     {
         SleepController.OnWakeUpStatic -= OnWakeUp;
         SleepController.OnSleep -= OnSleep;
@@ -409,7 +411,7 @@ public class IngameTutorial : Singleton<IngameTutorial>
         // The state is set directly rather than through SetKey, so STARTED is not saved and no
         // follow-up lesson check is queued.
         keys[key] = IngameTutorialState.STARTED;
-        IngameTutorialEvents.ChangeStateTutorial.Call(key, Singleton<IngameTutorial>.Instance.keys[key], IngameTutorialState.NOT_STARTED);
+        IngameTutorialEvents.ChangeStateTutorial.Call(key, IngameTutorialState.NOT_STARTED, keys[key]);
         currentTutorial = tutorials.FirstOrDefault(entry => { return entry.type == key; });
         
         ShowGFScreen(currentTutorial, key == IngameTutorialTypes.FIND_FIRST_ITEM,currentTutorial.characterSprite);

@@ -100,11 +100,11 @@ public class StickersManager : Singleton<StickersManager>
 		}
 		else
 		{
+			// Turns off the watcher, also for a tap before the arrow exists, so enabling the
+			// sticker again cannot bring the arrow back.
+			GetStickersWidget(stickerType).GO.GetComponentInChildren<StickerArrowShow>().enabled = false;
 			if (_arrowList.ContainsKey(stickerType))
 			{
-				// Turns off the watcher before destroying the arrow so enabling the sticker again
-				// cannot bring it back.
-				GetStickersWidget(stickerType).GO.GetComponentInChildren<StickerArrowShow>().enabled = false;
 				Destroy(_arrowList[stickerType]);
 				_arrowList.Remove(stickerType);
 			}

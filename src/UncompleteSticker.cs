@@ -50,9 +50,9 @@ public class UncompleteSticker : Singleton<UncompleteSticker>
         // show the default pose.
         animation.AnimationName = "Out";
         animation.Update(Time.deltaTime);
-        // Every animation end clears the playing flag. Clicks are therefore accepted again only
-        // after In or Out has finished.
-        animation.state.End += (state) =>
+        // Every animation completion clears the playing flag. Clicks are therefore accepted again
+        // only after In or Out has finished (End would come at once, when the next one replaces it).
+        animation.state.Complete += (state) =>
         {
             animPlaying = false;
             OnClose();
@@ -108,7 +108,7 @@ public class UncompleteSticker : Singleton<UncompleteSticker>
 
     public void OnClose()
     {
-        // This runs after every animation end, but it acts only when StartChange asked for the
+        // This runs after every animation completion, but it acts only when StartChange asked for the
         // switch.
         if (!startChangerOnClose) return;
         startChangerOnClose = false;

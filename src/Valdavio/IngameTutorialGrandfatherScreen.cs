@@ -16,9 +16,11 @@ namespace Valdavio
 
         private bool interfaceChanged;
 
-        protected override void Awake()
+        /// <summary>
+        /// Registered when made, as the screen waits hidden until a lesson shows it.
+        /// </summary>
+        public IngameTutorialGrandfatherScreen()
         {
-            base.Awake();
             Instance = this;
         }
 

@@ -5,9 +5,8 @@ namespace komposter
     /// </summary>
     public class WearShopController : AbstractWindow<WearShopController>
     {
-        protected override void Awake()
+        public WearShopController()
         {
-            base.Awake();
             Instance = this;
         }
 
