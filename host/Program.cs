@@ -124,6 +124,37 @@ public static class Program
         ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
         new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
             new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
+        // The in-game lessons (none start on a save from version 2256 on) with the grandfather's
+        // screen, and the shop popup and alert they check; the kennel with its five stickers (heal,
+        // upgrade, wear shop, sleep, eat), which carry a hint arrow until first tapped.
+        new GameObject("DonatPopup", typeof(DonatPopup));
+        new GameObject("UniversalAlertWindow", typeof(UniversalAlertWindow)).SetActive(false);
+        Valdavio.IngameTutorialGrandfatherScreen grandfather = Hidden("GrandfatherScreen").AddComponent<Valdavio.IngameTutorialGrandfatherScreen>();
+        grandfather.text = grandfather.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
+        grandfather.character = grandfather.gameObject.AddComponent<Image>();
+        IngameTutorial lessons = new GameObject("IngameTutorial").AddComponent<IngameTutorial>();
+        lessons.tutorials = Enum.GetValues(typeof(IngameTutorial.IngameTutorialTypes)).Cast<IngameTutorial.IngameTutorialTypes>()
+            .Select(t => new IngameTutorial.IngameTutorailEntry { type = t, text = "Tutorial.Message.14" }).ToArray();
+        lessons.tutorialArrowForScreen = ui.screenArrow;
+        lessons.text = Hidden("LessonText").AddComponent<TutorialText>();
+        lessons.text.animator = lessons.text.gameObject.AddComponent<Animator>();
+        lessons.text.text = lessons.text.gameObject.AddComponent<Text>();
+        lessons.dogArrow = Hidden("DogArrow");
+        lessons.inventoryArrow = Hidden("InventoryArrow");
+        Hidden("WearShop").AddComponent<komposter.WearShopController>();
+        MultipleTrigger kennel = new GameObject("Kennel", typeof(BoxCollider2D)).AddComponent<MultipleTrigger>();
+        UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickWear, kennel.OnClickSleep, kennel.OnClickEat };
+        kennel.Animators = clicks.Select(click =>
+        {
+            komposter.KennelSticker sticker = new GameObject("KennelSticker", typeof(Button)).AddComponent<komposter.KennelSticker>();
+            sticker.animation = sticker.gameObject.AddComponent<Animation>();
+            sticker.animation.clip = new AnimationClip { name = "StickerShow" };
+            sticker.GetComponent<Button>().onClick.AddListener(click);
+            return sticker;
+        }).ToList();
+        StickersManager hints = new GameObject("StickersManager").AddComponent<StickersManager>();
+        Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = StickerType.HEALTH + i, GO = s.gameObject }).ToList());
+        Set(hints, "_arrowPrefab", Prefab<RectTransform>(prefabs, "StickerArrow").gameObject);
 
         for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
             Engine.Frame(FRAME);

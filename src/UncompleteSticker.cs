@@ -108,8 +108,8 @@ public class UncompleteSticker : Singleton<UncompleteSticker>
 
     public void OnClose()
     {
-        // This runs after every animation completion, but it acts only when StartChange asked for the
-        // switch.
+        // This runs after every animation completion, but it acts only when StartChange asked for
+        // the switch.
         if (!startChangerOnClose) return;
         startChangerOnClose = false;
 
