@@ -86,6 +86,10 @@ public static class Program
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
         upgradeWindow.SetActive(false);
         upgradeWindow.AddComponent<UpgradeWindow>();
+        // The dog (the player), its energy, and the eating and idle-sleep helpers.
+        GameObject dog = new GameObject("Dog", typeof(Spine.Unity.SkeletonAnimation), typeof(PlayerController), typeof(DogBehaviour));
+        dog.GetComponent<DogBehaviour>().dogAnimator.skeleton = dog.GetComponent<Spine.Unity.SkeletonAnimation>();
+        new GameObject("EnergyController", typeof(EnergyController), typeof(AutoEatController), typeof(VegetableAutoSleepController));
         new GameObject("SleepController", typeof(SleepController));
         new GameObject("DeathContoller", typeof(DeathContoller));
         new GameObject("MoneyController", typeof(MoneyController));
