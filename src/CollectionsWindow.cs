@@ -1,7 +1,7 @@
 /// <summary>
 /// The collections window, opened by the COLLECTIONS world button.
 /// </summary>
-public class CollectionsWindow : AbstractWindow<CollectionsWindow>
+public class CollectionsWindow : PlainWindow<CollectionsWindow>
 {
     public CollectionsWindow()
     {
@@ -11,17 +11,5 @@ public class CollectionsWindow : AbstractWindow<CollectionsWindow>
     public void Open()
     {
         Show();
-    }
-
-    protected override void ContinueShow()
-    {
-        gameObject.SetActive(true);
-    }
-
-    public override void Hide()
-    {
-        base.Hide();
-        gameObject.SetActive(false);
-        OnHide();
     }
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The daily bonus window, opened by the DAILY world button.
 /// </summary>
-public class DailyBonusController : AbstractWindow<DailyBonusController>
+public class DailyBonusController : PlainWindow<DailyBonusController>
 {
     public static DailyBonusController instance;
 
@@ -13,17 +13,5 @@ public class DailyBonusController : AbstractWindow<DailyBonusController>
     public void Open()
     {
         Show();
-    }
-
-    protected override void ContinueShow()
-    {
-        gameObject.SetActive(true);
-    }
-
-    public override void Hide()
-    {
-        base.Hide();
-        gameObject.SetActive(false);
-        OnHide();
     }
 }

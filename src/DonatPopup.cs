@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The in-game shop popup, opened on the page of a DonatType (the full game, sharing).
 /// </summary>
-public class DonatPopup : AbstractWindow<DonatPopup>
+public class DonatPopup : PlainWindow<DonatPopup>
 {
     public Sprite crystalSprite;
     /// <summary>
@@ -28,17 +28,10 @@ public class DonatPopup : AbstractWindow<DonatPopup>
 
     protected override void ContinueShow()
     {
-        gameObject.SetActive(true);
+        base.ContinueShow();
         for (int i = 0; i < pages.Length; i++)
         {
             pages[i].SetActive(i == (int)_type);
         }
-    }
-
-    public override void Hide()
-    {
-        base.Hide();
-        gameObject.SetActive(false);
-        OnHide();
     }
 }

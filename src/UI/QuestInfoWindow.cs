@@ -7,7 +7,7 @@ namespace UI
     /// The window of grandma's location task: the task of its achievement stage and the stage's
     /// award items with their counts. Accept starts a task not yet started and closes the window.
     /// </summary>
-    public class QuestInfoWindow : AbstractWindow<QuestInfoWindow>
+    public class QuestInfoWindow : PlainWindow<QuestInfoWindow>
     {
         public Text taskText;
         public Image[] awardIcons = new Image[0];
@@ -52,18 +52,6 @@ namespace UI
                 Singleton<TaskLocationController>.Instance.MakeStartedTask();
             }
             Hide();
-        }
-
-        protected override void ContinueShow()
-        {
-            gameObject.SetActive(true);
-        }
-
-        public override void Hide()
-        {
-            base.Hide();
-            gameObject.SetActive(false);
-            OnHide();
         }
     }
 }
