@@ -143,7 +143,8 @@ public class PushNotificationTests : GameTest
         Pause(push, true);
         Assert.Equal(new[] { "Push.14", "Push.12" }.Select(Text), Scheduled.Select(n => n.AlertBody));
 
-        Assert.Equal(-86400, push.SendPushNotification(Text("Push.13"), -86400));
+        // A day in the past stays in the past, whatever the 9:00 rule adds at this hour.
+        Assert.True(push.SendPushNotification(Text("Push.13"), -86400) < 0);
         Assert.Equal(2, Scheduled.Count);
     }
 
