@@ -14,18 +14,48 @@ using UnityEngine.UI;
 public static class Program
 {
     const float FRAME = 1f / 30f;
+    /// <summary>The layer of what the dog cannot dig through (the stones).</summary>
+    const int MAP_LAYER = 8;
 
     public static int Main(string[] args)
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
         Application.persistentDataPath = args.Length > 1 ? args[1] : Path.Combine(Environment.CurrentDirectory, "data");
 
+        OpenMain();
+        for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
+            Engine.Frame(FRAME);
+        Application.Quit();
+        Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s of game time.");
+        return 0;
+    }
+
+    /// <summary>Opens the scene "Main"; each load of it creates its root objects again.</summary>
+    public static void OpenMain()
+    {
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name == "Main")
+                BuildMain();
+        };
         SceneManager.LoadScene("Main");
+    }
+
+    /// <summary>The root objects that the scene "Main" holds.</summary>
+    static void BuildMain()
+    {
         new GameObject("MemoryController", typeof(MemoryController));
         // The interface: the hub with its down panel, the sounds, the back key, the pause panel and
         // its button, and the touch area that drives the dog.
         InterfaceController ui = new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>();
+        ui.mainUiCanvas = ui.gameObject.AddComponent<Canvas>();
+        ui.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
         ui.downPanel = new GameObject("DownPanel");
+        ui.bowCloud = Hidden("BowCloud");
+        ui.tutorialText = Hidden("HintText").AddComponent<TutorialText>();
+        ui.tutorialText.animator = ui.tutorialText.gameObject.AddComponent<Animator>();
+        ui.tutorialText.text = ui.tutorialText.gameObject.AddComponent<Text>();
+        ui.tutorialText.localizedText = ui.tutorialText.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
         new GameObject("SoundsController", typeof(SoundsController));
         new GameObject("BackButton", typeof(BackButtonBehaviour));
         PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
@@ -43,6 +73,7 @@ public static class Program
         FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
         fullGame.storeID = "full_game";
         shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+        Set(shop.GetComponent<TrialGameManager>(), "_fullGameTrialBehaviour", fullGame);
         new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
         // The map: its grid, its builder with the spawners, and the boundary walls. Prefabs sit under
         // an inactive holder, as assets do; their art is blank.
@@ -50,7 +81,9 @@ public static class Program
         prefabs.SetActive(false);
         new GameObject("Map", typeof(Map));
         GameObject mapController = new GameObject("MapController", typeof(MapController), typeof(ItemsController), typeof(StonesController), typeof(BoxesAndChestsController), typeof(EnemiesController), typeof(DoorsController));
-        mapController.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
+        DropStoneBehaviour stone = mapController.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
+        stone.gameObject.AddComponent<BoxCollider2D>();
+        stone.gameObject.layer = MAP_LAYER;
         mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
         AdminWallController walls = new GameObject("AdminWalls").AddComponent<AdminWallController>();
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
@@ -59,6 +92,8 @@ public static class Program
         new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
         new GameObject("PyramidController", typeof(PyramidController));
         MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
+        Set(miniMap, "_miniMapPanelGO", new GameObject("MiniMapPanel"));
+        Set(miniMap, "_canvasGroup", miniMap.gameObject.AddComponent<CanvasGroup>());
         foreach (string field in new[] { "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage" })
             Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
         foreach (string field in new[] { "_content", "_contentWindow" })
@@ -89,13 +124,19 @@ public static class Program
         // The dog (the player), its energy, and the eating and idle-sleep helpers.
         GameObject dog = new GameObject("Dog", typeof(Spine.Unity.SkeletonAnimation), typeof(PlayerController), typeof(DogBehaviour));
         dog.GetComponent<DogBehaviour>().dogAnimator.skeleton = dog.GetComponent<Spine.Unity.SkeletonAnimation>();
+        dog.GetComponent<DogBehaviour>().mapLayerMask = 1 << MAP_LAYER;
+        dog.AddComponent<BoxCollider2D>();
+        dog.AddComponent<Healthable>();
         new GameObject("EnergyController", typeof(EnergyController), typeof(AutoEatController), typeof(VegetableAutoSleepController));
         new GameObject("SleepController", typeof(SleepController));
-        new GameObject("DeathContoller", typeof(DeathContoller));
+        new GameObject("DeathContoller", typeof(DeathContoller)).GetComponent<DeathContoller>().respawnPoint = new GameObject("RespawnPoint").transform;
         new GameObject("MoneyController", typeof(MoneyController));
         new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
-        new GameObject("BagController", typeof(BagController)).GetComponent<BagController>().Upgrader = Upgrader(upgradeWindow);
+        BagController bag = new GameObject("BagController", typeof(BagController)).GetComponent<BagController>();
+        bag.Upgrader = Upgrader(upgradeWindow);
+        bag.itemPrice = 10;
+        new GameObject("CollectionController", typeof(CollectionController));
         new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
         AbstractItem[] prizes = { Prefab<CrystalsAsGoods>("Crystal", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b01"),
@@ -105,6 +146,24 @@ public static class Program
         inventory.crystalPrefab = prizes[0];
         inventory.goldPrefab = prizes[1];
         inventory.ball = prizes[2];
+        new GameObject("RollController", typeof(RollController));
+        // The item panel: one slot a bag slot, waiting hidden until a tap opens it.
+        ItemPanelController panel = inventory.itemPanelController = Hidden("ItemPanel").AddComponent<ItemPanelController>();
+        panel.CircleLayoutGroup = panel.gameObject.AddComponent<CircleLayoutGroup>();
+        panel.VerticalLayoutGroup = panel.gameObject.AddComponent<VerticalLayoutGroup>();
+        panel.horizontalPosition = new GameObject("Column").transform;
+        Set(panel, "_bagBackground", new GameObject("BagBackground", typeof(RectTransform)).transform);
+        Set(panel, "_bagIcon", new GameObject("BagIcon", typeof(RectTransform)).transform);
+        panel.elements = Enumerable.Range(0, inventory.bagSlotsCount).Select(i =>
+        {
+            InventoryElement element = new GameObject("Slot", typeof(Image)).AddComponent<InventoryElement>();
+            element.transform.SetParent(panel.transform);
+            element.slotNumber = i;
+            element.icon = element.GetComponent<Image>();
+            element.countText = new GameObject("Count").AddComponent<Text>();
+            element.blockedObjects = new GameObject[0];
+            return element;
+        }).ToArray();
         // The achievements and grandma's location tasks load on OnLoad, the achievements first (a
         // saved task names one of their stages); the task's stickers wait hidden.
         AchievementsController achievements = new GameObject("AchievementsController", typeof(AchievementsController)).GetComponent<AchievementsController>();
@@ -126,11 +185,13 @@ public static class Program
 
         // The scene tutorial of the first location, with the interface's screen arrow and the first stage.
         ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
+        ui.screenArrow.image = ui.screenArrow.gameObject.AddComponent<Image>();
         new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
             new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
         // The in-game lessons (none start on a save from version 2256 on) with the grandfather's
-        // screen, and the shop popup and alert they check; the kennel with its five stickers (heal,
-        // upgrade, wear shop, sleep, eat), which carry a hint arrow until first tapped.
+        // screen, and the shop popup and alert they check; the kennel with its five stickers (wear
+        // shop, heal, upgrade, sleep, eat: the tutorial opens the first alone, then the last), which
+        // carry a hint arrow until first tapped.
         new GameObject("DonatPopup", typeof(DonatPopup));
         new GameObject("UniversalAlertWindow", typeof(UniversalAlertWindow)).SetActive(false);
         Valdavio.IngameTutorialGrandfatherScreen grandfather = Hidden("GrandfatherScreen").AddComponent<Valdavio.IngameTutorialGrandfatherScreen>();
@@ -140,14 +201,13 @@ public static class Program
         lessons.tutorials = Enum.GetValues(typeof(IngameTutorial.IngameTutorialTypes)).Cast<IngameTutorial.IngameTutorialTypes>()
             .Select(t => new IngameTutorial.IngameTutorailEntry { type = t, text = "Tutorial.Message.14" }).ToArray();
         lessons.tutorialArrowForScreen = ui.screenArrow;
-        lessons.text = Hidden("LessonText").AddComponent<TutorialText>();
-        lessons.text.animator = lessons.text.gameObject.AddComponent<Animator>();
-        lessons.text.text = lessons.text.gameObject.AddComponent<Text>();
+        lessons.text = ui.tutorialText;
         lessons.dogArrow = Hidden("DogArrow");
         lessons.inventoryArrow = Hidden("InventoryArrow");
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
         MultipleTrigger kennel = new GameObject("Kennel", typeof(BoxCollider2D)).AddComponent<MultipleTrigger>();
-        UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickWear, kennel.OnClickSleep, kennel.OnClickEat };
+        UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickWear, kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickSleep, kennel.OnClickEat };
+        StickerType[] types = { StickerType.WEAR, StickerType.HEALTH, StickerType.UPGRADE, StickerType.SLEEP, StickerType.EAT };
         kennel.Animators = clicks.Select(click =>
         {
             komposter.KennelSticker sticker = new GameObject("KennelSticker", typeof(Button)).AddComponent<komposter.KennelSticker>();
@@ -157,14 +217,8 @@ public static class Program
             return sticker;
         }).ToList();
         StickersManager hints = new GameObject("StickersManager").AddComponent<StickersManager>();
-        Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = StickerType.HEALTH + i, GO = s.gameObject }).ToList());
+        Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = types[i], GO = s.gameObject }).ToList());
         Set(hints, "_arrowPrefab", Prefab<RectTransform>(prefabs, "StickerArrow").gameObject);
-
-        for (float time = 0f; time < seconds && !Engine.QuitRequested; time += FRAME)
-            Engine.Frame(FRAME);
-        Application.Quit();
-        Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s of game time.");
-        return 0;
     }
 
     static GameObject Hidden(string name)
@@ -179,7 +233,9 @@ public static class Program
     {
         GameObject prefab = Hidden(name);
         prefab.AddComponent<GuidForObject>().ItemGUIDString = guid;
-        return prefab.AddComponent<T>();
+        T item = prefab.AddComponent<T>();
+        item.icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+        return item;
     }
 
     /// <summary>An achievement prefab: one stage of the type per maxProgress given.</summary>
@@ -203,7 +259,7 @@ public static class Program
         upgrader.buyButton = new GameObject("Buy");
         upgrader.buyButton.transform.SetParent(row.transform);
         upgrader.CostPerUpgrade = new[] { 0, 100, 200, 400, 800 };
-        upgrader.ValuePerUpgrade = new[] { 10, 12, 14, 16, 18 };
+        upgrader.ValuePerUpgrade = new[] { 20, 25, 30, 35, 40 };
         return upgrader;
     }
 

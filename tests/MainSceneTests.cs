@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using MiriZa.SDK.ExEvent;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>The scene "Main" as the start builds it, driven with the engine's own input.</summary>
+public class MainSceneTests : GameTest
+{
+    class Recorder : EventBehaviour
+    {
+        public readonly List<string> seen = new List<string>();
+
+        [ExEventHandler(typeof(DogEvents.OnFailDigStone))]
+        void A(DogEvents.OnFailDigStone e) { seen.Add("Stone"); }
+
+        [ExEventHandler(typeof(DogEvents.OnFailDigAnyProblem))]
+        void B(DogEvents.OnFailDigAnyProblem e) { seen.Add("AnyProblem"); }
+    }
+
+    /// <summary>The start, until location 0 has loaded.</summary>
+    public MainSceneTests()
+    {
+        Program.OpenMain();
+        for (int frame = 0; frame < 300 && (frame < 2 || LoadingScreen.IS_LOADING_NOW); frame++)
+            Frames(1);
+    }
+
+    /// <summary>Nothing the engine ran may have logged an exception.</summary>
+    public override void Dispose()
+    {
+        List<string> errors = Logs.FindAll(l => l.StartsWith("Exception"));
+        base.Dispose();
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheBackKeyWithNothingOpenOpensThePause()
+    {
+        Engine.Press(KeyCode.Escape);
+        Frames(3);
+        Assert.True(PausePanel.Instance.pauseGO.activeSelf);
+    }
+
+    [Fact]
+    public void ATapOnTheTouchAreaOpensTheItemPanel()
+    {
+        TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
+        PointerEventData tap = new PointerEventData(null) { position = new Vector2(500, 500) };
+        touch.OnPointerDown(tap);
+        touch.OnPointerUp(tap);
+        Frames(10);
+        Assert.True(Singleton<ItemPanelController>.Instance.IsOpened());
+    }
+
+    [Fact]
+    public void TheScreenArrowPointsOffScreenAndTheFirstStageFinishes()
+    {
+        Valdavio.IngameTutorialScreenArrow arrow = InterfaceController.instance.screenArrow;
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(0, 1000, 0);
+        arrow.Show(target.transform);
+        Frames(2);
+        Assert.True(arrow.image.enabled);
+        Assert.True(TutorialSceneController.FinishTutorial(TutorialController.TutorialType.FirstInGame));
+        Frames(2);
+    }
+
+    [Fact]
+    public void TheMiniMapPanelFadesOutAboveGroundAndBackUnderGround()
+    {
+        PlayerController.Instance.transform.position = new Vector3(3, 2, 0);
+        Frames(10);
+        Assert.False(MiniMapManager.Instance.GetMinimapPanelGO().activeSelf);
+        PlayerController.Instance.transform.position = new Vector3(3, -5, 0);
+        Frames(10);
+        Assert.True(MiniMapManager.Instance.GetMinimapPanelGO().activeSelf);
+    }
+
+    [Fact]
+    public void AnItemInTheBagIsCollectedAndSellsForCoins()
+    {
+        int money = MoneyController.Instance.Money;
+        Assert.True(BagController.Instance.AddItem(InventoryItemsController.Instance.ball.ItemGUIDString));
+        BagController.Instance.RemoveAllFromBag();
+        Assert.True(MoneyController.Instance.Money > money);
+    }
+
+    [Fact]
+    public void TheDogStopsAtAStoneAndSaysSo()
+    {
+        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
+        DropStoneBehaviour stone = Singleton<Map>.Instance.GetComponentInChildren<DropStoneBehaviour>();
+        PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
+        DogBehaviour.instance.Move(Direction.Down);
+        Assert.Equal(new[] { "Stone" }, recorder.seen);
+    }
+}
