@@ -17,6 +17,9 @@ public static class Program
     /// <summary>The layer of what the dog cannot dig through (the stones).</summary>
     const int MAP_LAYER = 8;
 
+    /// <summary>The first of the objects kept across scenes, while they are there.</summary>
+    static GameObject _kept;
+
     public static int Main(string[] args)
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
@@ -67,14 +70,19 @@ public static class Program
         pause.pauseButton.panel = pause;
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
-        // The store with its product (the full game), billing, rewarded ads, the full-game and dog
-        // trials, and the dog list of the main menu.
-        GameObject shop = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
-        FullGameTrialBehaviour fullGame = shop.AddComponent<FullGameTrialBehaviour>();
-        fullGame.storeID = "full_game";
-        shop.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
-        Set(shop.GetComponent<TrialGameManager>(), "_fullGameTrialBehaviour", fullGame);
-        new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+        // Kept across scenes, so made on the first load only: the store with its product (the full
+        // game), billing, rewarded ads, the full-game and dog trials, the dog list of the main menu,
+        // and the Facebook helper.
+        if (_kept == null)
+        {
+            _kept = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
+            FullGameTrialBehaviour fullGame = _kept.AddComponent<FullGameTrialBehaviour>();
+            fullGame.storeID = "full_game";
+            _kept.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+            Set(_kept.GetComponent<TrialGameManager>(), "_fullGameTrialBehaviour", fullGame);
+            new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+            new GameObject("FBController", typeof(FBController));
+        }
         // The map: its grid, its builder with the spawners, and the boundary walls. Prefabs sit under
         // an inactive holder, as assets do; their art is blank.
         GameObject prefabs = new GameObject("Prefabs");
@@ -99,23 +107,13 @@ public static class Program
         foreach (string field in new[] { "_content", "_contentWindow" })
             Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
 
-        // Location 0: two ground layers with their stones and boxes, its background scene in the
-        // bundle "location0", a blank portal.
-        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
-            new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
-            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
-        location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = AssetLoadingManager.Assets.LOCATION0, assetName = "Location0" };
-        location.bgData.portalPrefab = new GameObject("Portal");
-        UniLocationData location0 = new GameObject("Location0").AddComponent<UniLocationData>();
-        location0.prefabList = new List<PrefabLibrary.PrefabData>();
-        location0.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
-        new GameObject("LevelController").AddComponent<LevelController>().locations = new[] { location0 };
+        new GameObject("LevelController").AddComponent<LevelController>().locations = new[] {
+            Location("Location0", AssetLoadingManager.Assets.LOCATION0), Location("Location1", AssetLoadingManager.Assets.LOCATION1) };
         // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
-        // the days placeholders) and the Facebook helper, kept across scenes.
+        // the days placeholders).
         PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
         push.daysForNotify = new[] { 1, 3, 7 };
         push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
-        new GameObject("FBController", typeof(FBController));
         // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
         // bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
@@ -219,6 +217,23 @@ public static class Program
         StickersManager hints = new GameObject("StickersManager").AddComponent<StickersManager>();
         Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = types[i], GO = s.gameObject }).ToList());
         Set(hints, "_arrowPrefab", Prefab<RectTransform>(prefabs, "StickerArrow").gameObject);
+    }
+
+    /// <summary>
+    /// A location: two ground layers with their stones and boxes, its background scene in its
+    /// bundle, a blank portal.
+    /// </summary>
+    static UniLocationData Location(string name, AssetLoadingManager.Assets bundle)
+    {
+        LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
+            new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
+            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
+        location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = bundle, assetName = name };
+        location.bgData.portalPrefab = new GameObject("Portal");
+        UniLocationData data = new GameObject(name).AddComponent<UniLocationData>();
+        data.prefabList = new List<PrefabLibrary.PrefabData>();
+        data.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
+        return data;
     }
 
     static GameObject Hidden(string name)

@@ -46,10 +46,14 @@ public class DBController : Singleton<DBController>
         }
         _gameVersion = version.IntValue;
 
-        DBParametrData launches = GetParamData((int)ParametrID.LAUNCH_COUNTER) ?? new DBParametrData((int)ParametrID.LAUNCH_COUNTER);
-        launches.IntValue++;
-        AddObject(launches);
-        _launchCounter = launches.IntValue;
+        // A launch is a start of the program, not a load of a scene.
+        if (_launchCounter == 0)
+        {
+            DBParametrData launches = GetParamData((int)ParametrID.LAUNCH_COUNTER) ?? new DBParametrData((int)ParametrID.LAUNCH_COUNTER);
+            launches.IntValue++;
+            AddObject(launches);
+            _launchCounter = launches.IntValue;
+        }
 
         _isInit = true;
         Debug.Log("DB ready: game version " + _gameVersion + ", launch " + _launchCounter);
@@ -64,6 +68,13 @@ public class DBController : Singleton<DBController>
 
     void OnApplicationQuit()
     {
+        Flush();
+    }
+
+    /// <summary>The scene is unloading (a location change): the pending records are written.</summary>
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
         Flush();
     }
 

@@ -1,12 +1,14 @@
 using System.Collections;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Loads the player's location. Once the database is ready the main menu starts and the location
 /// of the saved level loads, LoadingScreen.IS_LOADING_NOW set meanwhile: InitByLocation, the map
 /// is built (MapController), OnFinishInitMap, OnLoad, then OnFinishLoad. GoToLocation saves
-/// another level and loads it the same way. Level -1 is the tutorial.
+/// another level and loads the scene "Main" again, which loads that level the same way. Level -1
+/// is the tutorial.
 /// </summary>
 public class LevelController : Singleton<LevelController>
 {
@@ -51,7 +53,7 @@ public class LevelController : Singleton<LevelController>
         currentLevel = currentMainLevel = entry.index;
         PlayerPrefs.SetInt(LEVEL_KEY, entry.index);
         PlayerPrefs.Save();
-        StartCoroutine(LoadLocation());
+        SceneManager.LoadScene("Main");
     }
 
     private IEnumerator LoadLocation()

@@ -27,6 +27,17 @@ public abstract class GameTest : IDisposable
         Application.logMessageReceived += OnLog;
     }
 
+    /// <summary>The program quits and starts again on the same data folder.</summary>
+    protected void NewRun()
+    {
+        Engine.Reset();
+        if (SQLiteController.dbcon != null)
+            SQLiteController.dbcon.Dispose();
+        RestoreStatics();
+        Application.persistentDataPath = DataPath;
+        Application.logMessageReceived += OnLog;
+    }
+
     /// <summary>
     /// The first call keeps the static fields' values; later calls put them back (collections as
     /// copies of what they held).

@@ -22,6 +22,11 @@ public class MainSceneTests : GameTest
     public MainSceneTests()
     {
         Program.OpenMain();
+        Load();
+    }
+
+    static void Load()
+    {
         for (int frame = 0; frame < 300 && (frame < 2 || LoadingScreen.IS_LOADING_NOW); frame++)
             Frames(1);
     }
@@ -94,5 +99,21 @@ public class MainSceneTests : GameTest
         PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
         DogBehaviour.instance.Move(Direction.Down);
         Assert.Equal(new[] { "Stone" }, recorder.seen);
+    }
+
+    [Fact]
+    public void ALocationChangeLoadsAFreshSceneWithTheSavedAchievements()
+    {
+        int walls = AdminWallController.Instance.transform.childCount;
+        AchievementsController.instance.gameObject.SendMessage("OnApplicationPause", true);
+        foreach (int level in new[] { 1, 0 })
+        {
+            Singleton<LevelController>.Instance.GoToLocation(new NextLocationEntry { index = level });
+            Load();
+            Assert.Equal(level, LevelController.currentLevel);
+        }
+        Assert.Equal(walls, AdminWallController.Instance.transform.childCount);
+        Assert.Equal(2, AchievementsController.instance.GetStages().Count);
+        Assert.Equal(1, DBController.GetLaunchCounter());
     }
 }

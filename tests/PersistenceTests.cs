@@ -128,8 +128,7 @@ public class PersistenceTests : GameTest
         version.IntValue = 2256;
         db.AddObject(version);
 
-        Engine.Reset();
-        Application.persistentDataPath = DataPath;
+        NewRun();
         db = StartDB();
         Assert.True(db.IsInit());
         Assert.Equal(2, DBController.GetLaunchCounter());

@@ -30,9 +30,7 @@ public abstract class ShopTest : GameTest
     /// <summary>The app is closed and started again on the same data.</summary>
     protected void Restart()
     {
-        Engine.Reset();
-        Application.persistentDataPath = DataPath;
-        ClearStatics();
+        NewRun();
     }
 
     /// <summary>A component with its serialized fields, private ones too, set before its Awake.</summary>

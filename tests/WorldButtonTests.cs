@@ -190,7 +190,7 @@ public class WorldButtonTests : GameTest
         button.OnClick();
         Frames(2);
         Assert.Equal(1, LevelController.currentLevel);
-        Assert.Contains("Log: Location 1 loaded", Logs);
+        Assert.Equal(1, PlayerPrefs.GetInt("LevelController_level"));
     }
 
     static int Crystals()
