@@ -80,6 +80,7 @@ public class PortalController : Singleton<PortalController>
             Singleton<BagController>.Instance.RemoveItem(guid);
             _justSet.Add(guid);
             SetPart(guid);
+            TrialGameManager.Instance.BlockTrial(_setParts.Count);
         }
         Save();
     }

@@ -132,6 +132,7 @@ public class PortalPartsTests : GameTest
         Create<PortalController>();
         ApplicationEvents.OnLoad.Call();
         Create<CollectionController>();
+        Create<TrialGameManager>();
         Setup.Interface();
         Setup.Dog();
         bag.AddItem(p2);

@@ -47,6 +47,74 @@ public class TrialTests : ShopTest
 
     static int Left() => PlayerPrefs.GetInt("TrialGameManager_datetime");
 
+    /// <summary>A location of four portal parts, the bag and the portal; then the trial manager.</summary>
+    TrialGameManager PortalTrial()
+    {
+        LevelController.currentLevelData = new LocationData();
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject part = new GameObject("Part");
+            part.SetActive(false);
+            part.AddComponent<GuidForObject>().ItemGUIDString = "part" + i;
+            LevelController.currentLevelData.partsPrefabs.Add(part.AddComponent<ItemBehaviour>());
+        }
+        BagController bag = Create<BagController>();
+        bag.Upgrader = Create<UpgradeBehaviour>();
+        bag.Upgrader.ValuePerUpgrade = new[] { 5 };
+        bag.Upgrader.Slider = Create<Slider>();
+        Create<CollectionController>();
+        TrialGameManager manager = Trial();
+        Create<PortalController>();
+        ApplicationEvents.OnLoad.Call();
+        return manager;
+    }
+
+    /// <summary>The dog brings the next part to the portal.</summary>
+    static void SetPart(int i)
+    {
+        BagController.Instance.AddItem("part" + i);
+        PortalController.Instance.OnTrigger();
+    }
+
+    [Fact]
+    public void TheFirstPortalPartOffersTheTrialAndTheFourthEndsIt()
+    {
+        PortalTrial();
+        Frames(11, 1f);
+        Assert.False(window.gameObject.activeSelf);
+        SetPart(0);
+        Frames(11, 1f);
+        Assert.True(freeText.transform.parent.gameObject.activeSelf);
+        window.Free();
+        Frames(5);
+        SetPart(1);
+        SetPart(2);
+        Assert.Equal(1500, Left());
+        SetPart(3);
+        Frames(2);
+        Assert.Equal(0, Left());
+        Assert.True(window.gameObject.activeSelf);
+        Assert.False(freeText.transform.parent.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AFourthPartLeavesAGameBoughtDuringTheTrialOpen()
+    {
+        TrialGameManager manager = PortalTrial();
+        SetPart(0);
+        Frames(11, 1f);
+        window.Free();
+        Frames(5);
+        manager.BuyFullGame(() => { });
+        UnityPurchasing.CompletePendingPurchase();
+        for (int i = 1; i < 4; i++)
+            SetPart(i);
+        Frames(2);
+        Assert.True(manager.IsFullGameActive());
+        Assert.Equal(1500, Left());
+        Assert.False(window.gameObject.activeSelf);
+    }
+
     [Fact]
     public void FreeTrialCountsDownAcrossARestartAndThenBlocksTheGame()
     {
