@@ -98,6 +98,8 @@ public class DogBehaviour : MonoBehaviour
         // The mini-map opens its fog round the cell the dog is in (column x, row -y).
         if (MiniMapManager.IsFogInit && MiniMapManager.Instance != null)
             MiniMapManager.Instance.OnEnterToCell(Mathf.RoundToInt(transform.position.x), -Mathf.RoundToInt(transform.position.y));
+        if (Singleton<ItemsController>.Instance != null)
+            Singleton<ItemsController>.Instance.OnEnterToCell(Mathf.RoundToInt(transform.position.x), Mathf.RoundToInt(transform.position.y));
     }
 
     /// <summary>

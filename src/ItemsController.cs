@@ -73,6 +73,20 @@ public class ItemsController : Singleton<ItemsController>
     }
 
     /// <summary>
+    /// The dog is in the cell at world position (x, y): a location item lying there goes into the
+    /// bag and leaves the map; with the bag full it stays where it lies.
+    /// </summary>
+    public void OnEnterToCell(int x, int y)
+    {
+        ItemBehaviour item = Items.FirstOrDefault(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y);
+        if (item == null || !Singleton<BagController>.Instance.AddItem(item.ItemGUIDString))
+            return;
+        Destroy(item.gameObject);
+        if (Singleton<IngameTutorial>.Instance != null)
+            IngameTutorial.FinishFindItemAfterPIckup();
+    }
+
+    /// <summary>
     /// Drops count copies of the catalogue item at the position and returns the last one; null when
     /// the GUID is not in the catalogue.
     /// </summary>
