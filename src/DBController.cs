@@ -50,6 +50,8 @@ public class DBController : Singleton<DBController>
         launches.IntValue++;
         AddObject(launches);
         _launchCounter = launches.IntValue;
+        if (_launchCounter == 1)
+            PlayerPrefs.SetString("action_first_launch", UnbiasedTime.UtcNow().ToBinary().ToString());
 
         _isInit = true;
         Debug.Log("DB ready: game version " + _gameVersion + ", launch " + _launchCounter);

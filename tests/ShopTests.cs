@@ -230,6 +230,18 @@ public class CrystalShopTests : ShopTest
     }
 
     [Fact]
+    public void ANewInstallsOfferCountsDownItsFirstDayAndALaterLaunchKeepsThatDay()
+    {
+        MenuShop();
+        Frames(1);
+        Assert.StartsWith("23:59:", ((Text)typeof(DonatWindowElement).GetField("_actionTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(specialRow)).text);
+        string first = PlayerPrefs.GetString("action_first_launch");
+        Restart();
+        StartDB();
+        Assert.Equal(first, PlayerPrefs.GetString("action_first_launch"));
+    }
+
+    [Fact]
     public void APaymentCreditsTheProductPaidNotTheOneClickedLast()
     {
         MenuShop();
