@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using MiriZa.SDK.ExEvent;
 using UnityEngine;
 using Valdavio;
 
@@ -9,7 +11,7 @@ using Valdavio;
 /// shared screens (award screen, alert, hint text, screen arrow) and the settings of each world
 /// button type.
 /// </summary>
-public class InterfaceController : MonoBehaviour
+public class InterfaceController : EventBehaviour
 {
     public static InterfaceController instance;
 
@@ -32,9 +34,24 @@ public class InterfaceController : MonoBehaviour
         get { return Camera.main; }
     }
 
-    void Awake()
+    protected override void Awake()
     {
+        base.Awake();
         instance = this;
+    }
+
+    /// <summary>
+    /// A WindowOpener asks for a window by the name of its class, under which the window is
+    /// registered as its Instance; it is shown through its own Show. An unknown name opens nothing.
+    /// </summary>
+    [ExEventHandler(typeof(UIEvents.ShowWindow))]
+    public void OnShowWindow(UIEvents.ShowWindow e)
+    {
+        Type type = Type.GetType(e.window);
+        PropertyInfo property = type == null ? null : type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+        IWindow window = property == null ? null : property.GetValue(null, null) as IWindow;
+        if (window != null)
+            window.Show();
     }
 
     public void RegisterOpenedValue(GameObject window, bool opened)

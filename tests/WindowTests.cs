@@ -71,6 +71,21 @@ public class WindowTests : GameTest
     }
 
     [Fact]
+    public void AWindowOpenerOpensTheWindowOfItsNameAndAnUnknownNameNothing()
+    {
+        Screen();
+        UpgradeWindow window = Hidden<UpgradeWindow>();
+        WindowOpener opener = Create<WindowOpener>();
+        opener.window = "NoSuchWindow";
+        opener.Open();
+        Assert.False(ui.IsAnyWindowsOpened());
+        opener.window = "UpgradeWindow";
+        opener.Open();
+        Assert.True(window.gameObject.activeSelf);
+        Assert.Same(window.gameObject, ui.GetAnyWindowOpen());
+    }
+
+    [Fact]
     public void ASecondWindowWaitsUntilTheFirstIsClosed()
     {
         Screen();
