@@ -2,7 +2,7 @@ using System;
 using Mono.Data.Sqlite;
 
 /// <summary>
-/// A box or chest of a level: its kind and whether it still lies in the ground.
+/// A box or chest of a level: its kind, whether it still lies in the ground, and where a box lies.
 /// </summary>
 [Serializable]
 public class DBDataBox : DBDataAbstract
@@ -10,6 +10,8 @@ public class DBDataBox : DBDataAbstract
     public string Guid;
     public BoxTypes type;
     public bool inGround;
+    public float PositionX;
+    public float PositionY;
 
     public DBDataBox()
         : base(LevelController.currentLevel)
@@ -22,11 +24,13 @@ public class DBDataBox : DBDataAbstract
         Guid = reader.GetValue(2) as string;
         type = (BoxTypes)reader.GetInt32(3);
         inGround = reader.GetBoolean(4);
+        PositionX = reader.GetFloat(5);
+        PositionY = reader.GetFloat(6);
     }
 
     public override string ReadyToFillParamsStringQueryPart
     {
-        get { return base.ReadyToFillParamsStringQueryPart + "Guid = @Guid, Type = @type, InGround = @inGround"; }
+        get { return base.ReadyToFillParamsStringQueryPart + "Guid = @Guid, Type = @type, InGround = @inGround, PositionX = @PositionX, PositionY = @PositionY"; }
     }
 
     public override string UpdateParamsStringQueryPart
@@ -36,11 +40,30 @@ public class DBDataBox : DBDataAbstract
 
     public override string ParamsListStringQueryPart
     {
-        get { return base.ParamsListStringQueryPart + " Guid, Type, InGround"; }
+        get { return base.ParamsListStringQueryPart + " Guid, Type, InGround, PositionX, PositionY"; }
     }
 
     public override string ParamsFillListStringQueryPart
     {
-        get { return base.ParamsFillListStringQueryPart + "@Guid, @type, @inGround"; }
+        get { return base.ParamsFillListStringQueryPart + "@Guid, @type, @inGround, @PositionX, @PositionY"; }
+    }
+
+    /// <summary>
+    /// The schema's table has no columns for the box's place: they are added once, and rows
+    /// written before then read 0.
+    /// </summary>
+    public override void UpdateTable()
+    {
+        SQLiteController.Instance.CheckandOpenCon();
+        using (SqliteCommand command = SQLiteController.dbcon.CreateCommand())
+        {
+            command.CommandText = "pragma table_info(DBDataBox)";
+            using (SqliteDataReader reader = command.ExecuteReader())
+                while (reader.Read())
+                    if (reader.GetString(1) == "PositionX")
+                        return;
+            command.CommandText = "alter table DBDataBox add column [PositionX] FLOAT NULL DEFAULT 0; alter table DBDataBox add column [PositionY] FLOAT NULL DEFAULT 0";
+            command.ExecuteNonQuery();
+        }
     }
 }

@@ -31,7 +31,10 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
         Save();
     }
 
-    public void SpawnDoorKey(string guid, int x, int y)
+    /// <summary>
+    /// x and row y of the map; the record keeps the world place (x, -y), as a layer key's does.
+    /// </summary>
+    public void SpawnDoorKey(string guid, int x, int y, DBDataKey data)
     {
         FilledBlockController block = Map.Instance.GetBlockController(x, y) as FilledBlockController;
         // First throws if no key prefab has this GUID.
@@ -39,6 +42,11 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
        
         DoorKeyBehaviour doorKeyBehaviour = ItemsController.Instance.SpawnItem(block, prefab) as DoorKeyBehaviour;
         UpdateColorDoorKey(doorKeyBehaviour);
+        data.PositionX = x;
+        data.PositionY = -y;
+        data.Guid = guid;
+        data.level = LevelController.currentLevel;
+        DBController.Instance.AddObject(data, false);
     }
 
 
@@ -78,7 +86,9 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
     {
         PlayerPrefs.SetInt(DOORS_CONTROLLER_PLAYERPREFS + LevelController.currentMainLevel + keyGUID, 1);
         PlayerPrefs.Save();
-
+        // The key is taken: its record goes, so the level's next build leaves it out.
+        foreach (DBDataKey key in DBController.Instance.GetObjects<DBDataKey>(LevelController.currentLevel).Where(k => k.Guid == keyGUID))
+            DBController.Instance.AddToDeletableList(key);
     }
 
     public void UpdateColorDoorKey(DoorKeyBehaviour doorKeyBehaviour)
@@ -114,6 +124,9 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
                 SpawnDoor(item.Guid, item.PositionX, item.PositionY, item.IsClosed, item);
             }
         }
+        foreach (DBDataKey key in DBController.Instance.GetObjects<DBDataKey>(LevelController.currentLevel))
+            if (DoorKeysPrefabs.Any(k => k.ItemGUIDString == key.Guid))
+                SpawnDoorKey(key.Guid, (int)key.PositionX, -(int)key.PositionY, key);
 
     }
 

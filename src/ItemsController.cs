@@ -173,7 +173,7 @@ public class ItemsController : Singleton<ItemsController>
     /// </summary>
     public IEnumerable<FilledBlockController> GetSpawnAbleBlocksWithAdminOnBottom(int from, int to)
     {
-        return GetSpawnAbleBlocks(from, to).Where(block => Below(block) != null);
+        return GetSpawnAbleBlocks(from, to).Where(block => Below(block) != null && !Below(block).IsEmpty);
     }
 
     /// <summary>

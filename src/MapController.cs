@@ -37,8 +37,8 @@ public class MapController : Singleton<MapController>
     /// <summary>
     /// Clears the old map and builds the location's: Width by Height + 1 ground cells. A level is
     /// generated once: MapGenerator fills it over several frames, and once its objects have
-    /// started the level is saved and marked generated. Later its saved doors and hazards are
-    /// loaded into fresh ground. Then the walls go up if the scene has them.
+    /// started the level is saved and marked generated. Later its saved stones, keys, boxes, doors
+    /// and hazards are loaded into fresh ground. Then the walls go up if the scene has them.
     /// </summary>
     public IEnumerator BuildMap(AbstractLocationData location)
     {
@@ -66,6 +66,10 @@ public class MapController : Singleton<MapController>
             for (int y = 0; y <= location.Height; y++)
                 for (int x = 0; x < location.Width; x++)
                     InitFilledBlockController(x, y, (location.layers.FirstOrDefault(l => y >= l.startDepth && y <= l.endDepth) ?? last).type);
+            if (Singleton<StonesController>.Instance != null)
+                Singleton<StonesController>.Instance.Load();
+            if (Singleton<BoxesAndChestsController>.Instance != null)
+                Singleton<BoxesAndChestsController>.Instance.Load();
             if (Singleton<DoorsController>.Instance != null)
                 Singleton<DoorsController>.Instance.Load();
             if (db.GetObjectsAny<DBDataDangerDoor>(LevelController.currentLevel))

@@ -104,7 +104,7 @@ public class MapGenerator : System.IDisposable
                         break;
                     case GenerateTemplateDesignations.DK:
                         // First throws when the cell has no "guid" parameter.
-                        Singleton<DoorsController>.Instance.SpawnDoorKey(template.GetTileObject(i,j).parametrs.First(p=>p.key=="guid").value,x+i, y+j);
+                        Singleton<DoorsController>.Instance.SpawnDoorKey(template.GetTileObject(i,j).parametrs.First(p=>p.key=="guid").value,x+i, y+j, new DBDataKey());
                         break;
                     case GenerateTemplateDesignations.DR:
                         Singleton<DoorsController>.Instance.SpawnDoor(

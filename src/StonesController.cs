@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Places stones in the map. A stone fills its ground cell (ContainType): an admin stone is rock
 /// that the cell keeps; any other is a DropStoneBehaviour made from stonePrefab. The stone's
-/// record gets its place and kind and is written with the level.
+/// record gets its place and kind and is written with the level; Load puts the stones back from
+/// their records.
 /// </summary>
 public class StonesController : Singleton<StonesController>
 {
@@ -47,6 +48,20 @@ public class StonesController : Singleton<StonesController>
         data.IsUnDestroy = unDestroy;
         Singleton<DBController>.Instance.AddObject(data, false);
         Spawn(data);
+    }
+
+    /// <summary>
+    /// The level's saved stones, placed as at generation: a stone with a sprite is a free one.
+    /// </summary>
+    public void Load()
+    {
+        foreach (DBDataStone data in Singleton<DBController>.Instance.GetObjects<DBDataStone>(LevelController.currentLevel))
+        {
+            if (string.IsNullOrEmpty(data.Sprite))
+                SpawnStone(MapController.getBC(new Vector2(data.PositionX, data.PositionY)) as FilledBlockController, data.Circle, data.IsAdmin, data.IsFullUndigableAdmin, data, data.IsUnDestroy);
+            else
+                Spawn(data);
+        }
     }
 
     void Spawn(DBDataStone data)

@@ -11,7 +11,7 @@ using Xunit;
 public abstract class MapTest : GameTest
 {
     protected const string KEY = "11111111-1111-1111-1111-111111111111";
-    readonly GameObject prefabs;
+    protected GameObject prefabs;
     protected readonly UniLocationData uni;
     protected readonly KeyBehaviour key;
 
