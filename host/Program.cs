@@ -93,6 +93,8 @@ public static class Program
         stone.gameObject.AddComponent<BoxCollider2D>();
         stone.gameObject.layer = MAP_LAYER;
         mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
+        mapController.GetComponent<BoxesAndChestsController>().keyPrefabs = new KeyBehaviour[0];
+        mapController.GetComponent<DoorsController>().DoorKeysPrefabs = new DoorKeyBehaviour[0];
         AdminWallController walls = new GameObject("AdminWalls").AddComponent<AdminWallController>();
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
         walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;

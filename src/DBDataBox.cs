@@ -47,23 +47,4 @@ public class DBDataBox : DBDataAbstract
     {
         get { return base.ParamsFillListStringQueryPart + "@Guid, @type, @inGround, @PositionX, @PositionY"; }
     }
-
-    /// <summary>
-    /// The schema's table has no columns for the box's place: they are added once, and rows
-    /// written before then read 0.
-    /// </summary>
-    public override void UpdateTable()
-    {
-        SQLiteController.Instance.CheckandOpenCon();
-        using (SqliteCommand command = SQLiteController.dbcon.CreateCommand())
-        {
-            command.CommandText = "pragma table_info(DBDataBox)";
-            using (SqliteDataReader reader = command.ExecuteReader())
-                while (reader.Read())
-                    if (reader.GetString(1) == "PositionX")
-                        return;
-            command.CommandText = "alter table DBDataBox add column [PositionX] FLOAT NULL DEFAULT 0; alter table DBDataBox add column [PositionY] FLOAT NULL DEFAULT 0";
-            command.ExecuteNonQuery();
-        }
-    }
 }

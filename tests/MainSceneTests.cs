@@ -116,4 +116,18 @@ public class MainSceneTests : GameTest
         Assert.Equal(2, AchievementsController.instance.GetStages().Count);
         Assert.Equal(1, DBController.GetLaunchCounter());
     }
+
+    [Fact]
+    public void ASecondStartShowsTheStonesAndBoxesTheFirstLeft()
+    {
+        int stones = MapTest.OnMap<DropStoneBehaviour>().Count;
+        int boxes = MapTest.OnMap<BoxBehaviour>().Count;
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+        Assert.Equal(stones, MapTest.OnMap<DropStoneBehaviour>().Count);
+        Assert.Equal(boxes, MapTest.OnMap<BoxBehaviour>().Count);
+        Assert.True(stones > 0 && boxes > 0);
+    }
 }

@@ -56,7 +56,7 @@ public abstract class MapTest : GameTest
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    protected static List<T> OnMap<T>() where T : Component
+    internal static List<T> OnMap<T>() where T : Component
     {
         Transform map = Map.Instance.transform;
         return Enumerable.Range(0, map.childCount).Select(i => map.GetChild(i).GetComponent<T>()).Where(c => c != null).ToList();
