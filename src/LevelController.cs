@@ -38,7 +38,7 @@ public class LevelController : Singleton<LevelController>
     {
         currentLevel = currentMainLevel = PlayerPrefs.GetInt(LEVEL_KEY, currentLevel);
         ApplicationEvents.OnStartMainMenu.Call();
-        StartCoroutine(LoadLocation());
+        StartCoroutine(LoadLocation(true));
     }
 
     /// <summary>
@@ -54,9 +54,14 @@ public class LevelController : Singleton<LevelController>
         StartCoroutine(LoadLocation());
     }
 
-    private IEnumerator LoadLocation()
+    /// <summary>
+    /// The start's load waits a frame (nextFrame), so the scene's objects have started first.
+    /// </summary>
+    private IEnumerator LoadLocation(bool nextFrame = false)
     {
         LoadingScreen.IS_LOADING_NOW = true;
+        if (nextFrame)
+            yield return null;
         Debug.Log("Loading location " + currentLevel);
         currentMainUniLocationData = currentMainLevel >= 0 && currentMainLevel < locations.Length ? locations[currentMainLevel] : null;
         currentLevelData = currentMainUniLocationData != null ? currentMainUniLocationData.location : null;

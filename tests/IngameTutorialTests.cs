@@ -27,7 +27,7 @@ public class IngameTutorialTests : GameScreenTest
 
     /// <summary>
     /// The game screen of a save made with the version, on the level, with every lesson, the
-    /// grandfather's screen and one item lying in the world; the next frame finishes the load.
+    /// grandfather's screen and one item lying in the world; three frames finish the load.
     /// </summary>
     void World(int version, int level = 0)
     {
@@ -69,7 +69,7 @@ public class IngameTutorialTests : GameScreenTest
     public void AFinishedLessonIsSavedAndAnnounced()
     {
         World(DBController.GAME_VERSION);
-        Frames(2);
+        Frames(3);
         IngameTutorial.SetKey(L.FIND_FIRST_ITEM, S.FINISHED);
         Assert.Equal(1, PlayerPrefs.GetInt("FIND_FIRST_ITEM"));
         Assert.Equal("FIND_FIRST_ITEM NOT_STARTED>FINISHED", recorder.seen.Last());
@@ -79,7 +79,7 @@ public class IngameTutorialTests : GameScreenTest
     public void OnAnotherMainLevelOnlyTheTntLessonCanRun()
     {
         World(2000, 1);
-        Frames(2);
+        Frames(3);
         foreach (L lesson in Enum.GetValues(typeof(L)))
             if (lesson != L.TNT_EXPLODE)
                 Assert.Equal(S.FINISHED, IngameTutorial.GetKey(lesson));
@@ -92,7 +92,7 @@ public class IngameTutorialTests : GameScreenTest
     public void FromVersion2256NoLessonStarts()
     {
         World(2256);
-        Frames(2);
+        Frames(3);
         Assert.False(tutorial.IsTutorialActive());
         Assert.False(screen.gameObject.activeSelf);
         Assert.DoesNotContain(recorder.seen, s => s.EndsWith(">STARTED"));
@@ -103,7 +103,7 @@ public class IngameTutorialTests : GameScreenTest
     {
         World(2255);
         UpgradeWindow.Instance.Show();
-        Frames(2);
+        Frames(3);
         Assert.False(tutorial.IsTutorialActive());
         Assert.False(screen.gameObject.activeSelf);
 
@@ -119,16 +119,16 @@ public class IngameTutorialTests : GameScreenTest
     public void OnlyFinishedLessonsOutliveARestartAndTutorialCompletedFinishesAll()
     {
         World(2255);
-        Frames(2);
+        Frames(3);
         IngameTutorial.SetKey(L.FOOD, S.FINISHED);
         World(2255);
-        Frames(2);
+        Frames(3);
         Assert.Equal(S.FINISHED, IngameTutorial.GetKey(L.FOOD));
         Assert.Equal(S.STARTED, IngameTutorial.GetKey(L.FIND_FIRST_ITEM));
 
         PlayerPrefs.SetInt("TutorialCompleted", 1);
         World(2255);
-        Frames(2);
+        Frames(3);
         Assert.False(tutorial.IsTutorialActive());
         Assert.Equal(S.FINISHED, IngameTutorial.GetKey(L.FIND_FIRST_ITEM));
     }
@@ -137,7 +137,7 @@ public class IngameTutorialTests : GameScreenTest
     public void DeathResetsTheRunningLessonAndAGoneTutorialHearsNoMoreSleep()
     {
         World(2255);
-        Frames(2);
+        Frames(3);
         DeathContoller.Instance.Die();
         Assert.False(tutorial.IsTutorialActive());
         Assert.Equal(S.NOT_STARTED, IngameTutorial.GetKey(L.FIND_FIRST_ITEM));

@@ -154,6 +154,6 @@ public abstract class QuestTest : GameTest
         QuestInfoWindow info = Prefab<QuestInfoWindow>(null);
         info.taskText = info.gameObject.AddComponent<Text>();
         info.breakButton = Child(info);
-        Frames(2);
+        Frames(3);
     }
 }

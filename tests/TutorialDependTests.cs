@@ -61,7 +61,7 @@ public class TutorialDependTests : GameTest
         depend.EnableOnStart = true;
         go.SetActive(true);
         Assert.False(go.activeSelf);
-        Frames(2);
+        Frames(3);
         Assert.True(go.activeSelf);
     }
 }

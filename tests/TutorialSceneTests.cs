@@ -31,7 +31,7 @@ public class TutorialSceneTests : GameTest
         return go;
     }
 
-    /// <summary>The scene of location 0 with what every stage start and finish reads; the location is loaded by the second frame.</summary>
+    /// <summary>The scene of location 0 with what every stage start and finish reads; the location is loaded by the third frame.</summary>
     void World(params TutorialSceneStage[] stages)
     {
         LevelController.currentLevel = 0;
@@ -76,7 +76,7 @@ public class TutorialSceneTests : GameTest
     public void TheFirstStageStartsAfterTheLocationLoad()
     {
         World(Stage(T.DIALOG_MAN), Stage(T.GOTO_RAGS));
-        Frames(2);
+        Frames(3);
         Assert.Equal(T.DIALOG_MAN, Current);
         Assert.Equal(TutorialSceneController.TutorialState.STARTED, TutorialSceneController.GetKey(T.DIALOG_MAN));
     }
@@ -86,7 +86,7 @@ public class TutorialSceneTests : GameTest
     {
         PlayerPrefs.SetInt("LevelController_level", 1);
         World(Stage(T.DIALOG_MAN));
-        Frames(2);
+        Frames(3);
         Assert.Equal(T.NONE, Current);
 
         DBParametrData version = DBController.Instance.GetParamData((int)ParametrID.GAME_VERSION);
@@ -95,7 +95,7 @@ public class TutorialSceneTests : GameTest
         PlayerPrefs.SetInt("LevelController_level", 0);
         Restart();
         World(Stage(T.DIALOG_MAN));
-        Frames(2);
+        Frames(3);
         Assert.Equal(T.NONE, Current);
     }
 
@@ -103,7 +103,7 @@ public class TutorialSceneTests : GameTest
     public void FinishingTheCurrentStageStartsTheNextInOrder()
     {
         World(Stage(T.DIALOG_MAN), Stage(T.GOTO_RAGS), Stage(T.SECOND_ITEM_GET));
-        Frames(2);
+        Frames(3);
         Assert.False(TutorialSceneController.FinishTutorial(T.GOTO_RAGS));
         Assert.True(TutorialSceneController.FinishTutorial(T.DIALOG_MAN));
         Assert.Equal(T.GOTO_RAGS, Current);
@@ -114,11 +114,11 @@ public class TutorialSceneTests : GameTest
     public void OnlyFinishedStagesAreKeptSoAStartedOneStartsAgainAfterARestart()
     {
         World(Stage(T.DIALOG_MAN), Stage(T.GOTO_RAGS));
-        Frames(2);
+        Frames(3);
         TutorialSceneController.FinishTutorial(T.DIALOG_MAN);
         Restart();
         World(Stage(T.DIALOG_MAN), Stage(T.GOTO_RAGS));
-        Frames(2);
+        Frames(3);
         Assert.Equal(T.GOTO_RAGS, Current);
         Assert.Equal((int)T.DIALOG_MAN + "|2@", DBController.Instance.GetParamData(SaveController.SCENE_TUTORIAL, -1).StringValue);
     }
@@ -127,7 +127,7 @@ public class TutorialSceneTests : GameTest
     public void FoodBelowHalfStartsLowFoodWithTheBowlCloud()
     {
         World(Stage(T.DIALOG_MAN), Stage(T.GOTO_RAGS), Stage(T.LOW_FOOD));
-        Frames(2);
+        Frames(3);
         food.Value = 49;
         TutorialSceneController.FinishTutorial(T.DIALOG_MAN);
         Assert.Equal(T.LOW_FOOD, Current);
@@ -140,7 +140,7 @@ public class TutorialSceneTests : GameTest
         TutorialSceneStage blocking = Stage(T.GOTO_RAGS);
         blocking.blockFoodTutorial = true;
         World(Stage(T.DIALOG_MAN), blocking, Stage(T.LOW_FOOD));
-        Frames(2);
+        Frames(3);
         food.Value = 10;
         TutorialSceneController.FinishTutorial(T.DIALOG_MAN);
         Assert.Equal(T.GOTO_RAGS, Current);
@@ -180,7 +180,7 @@ public class TutorialSceneTests : GameTest
         BagController bag = Create<BagController>();
         bag.Upgrader = Upgrader(6);
         bag.itemPrice = 5;
-        Frames(2);
+        Frames(3);
         bag.AddItem("46b7b90f-2356-42e9-9ed7-d8c3db24cc5e");
         int money = MoneyController.Instance.Money;
 
@@ -229,7 +229,7 @@ public class TutorialSceneTests : GameTest
         TutorialSceneStage stage = BallGet();
         World(stage);
         BallWorld();
-        Frames(5);
+        Frames(6);
         ItemBehaviour ball = Assert.Single(ItemsController.Instance.GetItemsList());
         Assert.Equal(new Vector2(8, 4), ball.GetComponent<Rigidbody2D>().velocity);
         Assert.Equal(new Vector3(3, 1, 0), ball.transform.position);
@@ -241,7 +241,7 @@ public class TutorialSceneTests : GameTest
     {
         World(Stage(T.DIALOG_MAN), BallGet());
         ThrowableBallMan man = BallWorld();
-        Frames(2);
+        Frames(3);
         man.gameObject.SetActive(false);
         man.gameObject.SetActive(true);
         TutorialSceneController.FinishTutorial(T.DIALOG_MAN);
@@ -259,7 +259,7 @@ public class TutorialSceneTests : GameTest
         other.type = T.GOTO_RAGS;
         TutorialSceneTrigger trigger = Create<TutorialSceneTrigger>();
         trigger.type = T.DIALOG_MAN;
-        Frames(2);
+        Frames(3);
         other.OnTriggerEnter2D(playerCollider);
         trigger.OnTriggerEnter2D(Create<BoxCollider2D>());
         Assert.Equal(T.DIALOG_MAN, Current);
@@ -275,7 +275,7 @@ public class TutorialSceneTests : GameTest
         World(stage);
         DogBehaviour dog = Dog();
         Create<InventoryItemsController>().buyableItems = new AbstractItem[0];
-        Frames(2);
+        Frames(3);
         Assert.Equal(T.START_EXPLODE, Current);
         Assert.True(ui.tutorialText.gameObject.activeSelf);
         dog.Move(Direction.Right);
@@ -294,7 +294,7 @@ public class TutorialSceneTests : GameTest
         mover.holePosition = new Vector3(2, 0, 0);
         World(stage);
         DogBehaviour.DOG_POS_IN_CURRENT_FRAME = Vector3.zero;
-        Frames(3);
+        Frames(4);
         Assert.Equal(new Vector3(2, 0, 0), stage.arrow.transform.position);
         DogBehaviour.DOG_POS_IN_CURRENT_FRAME = new Vector3(0, 2, 0);
         Frames(1);
