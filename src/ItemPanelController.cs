@@ -70,8 +70,8 @@ public class ItemPanelController : Singleton<ItemPanelController>
             UpdatePanel();
         }
         blockAnything = true;
-        // Speed-up stays off while the panel is open. OnDisable restores it only if the pause
-        // panel is not showing.
+        // Speed-up stays off while the panel is open. OnDisable restores it, and game time too if
+        // the pause panel is not showing.
         PausePanel.SpeedRaiseUp = false;
         SoundsController.instance.OnWindowOrPauseOpen();
         // Drives touch handling and element updates every frame while the panel is open.
@@ -84,8 +84,9 @@ public class ItemPanelController : Singleton<ItemPanelController>
         blockAnything = false;
         VegetableAutoSleepController.instance.RegisterAction(false);
         CanClick = true;
+        PausePanel.SpeedRaiseUp = true;
         if (PausePanel.Instance.pauseGO != null && !PausePanel.Instance.pauseGO.activeInHierarchy)
-            PausePanel.SpeedRaiseUp = true;
+            Time.timeScale = 1;
     }
 
     /// <summary>
@@ -430,12 +431,15 @@ public class ItemPanelController : Singleton<ItemPanelController>
     {
     }
     /// <summary>
-    /// If a close began during opening, animation stays true until EndCloseAnim.
+    /// If a close began during opening, animation stays true until EndCloseAnim. An item used
+    /// during opening (CanClick cleared) closes the panel now.
     /// </summary>
     private void EndOpenAnim()
     {
         if (!closed)
             animation = false;
+        if (!CanClick)
+            Close(false);
     }
     /// <summary>
     /// Deactivating fires OnDisable, which releases blockAnything and CanClick.
