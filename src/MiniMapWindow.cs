@@ -23,12 +23,15 @@ public class MiniMapWindow : AbstractWindow<MiniMapWindow>
 	public override void Hide()
 	{
 		base.Hide();
-		// The small panel fades back in only when the player is not sleeping.
+		// The small panel comes back and fades in only when the player is not sleeping.
 		if (!Singleton<SleepController>.Instance.IsSleeping)
+		{
+			_miniMapPanelGO.SetActive(true);
 			_canvasGroup.DOFade(1f, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
 			{
 				_canvasGroup.alpha = 1f;
 			});
+		}
 		_decorContainer.SetActive(false);
 		_closeButton.transform.DORotate(new Vector3(0f, 0f, 180f), 0.1f);
 		_closeButton.transform.DOScale(Vector3.zero, 0.3f).SetDelay(0.1f).OnComplete(() =>
