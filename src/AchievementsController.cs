@@ -250,7 +250,13 @@ public class AchievementsController : EventBehaviour {
 		foreach ( var item in e.stage.award ){
 			item.item.OnGetByRoll( item.countSize, true, vect );
 		}
+		MoveStageOn(e);
+	}
 
+	/// <summary>
+	/// A paid stage (an achievement's, or a task's) is AWARDED and the next stage started and saved.
+	/// </summary>
+	public void MoveStageOn(AchievementEvents.OnGetAwardAchievementStage e){
 		// AWARDED stops any further progress on this stage.
 		e.stage.status = AchievementStageStatus.AWARDED;
 		if ( !saveStagesInNextTime.Contains(e.stage) ){

@@ -419,12 +419,13 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 
 	public void GetAward()
 	{
-		// Iterates AchievementStageLink.award, not the condition award that GetNextTaskQuestData
-		// writes.
+		// AchievementStageLink.award is the condition award that GetNextTaskQuestData writes. Once
+		// paid, the stage moves on as a paid achievement's does, so the next task can be finished.
 		foreach (AchivementAwardEntry award in currentData.AchievementStageLink.award)
 			award.item.OnGetByRoll(award.countSize, true, (Vector2) Singleton<PlayerController>.Instance.transform.position);
 		StickerCompleted.SetActive(false);
 		SetStateOfTask(TaskLocationState.COMPLETED);
+		AchievementsController.instance.MoveStageOn(new AchievementEvents.OnGetAwardAchievementStage(currentData.AchievementStageLink));
 
 		TryStartNewTask(false);
 	}
@@ -522,9 +523,9 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
         while (large)
         {
             
-            // Stages are pooled from index 0 upward until the pool holds at least two; null when
-            // even indices 0–2 together give fewer.
-            rretemp =  rretemp.Concat(list.Where(s => s.indexInAchievement == indexInAchievement)).ToList();
+            // Stages in progress are pooled from index 0 upward until the pool holds at least two;
+            // null when even indices 0–2 together give fewer.
+            rretemp =  rretemp.Concat(list.Where(s => s.indexInAchievement == indexInAchievement && s.status == AchievementStageStatus.IN_PROGRESS)).ToList();
             if (rretemp.Count() > 1)//at least 2 tasks that can be selected
             {
                 dataQuest.AchievementStageLink = Utility.Random(rretemp);
