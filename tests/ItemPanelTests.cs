@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -82,5 +83,51 @@ public class ItemPanelTests : GameScreenTest
         Frames(1);
         Assert.False(panel.elements[1].blockedObjects[0].activeSelf);
         Assert.True(panel.IsOpened());
+    }
+
+    [Fact]
+    public void AnItemUsedWhileThePanelOpensClosesItOnceOpen()
+    {
+        OpenScreen();
+        BuildPanel();
+        inventory.SetItemToSlot(tnt.GetComponent<TNTBehaviour>(), true, 0);
+        dog.transform.position = new Vector3(3, -4, 0);
+        panel.Open(Vector2.zero);
+        Frames(1);
+        panel.elements[0].OnClick();
+        Frames(8);
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(ItemPanelController.CanClick);
+    }
+
+    [Fact]
+    public void ThePauseAndTheBagClosedInEitherOrderLetTheGameRun()
+    {
+        SceneManager.LoadScene("Main");
+        OpenScreen();
+        BuildPanel();
+        Create<BackButtonBehaviour>();
+        PausePanel pause = PausePanel.Instance;
+        pause.anim = pause.gameObject.AddComponent<Animation>();
+        PauseButtonController button = pause.pauseButton = Create<PauseButtonController>();
+        button.animation = button.gameObject.AddComponent<Animation>();
+        button.panel = pause;
+        foreach (bool bagFirst in new[] { false, true })
+        {
+            panel.Open(Vector2.zero);
+            Frames(5);
+            button.OnClick();
+            Frames(2);
+            if (!bagFirst)
+                button.OnClick();
+            Engine.Press(KeyCode.Escape);
+            Frames(5);
+            Assert.Equal(bagFirst ? 0f : 1f, Time.timeScale);
+            if (bagFirst)
+                button.OnClick();
+            Frames(2);
+            Assert.False(panel.gameObject.activeSelf || pause.pauseGO.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+        }
     }
 }

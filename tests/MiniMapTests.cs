@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -36,6 +38,7 @@ public class MiniMapTests : GameTest
         Setup.Fill(miniMap, "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage", "_content", "_contentWindow",
             "_miniMapPanelGO", "_canvasGroup", "_itemPrefab");
         Setup.Set(miniMap, "_miniMapWindow", window);
+        Setup.Set(window, "_miniMapPanelGO", miniMap.GetMinimapPanelGO());
         ApplicationEvents.InitByLocation.Call();
         ApplicationEvents.OnFinishInitMap.Call();
         Frames(1);
@@ -64,14 +67,31 @@ public class MiniMapTests : GameTest
         dog.transform.position = new Vector3(2, 3, 0);
         Frames(1);
         miniMap.OpenMiniMapWindow();
-        Frames(2);
+        Frames(4);
         Assert.True(window.gameObject.activeSelf);
+        Assert.False(miniMap.GetMinimapPanelGO().activeSelf);
         Assert.Equal(new Vector2(39, 9), icon.anchoredPosition);
 
         Engine.Press(KeyCode.Escape);
         Frames(10);
         Assert.False(window.gameObject.activeSelf);
         Assert.False(InterfaceController.instance.IsAnyWindowsOpened());
+        Assert.True(miniMap.GetMinimapPanelGO().activeSelf);
+    }
+
+    [Fact]
+    public void TheLocationLoadedAtTheStartIsUnderFog()
+    {
+        Create<DBController>();
+        UniLocationData location = Create<UniLocationData>();
+        location.locations = new[] { new LocationVersionEntry { location = new LocationData { Width = 16, Height = 10 },
+            version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
+        Create<LevelController>().locations = new[] { location };
+        miniMap = Create<MiniMapManager>();
+        Setup.Fill(miniMap, "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage", "_content", "_contentWindow");
+        Frames(2);
+        Color[] fog = (Color[])typeof(Texture2D).GetField("pixels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(miniMap.GetFogImage().texture);
+        Assert.Equal((Color)new Color32(152, 99, 65, 255), fog[5 * 16 + 5]);
     }
 
     [Fact]
