@@ -102,4 +102,35 @@ public class TaskLocationTests : QuestTest
         Assert.Equal(4, Stages.Count);
         Assert.InRange(MinutesToNext, 239.9, 240);
     }
+
+    [Fact]
+    public void APaidTaskMovesItsStageOnAndTheNextTaskCanBeFinished()
+    {
+        Ach(7, AchievementConditionTypes.LOOK_FOR_BIRD, 3, 5);
+        Ach(8, AchievementConditionTypes.DOG_RUN, 100);
+        Ach(9, AchievementConditionTypes.DOG_FALL, 100);
+        Start(DBController.GAME_VERSION, db =>
+        {
+            db.AddObject(new DBParametrData((int)ParametrID.IDTASKLOCATION) { IntValue = 2, StringValue = "7:0:0:3" });
+            db.AddObject(new DBAchievementData { achievementGuid = "achievement-9", progress = 268, status = AchievementStageStatus.COMPLETED });
+        });
+        tasks.ShowTask();
+        Frames(12);
+        award.OKButton();
+        Assert.Equal(3, items.useableItemsBehaviour.Count());
+        Assert.DoesNotContain(9, Enumerable.Range(0, 20).Select(i =>
+        {
+            tasks.NonAcceptQuest();
+            return tasks.GetCurrentTaskQuestData().AchievementStageLink.achievementData.numberInGameCenter;
+        }));
+
+        PlayerPrefs.SetString(NEXT, DateTime.Now.AddMinutes(-1).ToBinary().ToString());
+        Restart();
+        Assert.Equal(new[] { "1 IN_PROGRESS", "0 IN_PROGRESS", "0 COMPLETED" }, new[] { 7, 8, 9 }.Select(n => Stage(n).indexInAchievement + " " + Stage(n).status));
+        tasks.ShowTask();
+        Singleton<UI.QuestInfoWindow>.Instance.Accept();
+        AchievementStage stage = tasks.GetCurrentTaskQuestData().AchievementStageLink;
+        AchievementEvents.OnProgressAdd.Call(stage.type, stage.maxProgress);
+        Assert.Equal(TaskLocationState.WAIT_AWARD, tasks.GetStateOfCurrentTask());
+    }
 }
