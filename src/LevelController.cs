@@ -40,7 +40,7 @@ public class LevelController : Singleton<LevelController>
     {
         currentLevel = currentMainLevel = PlayerPrefs.GetInt(LEVEL_KEY, currentLevel);
         ApplicationEvents.OnStartMainMenu.Call();
-        StartCoroutine(LoadLocation(true));
+        StartCoroutine(LoadLocation());
     }
 
     /// <summary>
@@ -57,13 +57,12 @@ public class LevelController : Singleton<LevelController>
     }
 
     /// <summary>
-    /// The start's load waits a frame (nextFrame), so the scene's objects have started first.
+    /// The load waits a frame, so the scene's objects have started first.
     /// </summary>
-    private IEnumerator LoadLocation(bool nextFrame = false)
+    private IEnumerator LoadLocation()
     {
         LoadingScreen.IS_LOADING_NOW = true;
-        if (nextFrame)
-            yield return null;
+        yield return null;
         Debug.Log("Loading location " + currentLevel);
         currentMainUniLocationData = currentMainLevel >= 0 && currentMainLevel < locations.Length ? locations[currentMainLevel] : null;
         currentLevelData = currentMainUniLocationData != null ? currentMainUniLocationData.location : null;
