@@ -48,12 +48,17 @@ public abstract class GameTest : IDisposable
         if (first)
         {
             _statics = new List<KeyValuePair<FieldInfo, object>>();
+            // The closed generic bases (Singleton<T> and the like) hold statics of their own.
+            HashSet<Type> types = new HashSet<Type>();
             foreach (Assembly assembly in new[] { typeof(DBController).Assembly, typeof(Engine).Assembly })
                 foreach (Type type in assembly.GetTypes())
-                    if (type != typeof(Engine) && !type.ContainsGenericParameters)
-                        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                            if (!field.IsLiteral)
-                                _statics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+                    for (Type t = type; t != null && t.Assembly == assembly; t = t.BaseType)
+                        if (t != typeof(Engine) && !t.ContainsGenericParameters)
+                            types.Add(t);
+            foreach (Type type in types)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral)
+                        _statics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
             return;
         }
         foreach (KeyValuePair<FieldInfo, object> pair in _statics)
