@@ -65,9 +65,11 @@ public static class Program
         pause.anim = pause.GetComponent<Animation>();
         pause.pauseGO = new GameObject("Pause");
         pause.pauseGO.SetActive(false);
-        pause.pauseButton = new GameObject("PauseButton", typeof(Animation), typeof(PauseButtonController)).GetComponent<PauseButtonController>();
-        pause.pauseButton.animation = pause.pauseButton.GetComponent<Animation>();
-        pause.pauseButton.panel = pause;
+        // The pause button and the play button it turns into (and back).
+        pause.pauseButton = PauseButton("PauseButton", pause);
+        pause.pauseButton.secondButton = PauseButton("PlayButton", pause);
+        pause.pauseButton.secondButton.secondButton = pause.pauseButton;
+        pause.pauseButton.secondButton.gameObject.SetActive(false);
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
         // Kept across scenes, so made on the first load only: the store with its product (the full
@@ -78,11 +80,36 @@ public static class Program
             _kept = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
             FullGameTrialBehaviour fullGame = _kept.AddComponent<FullGameTrialBehaviour>();
             fullGame.storeID = "full_game";
-            _kept.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame };
+            CrystalsAsGoods offer = (CrystalsAsGoods)Prefab<CrystalsAsGoods>("SpecialOffer", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b04");
+            offer.storeID = "special_offer";
+            offer.money = 1000;
+            offer.transform.SetParent(_kept.transform);
+            _kept.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame, offer };
             Set(_kept.GetComponent<TrialGameManager>(), "_fullGameTrialBehaviour", fullGame);
-            new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+            GameObject dogs = new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
+            // The main menu's crystal shop, waiting hidden, with the first day's offer.
+            GameObject menu = new GameObject("DonatPopupMainMenu", typeof(RectTransform));
+            menu.SetActive(false);
+            menu.transform.SetParent(dogs.transform);
+            DonatPopupMainMenu menuShop = menu.AddComponent<DonatPopupMainMenu>();
+            Fill(menuShop, "_popupImage", "_popupImageUiScale", "_closeButton", "_content");
+            DonatWindowElement offerRow = Prefab<DonatWindowElement>(menuShop.gameObject, "OfferRow");
+            offerRow.item = offer;
+            Fill(offerRow, "lbl_price", "_actionTimer");
+            Set(menuShop, "_donatWindowElement", new[] { offerRow });
+            Set(menuShop, "_actionBuyableItem", offer);
+            dogs.GetComponent<DogsChoiser>().DonatPopupMainMenuScript = menuShop;
             new GameObject("FBController", typeof(FBController));
         }
+        // The full-game trial's window (it hides itself until the trial asks for it) and the portal
+        // the dog sets the location's parts into.
+        TrialGameWindow trialWindow = new GameObject("TrialGameWindow", typeof(RectTransform)).AddComponent<TrialGameWindow>();
+        Fill(trialWindow, "_content", "_buyText", "_lightImage", "_restoreButton", "_videoButton");
+        Set(trialWindow, "_freeText", Prefab<Text>(Prefab<RectTransform>(trialWindow.gameObject, "Free").gameObject, "FreeText"));
+        Set(trialWindow, "_timerText", Prefab<Text>(Prefab<RectTransform>(trialWindow.gameObject, "Timer").gameObject, "TimerText"));
+        PortalController portal = new GameObject("PortalController").AddComponent<PortalController>();
+        portal.portalEffect = Hidden("PortalEffect");
+        portal.fullPortal = Hidden("FullPortal");
         // The map: its grid, its builder with the spawners, and the boundary walls. Prefabs sit under
         // an inactive holder, as assets do; their art is blank.
         GameObject prefabs = new GameObject("Prefabs");
@@ -108,19 +135,30 @@ public static class Program
             Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
         foreach (string field in new[] { "_content", "_contentWindow" })
             Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
+        // A tap on the corner map opens its window, which shares the corner panel.
+        MiniMapWindow miniMapWindow = Hidden("MiniMapWindow").AddComponent<MiniMapWindow>();
+        Fill(miniMapWindow, "_content", "_contentWindow", "_contentMaskWindow", "_backgroundWindow", "_closeButton", "_playerIconWindow",
+            "_itemsContainer", "_decorContainer", "_itemsPanel", "_itemsWindow", "_tutorialArrow");
+        Set(miniMapWindow, "_miniMapPanelGO", miniMap.GetMinimapPanelGO());
+        Set(miniMapWindow, "_canvasGroup", miniMap.GetComponent<CanvasGroup>());
+        Set(miniMap, "_miniMapWindow", miniMapWindow);
+        miniMap.GetMinimapPanelGO().AddComponent<Button>().onClick.AddListener(miniMap.OpenMiniMapWindow);
 
         new GameObject("LevelController").AddComponent<LevelController>().locations = new[] {
-            Location("Location0", AssetLoadingManager.Assets.LOCATION0), Location("Location1", AssetLoadingManager.Assets.LOCATION1) };
+            Location(prefabs, 0, AssetLoadingManager.Assets.LOCATION0), Location(prefabs, 1, AssetLoadingManager.Assets.LOCATION1) };
         // Pushes (scheduled on a pause, cancelled on resume; the texts are keys of the language file,
         // the days placeholders).
         PushNotifyController push = new GameObject("PushNotifyController", typeof(PushNotifyController)).GetComponent<PushNotifyController>();
         push.daysForNotify = new[] { 1, 3, 7 };
         push.textForComebackNotifies = push.newDayPushes = push.newEveningPushes = new[] { "Push.14" };
-        // The dog's skills (rows of the hidden upgrade window) load their levels, the inventory its
-        // bag and chest, once the database is ready.
+        // The dog's skills (rows of the hidden upgrade window, which the down panel's button opens by
+        // its name) load their levels, the inventory its bag and chest, once the database is ready.
         GameObject upgradeWindow = new GameObject("UpgradeWindow");
         upgradeWindow.SetActive(false);
         upgradeWindow.AddComponent<UpgradeWindow>();
+        WindowOpener upgradeButton = Prefab<WindowOpener>(ui.downPanel, "UpgradeButton");
+        upgradeButton.window = "UpgradeWindow";
+        upgradeButton.gameObject.AddComponent<Button>().onClick.AddListener(upgradeButton.Open);
         // The dog (the player), its energy, and the eating and idle-sleep helpers.
         GameObject dog = new GameObject("Dog", typeof(Spine.Unity.SkeletonAnimation), typeof(PlayerController), typeof(DogBehaviour));
         dog.GetComponent<DogBehaviour>().dogAnimator.skeleton = dog.GetComponent<Spine.Unity.SkeletonAnimation>();
@@ -193,7 +231,9 @@ public static class Program
         // shop, heal, upgrade, sleep, eat: the tutorial opens the first alone, then the last), which
         // carry a hint arrow until first tapped.
         new GameObject("DonatPopup", typeof(DonatPopup));
-        new GameObject("UniversalAlertWindow", typeof(UniversalAlertWindow)).SetActive(false);
+        ui.UniversalAlertWindow = new GameObject("UniversalAlertWindow").AddComponent<UniversalAlertWindow>();
+        Fill(ui.UniversalAlertWindow, "notGoldContent", "notInternetContent", "priceText");
+        ui.UniversalAlertWindow.gameObject.SetActive(false);
         Valdavio.IngameTutorialGrandfatherScreen grandfather = Hidden("GrandfatherScreen").AddComponent<Valdavio.IngameTutorialGrandfatherScreen>();
         grandfather.text = grandfather.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
         grandfather.character = grandfather.gameObject.AddComponent<Image>();
@@ -222,20 +262,37 @@ public static class Program
     }
 
     /// <summary>
-    /// A location: two ground layers with their stones and boxes, its background scene in its
-    /// bundle, a blank portal.
+    /// A location: two ground layers with their stones and boxes, the four parts of its portal and a
+    /// bone buried in the first, its background scene in its bundle, a blank portal.
     /// </summary>
-    static UniLocationData Location(string name, AssetLoadingManager.Assets bundle)
+    static UniLocationData Location(GameObject prefabs, int number, AssetLoadingManager.Assets bundle)
     {
+        string name = "Location" + number;
         LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
             new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
             new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
+        LocationItemData[] items = Enumerable.Range(0, 5).Select(i =>
+        {
+            ItemBehaviour item = Prefab<ItemBehaviour>(prefabs, i < 4 ? name + "Part" + i : name + "Bone");
+            item.gameObject.AddComponent<GuidForObject>().ItemGUIDString = "3c9f2d7a-6b1e-4f08-a2d5-" + number + "0000000000" + i;
+            return item.gameObject.AddComponent<LocationItemData>();
+        }).ToArray();
+        location.partsPrefabs = items.Take(4).Select(item => item.GetComponent<ItemBehaviour>()).ToList();
+        location.layers[0].items = items.Select(item => new ItemCountEntry { item = item, count = 1 }).ToArray();
         location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = bundle, assetName = name };
         location.bgData.portalPrefab = new GameObject("Portal");
         UniLocationData data = new GameObject(name).AddComponent<UniLocationData>();
         data.prefabList = new List<PrefabLibrary.PrefabData>();
         data.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
         return data;
+    }
+
+    static PauseButtonController PauseButton(string name, PausePanel panel)
+    {
+        PauseButtonController button = new GameObject(name, typeof(Animation)).AddComponent<PauseButtonController>();
+        button.animation = button.GetComponent<Animation>();
+        button.panel = panel;
+        return button;
     }
 
     static GameObject Hidden(string name)
@@ -287,9 +344,21 @@ public static class Program
         return go.AddComponent<T>();
     }
 
+    /// <summary>Sets serialized fields to blank objects of their types, made under the target.</summary>
+    static void Fill(Component target, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            Type type = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FieldType;
+            GameObject go = new GameObject(field, typeof(RectTransform));
+            go.transform.SetParent(target.transform);
+            Set(target, field, type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform : (object)go.AddComponent(type));
+        }
+    }
+
     /// <summary>Sets a serialized private field, as the scene would.</summary>
     static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

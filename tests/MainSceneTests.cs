@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The scene "Main" as the start builds it, driven with the engine's own input.</summary>
@@ -129,5 +132,74 @@ public class MainSceneTests : GameTest
         Assert.Equal(stones, MapTest.OnMap<DropStoneBehaviour>().Count);
         Assert.Equal(boxes, MapTest.OnMap<BoxBehaviour>().Count);
         Assert.True(stones > 0 && boxes > 0);
+    }
+
+    /// <summary>The dog digs to the map's copy of the location item.</summary>
+    static void DigTo(ItemBehaviour prefab)
+    {
+        PlayerController.Instance.transform.position = ItemsController.Instance.Items.First(i => i.ItemGUIDString == prefab.ItemGUIDString).transform.position;
+        Frames(1);
+    }
+
+    [Fact]
+    public void DiggingToAnItemPutsItInTheBag()
+    {
+        ItemBehaviour part = LevelController.currentLevelData.partsPrefabs[0];
+        DigTo(part);
+        Assert.Equal(new[] { part.ItemGUIDString }, BagController.Instance.Items);
+    }
+
+    [Fact]
+    public void TheFirstPortalPartStartsTheTrialAndTheFourthEndsItIntoTheBuyOnlyWindow()
+    {
+        GameObject free = ((Text)typeof(TrialGameWindow).GetField("_freeText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TrialGameWindow.Instance)).transform.parent.gameObject;
+        foreach (ItemBehaviour part in LevelController.currentLevelData.partsPrefabs)
+        {
+            DigTo(part);
+            PortalController.Instance.OnTrigger();
+            if (part == LevelController.currentLevelData.partsPrefabs[0])
+            {
+                Frames(120);
+                Assert.True(TrialGameWindow.Instance.gameObject.activeSelf && free.activeSelf);
+                TrialGameWindow.Instance.Free();
+                Frames(10);
+                Assert.True(TrialGameManager.Instance.IsTrialStarted());
+            }
+        }
+        Frames(2);
+        Assert.True(TrialGameWindow.Instance.gameObject.activeSelf);
+        Assert.False(free.activeSelf);
+    }
+
+    [Fact]
+    public void ANewInstallsOfferRowCountsDownItsFirstDay()
+    {
+        DogsChoiser.Instance.DonatPopupMainMenuScript.Show();
+        Frames(2);
+        Text timer = (Text)typeof(DonatWindowElement).GetField("_actionTimer", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(DogsChoiser.Instance.DonatPopupMainMenuScript.GetComponentInChildren<DonatWindowElement>());
+        Assert.StartsWith("23:59:", timer.text);
+    }
+
+    [Fact]
+    public void TheDownPanelsButtonOpensTheUpgradeWindowByItsName()
+    {
+        InterfaceController.instance.downPanel.GetComponentInChildren<WindowOpener>().GetComponent<Button>().onClick.Invoke();
+        Assert.True(UpgradeWindow.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheMiniMapWindowClosedByTheBackKeyBringsTheCornerMapBack()
+    {
+        PlayerController.Instance.transform.position = new Vector3(3, -5, 0);
+        Frames(10);
+        GameObject corner = MiniMapManager.Instance.GetMinimapPanelGO();
+        corner.GetComponent<Button>().onClick.Invoke();
+        Frames(10);
+        Assert.False(corner.activeSelf);
+        Engine.Press(KeyCode.Escape);
+        Frames(10);
+        Assert.False(InterfaceController.instance.IsAnyWindowsOpened());
+        Assert.True(corner.activeSelf);
     }
 }
