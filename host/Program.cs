@@ -178,12 +178,15 @@ public static class Program
         new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
         AbstractItem[] prizes = { Prefab<CrystalsAsGoods>("Crystal", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b01"),
-            Prefab<CrystalsAsGoods>("Gold", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b02"), Prefab<BallAsGood>("Ball", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b03") };
+            Prefab<CrystalsAsGoods>("Gold", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b02"), Prefab<BallAsGood>("Ball", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b03"),
+            Prefab<TNTBehaviour>("TNT", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b05") };
+        ((TNTBehaviour)prizes[3]).level = 1;
         new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = prizes.Select(p => p.gameObject).ToArray();
         InventoryItemsController inventory = new GameObject("InventoryItemsController", typeof(InventoryItemsController)).GetComponent<InventoryItemsController>();
         inventory.crystalPrefab = prizes[0];
         inventory.goldPrefab = prizes[1];
         inventory.ball = prizes[2];
+        inventory.buyableItems = new[] { prizes[3] };
         new GameObject("RollController", typeof(RollController));
         // The item panel: one slot a bag slot, waiting hidden until a tap opens it.
         ItemPanelController panel = inventory.itemPanelController = Hidden("ItemPanel").AddComponent<ItemPanelController>();
@@ -203,16 +206,31 @@ public static class Program
             return element;
         }).ToArray();
         // The achievements and grandma's location tasks load on OnLoad, the achievements first (a
-        // saved task names one of their stages); the task's stickers wait hidden.
+        // saved task names one of their stages); each stage pays two crystals, dropped at grandma;
+        // the task's stickers, its window and the award window wait hidden.
         AchievementsController achievements = new GameObject("AchievementsController", typeof(AchievementsController)).GetComponent<AchievementsController>();
         achievements.sticker = Hidden("AchievementSticker");
-        achievements.achievements.Add(Achievement(7, "9a3f6c2e-1d4b-4e8a-b5c7-0f2d8e6a4c71", AchievementConditionTypes.LOOK_FOR_BIRD, 3, 10, 30));
-        achievements.achievements.Add(Achievement(8, "9a3f6c2e-1d4b-4e8a-b5c7-0f2d8e6a4c72", AchievementConditionTypes.DOG_RUN, 100));
+        achievements.achievements.Add(Achievement(7, "9a3f6c2e-1d4b-4e8a-b5c7-0f2d8e6a4c71", AchievementConditionTypes.LOOK_FOR_BIRD, prizes[0], 3, 10, 30));
+        achievements.achievements.Add(Achievement(8, "9a3f6c2e-1d4b-4e8a-b5c7-0f2d8e6a4c72", AchievementConditionTypes.DOG_RUN, prizes[0], 100, 300));
         TaskLocationController tasks = new GameObject("TaskLocationController", typeof(TaskLocationController)).GetComponent<TaskLocationController>();
         tasks.StickerAvailable = Hidden("StickerAvailable");
         tasks.StickerinProgress = Hidden("StickerInProgress");
         tasks.StickerCompleted = Hidden("StickerCompleted");
         Set(tasks, "_stickerFailed", Hidden("StickerFailed"));
+        UI.QuestInfoWindow taskWindow = Hidden("QuestInfoWindow").AddComponent<UI.QuestInfoWindow>();
+        taskWindow.taskText = taskWindow.gameObject.AddComponent<Text>();
+        taskWindow.breakButton = Prefab<RectTransform>(taskWindow.gameObject, "Break").gameObject;
+        QuestAwardWindow award = achievements.windowAward = tasks.windowAward = Hidden("QuestAwardWindow").AddComponent<QuestAwardWindow>();
+        award.animator = award.gameObject.AddComponent<Spine.Unity.SkeletonAnimation>();
+        award.animator.AnimationName = "In";
+        award.itemAwardGO = new[] { Prefab<RectTransform>(award.gameObject, "Slot").gameObject };
+        award.itemAward = new[] { award.itemAwardGO[0].AddComponent<Image>() };
+        award.itemAwardCount = new[] { Prefab<Text>(award.itemAwardGO[0], "Count") };
+        award.itemAwardAspect = new[] { award.itemAwardGO[0].AddComponent<AspectRatioFitter>() };
+        award.slotsToDisable = new string[0];
+        award.particles = award.particlesAfterShow = new ParticleSystem[0];
+        ItemBehaviour dropped = mapController.GetComponent<ItemsController>().useableItemPrefab = Prefab<ItemBehaviour>(prefabs, "UseableItem");
+        dropped.SpriteRenderer = dropped.gameObject.AddComponent<SpriteRenderer>();
         GrandmaCharacterController grandma = new GameObject("Grandma", typeof(Spine.Unity.SkeletonAnimation), typeof(GrandmaCharacterController)).GetComponent<GrandmaCharacterController>();
         grandma.anim = grandma.GetComponent<Spine.Unity.SkeletonAnimation>();
         // The camera, which the background layers follow, and the man on the surface.
@@ -312,13 +330,13 @@ public static class Program
         return item;
     }
 
-    /// <summary>An achievement prefab: one stage of the type per maxProgress given.</summary>
-    static AchievementData Achievement(int number, string guid, AchievementConditionTypes type, params int[] max)
+    /// <summary>An achievement prefab: one stage of the type per maxProgress given, each paying the award twice.</summary>
+    static AchievementData Achievement(int number, string guid, AchievementConditionTypes type, AbstractItem award, params int[] max)
     {
         AchievementData data = Hidden("Achievement" + number).AddComponent<AchievementData>();
         data.numberInGameCenter = number;
         data.Guid = guid;
-        data.conditions = max.Select(m => new AchievementCondition { type = type, maxProgress = m, overrideTask = max.Length > 1, award = new AchivementAwardEntry[0] }).ToArray();
+        data.conditions = max.Select(m => new AchievementCondition { type = type, maxProgress = m, overrideTask = max.Length > 1, award = new[] { new AchivementAwardEntry { item = award, countSize = 2 } } }).ToArray();
         return data;
     }
 

@@ -202,4 +202,28 @@ public class MainSceneTests : GameTest
         Assert.False(InterfaceController.instance.IsAnyWindowsOpened());
         Assert.True(corner.activeSelf);
     }
+
+    [Fact]
+    public void EachOfGrandmasTasksCanBeFinishedAndThePaidStageMovesOn()
+    {
+        for (int task = 0; task < 2; task++)
+        {
+            PlayerPrefs.SetString("next_quest_issue", System.DateTime.Now.AddMinutes(-1).ToBinary().ToString());
+            Application.Quit();
+            NewRun();
+            Program.OpenMain();
+            Load();
+            TaskLocationController tasks = Singleton<TaskLocationController>.Instance;
+            Assert.Equal(TaskLocationState.NOT_STARTED, tasks.GetStateOfCurrentTask());
+            tasks.ShowTask();
+            Singleton<UI.QuestInfoWindow>.Instance.Accept();
+            AchievementStage stage = tasks.GetCurrentTaskQuestData().AchievementStageLink;
+            AchievementEvents.OnProgressAdd.Call(stage.type, stage.maxProgress);
+            Assert.Equal(TaskLocationState.WAIT_AWARD, tasks.GetStateOfCurrentTask());
+            tasks.ShowTask();
+            Frames(12);
+            tasks.windowAward.OKButton();
+            Assert.Equal(AchievementStageStatus.AWARDED, stage.status);
+        }
+    }
 }
