@@ -48,8 +48,8 @@ public static class Program
     static void BuildMain()
     {
         new GameObject("MemoryController", typeof(MemoryController));
-        // The interface: the hub with its down panel, the sounds, the back key, the pause panel and
-        // its button, and the touch area that drives the dog.
+        // The interface: the hub with its canvas, down panel, hint text and bow cloud, the sounds,
+        // the back key, the pause panel and its button, and the touch area that drives the dog.
         InterfaceController ui = new GameObject("InterfaceController", typeof(InterfaceController)).GetComponent<InterfaceController>();
         ui.mainUiCanvas = ui.gameObject.AddComponent<Canvas>();
         ui.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
@@ -72,9 +72,9 @@ public static class Program
         pause.pauseButton.secondButton.gameObject.SetActive(false);
         new GameObject("Touch", typeof(TouchBehaviour), typeof(TouchInputHandler)).GetComponent<TouchBehaviour>().circle = new GameObject("Circle");
         new GameObject("DBController", typeof(DBController));
-        // Kept across scenes, so made on the first load only: the store with its product (the full
-        // game), billing, rewarded ads, the full-game and dog trials, the dog list of the main menu,
-        // and the Facebook helper.
+        // Kept across scenes, so made on the first load only: the store with its products (the full
+        // game, the first day's offer), billing, rewarded ads, the full-game and dog trials, the dog
+        // list of the main menu, and the Facebook helper.
         if (_kept == null)
         {
             _kept = new GameObject("Purchaser", typeof(BillingController), typeof(InGameAdController), typeof(TrialGameManager));
