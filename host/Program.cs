@@ -129,12 +129,8 @@ public static class Program
         new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
         new GameObject("PyramidController", typeof(PyramidController));
         MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
-        Set(miniMap, "_miniMapPanelGO", new GameObject("MiniMapPanel"));
         Set(miniMap, "_canvasGroup", miniMap.gameObject.AddComponent<CanvasGroup>());
-        foreach (string field in new[] { "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage" })
-            Set(miniMap, field, new GameObject(field).AddComponent<RawImage>());
-        foreach (string field in new[] { "_content", "_contentWindow" })
-            Set(miniMap, field, new GameObject(field, typeof(RectTransform)).transform);
+        Fill(miniMap, "_miniMapPanelGO", "_fogImage", "_levelImage", "_fogWindowImage", "_levelWindowImage", "_content", "_contentWindow");
         // A tap on the corner map opens its window, which shares the corner panel.
         MiniMapWindow miniMapWindow = Hidden("MiniMapWindow").AddComponent<MiniMapWindow>();
         Fill(miniMapWindow, "_content", "_contentWindow", "_contentMaskWindow", "_backgroundWindow", "_closeButton", "_playerIconWindow",

@@ -475,11 +475,7 @@ public class MiniMapManager : EventBehaviour
 
     public void CloseMiniMapWindow()
     {
-        // The panel is shown again only when not sleeping, which matches the hide rule in Update.
-        if (!Singleton<SleepController>.Instance.IsSleeping)
-        {
-            _miniMapPanelGO.SetActive(true);
-        }
+        // The window's Hide shows the panel again when not sleeping.
         _miniMapWindow.Hide();
     }
 

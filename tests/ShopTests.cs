@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -8,23 +7,15 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Base of the store, ad and trial tests: a fresh store connection and no ad cooldowns from an
-/// earlier test (both are statics that only a new process would clear), and the desktop platform.
+/// Base of the store, ad and trial tests: the desktop platform after each test, and a restart of
+/// the program on the same data.
 /// </summary>
 public abstract class ShopTest : GameTest
 {
-    protected ShopTest() { ClearStatics(); }
-
     public override void Dispose()
     {
         Application.platform = RuntimePlatform.LinuxPlayer;
         base.Dispose();
-    }
-
-    static void ClearStatics()
-    {
-        Purchaser.m_StoreController = null;
-        ((IDictionary)typeof(InGameAdController).GetField("saves", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
     /// <summary>The app is closed and started again on the same data.</summary>
