@@ -83,11 +83,13 @@ public static class Program
             CrystalsAsGoods offer = (CrystalsAsGoods)Prefab<CrystalsAsGoods>("SpecialOffer", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b04");
             offer.storeID = "special_offer";
             offer.money = 1000;
+            offer.IsConsumable = true;
+            offer.buyAbleParams = new BuyAbleItem { price = 1, currency = "USD" };
             offer.transform.SetParent(_kept.transform);
             _kept.AddComponent<Purchaser>().items = new AbstractItem[] { fullGame, offer };
             Set(_kept.GetComponent<TrialGameManager>(), "_fullGameTrialBehaviour", fullGame);
             GameObject dogs = new GameObject("DogsController", typeof(DogsController), typeof(DogsChoiser), typeof(TrialDogManager));
-            // The main menu's crystal shop, waiting hidden, with the first day's offer.
+            // The main menu's crystal shop, waiting hidden, with the first day's offer and its award window.
             GameObject menu = new GameObject("DonatPopupMainMenu", typeof(RectTransform));
             menu.SetActive(false);
             menu.transform.SetParent(dogs.transform);
@@ -98,6 +100,10 @@ public static class Program
             Fill(offerRow, "lbl_price", "_actionTimer");
             Set(menuShop, "_donatWindowElement", new[] { offerRow });
             Set(menuShop, "_actionBuyableItem", offer);
+            AwardMainMenuWindow menuAward = Prefab<AwardMainMenuWindow>(dogs, "AwardMainMenuWindow");
+            menuAward.gameObject.SetActive(false);
+            Fill(menuAward, "_iconAward", "_countAward", "_sphereRectTransform", "_spotsRectTransform");
+            Set(menuShop, "_awardMainMenuWindow", menuAward);
             dogs.GetComponent<DogsChoiser>().DonatPopupMainMenuScript = menuShop;
             new GameObject("FBController", typeof(FBController));
         }
@@ -126,7 +132,13 @@ public static class Program
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
         walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;
         walls.downWall = Prefab<SpriteRenderer>(prefabs, "DownWall").gameObject;
-        new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator));
+        // The background and its top objects: the shop's place, with its blank prefab (location 1 has its own).
+        BackgroundController background = new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator)).GetComponent<BackgroundController>();
+        background.objectsPrefabs = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Prefab<RectTransform>(prefabs, "Shop").gameObject } };
+        TopObjectPlace shopPlace = Prefab<TopObjectPlace>(background.gameObject, "ShopPlace");
+        shopPlace.type = TopObjectTypes.SHOP;
+        shopPlace.transform.position = new Vector3(3, 1, 0);
+        background.GetComponent<TopObjectRegistrator>().places.Add(shopPlace);
         new GameObject("PyramidController", typeof(PyramidController));
         MiniMapManager miniMap = new GameObject("MiniMap").AddComponent<MiniMapManager>();
         Set(miniMap, "_canvasGroup", miniMap.gameObject.AddComponent<CanvasGroup>());
@@ -277,7 +289,8 @@ public static class Program
 
     /// <summary>
     /// A location: two ground layers with their stones and boxes, the four parts of its portal and a
-    /// bone buried in the first, its background scene in its bundle, a blank portal.
+    /// bone buried in the first, its background scene in its bundle, a blank portal; location 1 has its
+    /// own shop top object.
     /// </summary>
     static UniLocationData Location(GameObject prefabs, int number, AssetLoadingManager.Assets bundle)
     {
@@ -295,6 +308,8 @@ public static class Program
         location.layers[0].items = items.Select(item => new ItemCountEntry { item = item, count = 1 }).ToArray();
         location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = bundle, assetName = name };
         location.bgData.portalPrefab = new GameObject("Portal");
+        if (number == 1)
+            location.bgData.SpecificBgObjectEntries = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Prefab<RectTransform>(prefabs, name + "Shop").gameObject } };
         UniLocationData data = new GameObject(name).AddComponent<UniLocationData>();
         data.prefabList = new List<PrefabLibrary.PrefabData>();
         data.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };

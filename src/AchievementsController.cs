@@ -193,6 +193,12 @@ public class AchievementsController : EventBehaviour {
 		Save();
 	}
 
+	/// <summary>The scene is unloading (a location change): the queued stages are written.</summary>
+	protected override void OnDestroy() {
+		base.OnDestroy();
+		Save();
+	}
+
 	public List<AchievementStage> GetStages() {
 		return stages;
 	}

@@ -73,12 +73,19 @@ public class ItemsController : Singleton<ItemsController>
     }
 
     /// <summary>
-    /// The dog is in the cell at world position (x, y): a location item lying there goes into the
-    /// bag and leaves the map; with the bag full it stays where it lies.
+    /// The dog is in the cell at world position (x, y): a door key lying there is found for its
+    /// door, a location item goes into the bag; either leaves the map. With the bag full the item
+    /// stays where it lies.
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
         ItemBehaviour item = Items.FirstOrDefault(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y);
+        if (item is DoorKeyBehaviour)
+        {
+            Singleton<DoorsController>.Instance.FindKey(item.ItemGUIDString);
+            Destroy(item.gameObject);
+            return;
+        }
         if (item == null || !Singleton<BagController>.Instance.AddItem(item.ItemGUIDString))
             return;
         Destroy(item.gameObject);

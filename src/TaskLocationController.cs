@@ -185,9 +185,10 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 	/// </summary>
 	public void Save()
 	{
-		if (needSave && currentData != null)
+		if (needSave)
 		{
-			currentDataParam.BoolValue = currentData.QuestAvailableIsShow;
+			if (currentData != null)
+				currentDataParam.BoolValue = currentData.QuestAvailableIsShow;
 			Singleton<DBController>.Instance.AddObject(currentDataParam, false);
 		}
 	}
@@ -352,6 +353,8 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 			currentDataParam.StringValue = currentData.AchievementStageLink.achievementData.numberInGameCenter + ":" +
 			                               currentData.AchievementStageLink.indexInAchievement + ":" + ((int) awardTypeId) + ":" + award.countSize;
 		}
+		else
+			currentDataParam.StringValue = string.Empty;
 		needSave = true;
 		Save();
 		// The event fires after the stored state changes, so handlers read the new state.

@@ -41,7 +41,11 @@ public class TopObjectRegistrator : Singleton<TopObjectRegistrator>
     {
         Instance = this;
     }
-    void Start()
+    /// <summary>
+    /// The places spawn once the location that is loading is known.
+    /// </summary>
+    [MiriZa.SDK.ExEvent.ExEventHandler(typeof(ApplicationEvents.InitByLocation))]
+    public void InitByLocation(ApplicationEvents.InitByLocation e)
     {
         StartCoroutine(RegisterAll());
     }

@@ -4,6 +4,7 @@ using System.Reflection;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -105,19 +106,63 @@ public class MainSceneTests : GameTest
     }
 
     [Fact]
-    public void ALocationChangeLoadsAFreshSceneWithTheSavedAchievements()
+    public void ALocationChangeLoadsAFreshSceneWithItsOwnTopObjectsAndKeepsTheTasksProgress()
     {
-        int walls = AdminWallController.Instance.transform.childCount;
-        AchievementsController.instance.gameObject.SendMessage("OnApplicationPause", true);
+        Assert.Equal("Shop(Clone)", Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).name);
+        AchievementStage stage = TakeTask();
+        AchievementEvents.OnProgressAdd.Call(stage.type, 1);
+        int walls = AdminWallController.Instance.transform.childCount, launches = DBController.GetLaunchCounter();
         foreach (int level in new[] { 1, 0 })
         {
             Singleton<LevelController>.Instance.GoToLocation(new NextLocationEntry { index = level });
             Load();
             Assert.Equal(level, LevelController.currentLevel);
+            Assert.Equal(level == 1 ? "Location1Shop(Clone)" : "Shop(Clone)", Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).name);
         }
         Assert.Equal(walls, AdminWallController.Instance.transform.childCount);
-        Assert.Equal(2, AchievementsController.instance.GetStages().Count);
-        Assert.Equal(1, DBController.GetLaunchCounter());
+        Assert.Equal(launches, DBController.GetLaunchCounter());
+        Assert.Equal(1f, Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink.progress);
+        Assert.Equal(TaskLocationState.STARTED, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
+    }
+
+    static T Prefab<T>(string guid) where T : Component
+    {
+        GameObject prefab = new GameObject(typeof(T).Name);
+        prefab.SetActive(false);
+        prefab.AddComponent<GuidForObject>().ItemGUIDString = guid;
+        return prefab.AddComponent<T>();
+    }
+
+    [Fact]
+    public void ADoorKeyTheDogReachesIsFoundForItsDoorAndGone()
+    {
+        const string KEY = "6a7b8c9d-0000-4000-8000-000000000001";
+        DoorsController doors = DoorsController.Instance;
+        doors.DoorsPrefabs = new[] { Prefab<DoorBehaviour>("6a7b8c9d-0000-4000-8000-000000000002") };
+        doors.DoorKeysPrefabs = new[] { Prefab<DoorKeyBehaviour>(KEY) };
+        doors.DoorKeysPrefabs[0].SpriteRenderer = doors.DoorKeysPrefabs[0].gameObject.AddComponent<SpriteRenderer>();
+        doors.DoorColors = new Color32[1];
+        doors.SpawnDoorKey(KEY, 3, 5, new DBDataKey());
+        Assert.False(doors.CheckKey(doors.DoorsPrefabs[0].ItemGUIDString));
+
+        PlayerController.Instance.transform.position = new Vector3(3, -5, 0);
+        Frames(1);
+        Assert.True(doors.CheckKey(doors.DoorsPrefabs[0].ItemGUIDString));
+        Assert.Empty(ItemsController.Instance.Items.OfType<DoorKeyBehaviour>());
+        Assert.Empty(BagController.Instance.Items);
+        Assert.Empty(DBController.Instance.GetObjects<DBDataKey>(0));
+    }
+
+    [Fact]
+    public void ARestoreGivesTheBoughtFirstDayOfferNothingAgain()
+    {
+        AbstractItem offer = Purchaser.Instance.items.First(i => i.storeID == "special_offer");
+        DogsChoiser.Instance.DonatPopupMainMenuScript.BuyItem(offer);
+        Assert.True(UnityPurchasing.CompletePendingPurchase());
+        int crystals = DBController.Instance.GetParamData(100).IntValue;
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        BillingController.instance.RestoreCompletedTransactions();
+        Assert.Equal(crystals, DBController.Instance.GetParamData(100).IntValue);
     }
 
     [Fact]
@@ -203,21 +248,35 @@ public class MainSceneTests : GameTest
         Assert.True(corner.activeSelf);
     }
 
-    [Fact]
-    public void EachOfGrandmasTasksCanBeFinishedAndThePaidStageMovesOn()
+    /// <summary>A later start, once the next task is due.</summary>
+    void RestartWithTheNextTaskDue()
     {
-        for (int task = 0; task < 2; task++)
+        PlayerPrefs.SetString("next_quest_issue", System.DateTime.Now.AddMinutes(-1).ToBinary().ToString());
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+    }
+
+    /// <summary>A later start, where grandma's task is taken.</summary>
+    AchievementStage TakeTask()
+    {
+        RestartWithTheNextTaskDue();
+        TaskLocationController tasks = Singleton<TaskLocationController>.Instance;
+        Assert.Equal(TaskLocationState.NOT_STARTED, tasks.GetStateOfCurrentTask());
+        tasks.ShowTask();
+        Singleton<UI.QuestInfoWindow>.Instance.Accept();
+        return tasks.GetCurrentTaskQuestData().AchievementStageLink;
+    }
+
+    [Fact]
+    public void GrandmasTasksAreFinishedAndPaidUntilNoneIsLeftThenNoneIsOffered()
+    {
+        TaskLocationController tasks;
+        do
         {
-            PlayerPrefs.SetString("next_quest_issue", System.DateTime.Now.AddMinutes(-1).ToBinary().ToString());
-            Application.Quit();
-            NewRun();
-            Program.OpenMain();
-            Load();
-            TaskLocationController tasks = Singleton<TaskLocationController>.Instance;
-            Assert.Equal(TaskLocationState.NOT_STARTED, tasks.GetStateOfCurrentTask());
-            tasks.ShowTask();
-            Singleton<UI.QuestInfoWindow>.Instance.Accept();
-            AchievementStage stage = tasks.GetCurrentTaskQuestData().AchievementStageLink;
+            AchievementStage stage = TakeTask();
+            tasks = Singleton<TaskLocationController>.Instance;
             AchievementEvents.OnProgressAdd.Call(stage.type, stage.maxProgress);
             Assert.Equal(TaskLocationState.WAIT_AWARD, tasks.GetStateOfCurrentTask());
             tasks.ShowTask();
@@ -225,5 +284,9 @@ public class MainSceneTests : GameTest
             tasks.windowAward.OKButton();
             Assert.Equal(AchievementStageStatus.AWARDED, stage.status);
         }
+        while (tasks.GetCurrentTaskQuestData() != null);
+        RestartWithTheNextTaskDue();
+        Assert.Null(Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData());
+        Assert.Equal(TaskLocationState.WAIT_AVAILABLE, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
     }
 }
