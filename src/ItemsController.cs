@@ -74,13 +74,14 @@ public class ItemsController : Singleton<ItemsController>
 
     /// <summary>
     /// The dog is in the cell at world position (x, y): a location item lying there goes into the
-    /// bag and leaves the map; with the bag full it stays where it lies.
+    /// bag and leaves the map, and its record with it; with the bag full it stays where it lies.
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
         ItemBehaviour item = Items.FirstOrDefault(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y);
         if (item == null || !Singleton<BagController>.Instance.AddItem(item.ItemGUIDString))
             return;
+        Singleton<DBController>.Instance.AddToDeletableList(Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel).FirstOrDefault(k => k.Guid == item.ItemGUIDString && k.PositionX == x && k.PositionY == y));
         Destroy(item.gameObject);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItemAfterPIckup();
@@ -127,6 +128,24 @@ public class ItemsController : Singleton<ItemsController>
     {
         _blocksWithItem.Add(block);
         return Place(prefab, block.Position);
+    }
+
+    /// <summary>
+    /// Buries again the level's saved location items: the key records whose GUID is an item of the
+    /// location's layers or, made from a template, of the location itself.
+    /// </summary>
+    public void Load(AbstractLocationData location)
+    {
+        IEnumerable<ItemCountEntry> entries = location.layers.SelectMany(layer => layer.items);
+        PreCreatedLocationData preCreated = location as PreCreatedLocationData;
+        if (preCreated != null && preCreated.items != null)
+            entries = entries.Concat(preCreated.items);
+        foreach (DBDataKey key in Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel))
+        {
+            ItemCountEntry entry = entries.FirstOrDefault(e => e.item.ItemGUIDString == key.Guid);
+            if (entry != null)
+                SpawnItem(MapController.getBC((int)key.PositionX, (int)key.PositionY) as FilledBlockController, entry.item.gameObject);
+        }
     }
 
     public void SpawnRollBall(FilledBlockController block)

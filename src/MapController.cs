@@ -37,8 +37,8 @@ public class MapController : Singleton<MapController>
     /// <summary>
     /// Clears the old map and builds the location's: Width by Height + 1 ground cells. A level is
     /// generated once: MapGenerator fills it over several frames, and once its objects have
-    /// started the level is saved and marked generated. Later its saved stones, keys, boxes, doors
-    /// and hazards are loaded into fresh ground. Then the walls go up if the scene has them.
+    /// started the level is saved and marked generated. Later its saved stones, keys, boxes, doors,
+    /// items and hazards are loaded into fresh ground. Then the walls go up if the scene has them.
     /// </summary>
     public IEnumerator BuildMap(AbstractLocationData location)
     {
@@ -72,6 +72,8 @@ public class MapController : Singleton<MapController>
                 Singleton<BoxesAndChestsController>.Instance.Load();
             if (Singleton<DoorsController>.Instance != null)
                 Singleton<DoorsController>.Instance.Load();
+            if (Singleton<ItemsController>.Instance != null)
+                Singleton<ItemsController>.Instance.Load(location);
             if (db.GetObjectsAny<DBDataDangerDoor>(LevelController.currentLevel))
                 DangerDoorBehaviour.Load();
             if (db.GetObjectsAny<DBDataRoundMoveBlock>(LevelController.currentLevel))

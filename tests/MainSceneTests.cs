@@ -150,6 +150,25 @@ public class MainSceneTests : GameTest
     }
 
     [Fact]
+    public void ASecondStartShowsTheItemsLeftInTheirCellsAndItsFirstSetPartStartsTheTrial()
+    {
+        DigTo(LevelController.currentLevelData.partsPrefabs[0]);
+        List<string> left = ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+        Assert.Equal(left, ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
+        Assert.Equal(4, left.Count);
+        DigTo(LevelController.currentLevelData.partsPrefabs[1]);
+        PortalController.Instance.OnTrigger();
+        Frames(120);
+        TrialGameWindow.Instance.Free();
+        Frames(10);
+        Assert.True(TrialGameManager.Instance.IsTrialStarted());
+    }
+
+    [Fact]
     public void TheFirstPortalPartStartsTheTrialAndTheFourthEndsItIntoTheBuyOnlyWindow()
     {
         GameObject free = ((Text)typeof(TrialGameWindow).GetField("_freeText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(TrialGameWindow.Instance)).transform.parent.gameObject;
