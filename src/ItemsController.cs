@@ -74,8 +74,8 @@ public class ItemsController : Singleton<ItemsController>
 
     /// <summary>
     /// The dog is in the cell at world position (x, y): a door key lying there is found for its
-    /// door, a location item goes into the bag; either leaves the map. With the bag full the item
-    /// stays where it lies.
+    /// door, a location item goes into the bag; either leaves the map, and its record with it. With
+    /// the bag full the item stays where it lies.
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
@@ -88,6 +88,7 @@ public class ItemsController : Singleton<ItemsController>
         }
         if (item == null || !Singleton<BagController>.Instance.AddItem(item.ItemGUIDString))
             return;
+        Singleton<DBController>.Instance.AddToDeletableList(Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel).FirstOrDefault(k => k.Guid == item.ItemGUIDString && k.PositionX == x && k.PositionY == y));
         Destroy(item.gameObject);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItemAfterPIckup();
@@ -134,6 +135,24 @@ public class ItemsController : Singleton<ItemsController>
     {
         _blocksWithItem.Add(block);
         return Place(prefab, block.Position);
+    }
+
+    /// <summary>
+    /// Buries again the level's saved location items: the key records whose GUID is an item of the
+    /// location's layers or, made from a template, of the location itself.
+    /// </summary>
+    public void Load(AbstractLocationData location)
+    {
+        IEnumerable<ItemCountEntry> entries = location.layers.SelectMany(layer => layer.items);
+        PreCreatedLocationData preCreated = location as PreCreatedLocationData;
+        if (preCreated != null && preCreated.items != null)
+            entries = entries.Concat(preCreated.items);
+        foreach (DBDataKey key in Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel))
+        {
+            ItemCountEntry entry = entries.FirstOrDefault(e => e.item.ItemGUIDString == key.Guid);
+            if (entry != null)
+                SpawnItem(MapController.getBC((int)key.PositionX, (int)key.PositionY) as FilledBlockController, entry.item.gameObject);
+        }
     }
 
     public void SpawnRollBall(FilledBlockController block)

@@ -150,7 +150,7 @@ public class MainSceneTests : GameTest
         Assert.True(doors.CheckKey(doors.DoorsPrefabs[0].ItemGUIDString));
         Assert.Empty(ItemsController.Instance.Items.OfType<DoorKeyBehaviour>());
         Assert.Empty(BagController.Instance.Items);
-        Assert.Empty(DBController.Instance.GetObjects<DBDataKey>(0));
+        Assert.DoesNotContain(DBController.Instance.GetObjects<DBDataKey>(0), k => k.Guid == KEY);
     }
 
     [Fact]
@@ -192,6 +192,25 @@ public class MainSceneTests : GameTest
         ItemBehaviour part = LevelController.currentLevelData.partsPrefabs[0];
         DigTo(part);
         Assert.Equal(new[] { part.ItemGUIDString }, BagController.Instance.Items);
+    }
+
+    [Fact]
+    public void ASecondStartShowsTheItemsLeftInTheirCellsAndItsFirstSetPartStartsTheTrial()
+    {
+        DigTo(LevelController.currentLevelData.partsPrefabs[0]);
+        List<string> left = ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+        Assert.Equal(left, ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
+        Assert.Equal(4, left.Count);
+        DigTo(LevelController.currentLevelData.partsPrefabs[1]);
+        PortalController.Instance.OnTrigger();
+        Frames(120);
+        TrialGameWindow.Instance.Free();
+        Frames(10);
+        Assert.True(TrialGameManager.Instance.IsTrialStarted());
     }
 
     [Fact]
