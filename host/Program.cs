@@ -122,6 +122,11 @@ public static class Program
         mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
         mapController.GetComponent<BoxesAndChestsController>().keyPrefabs = new KeyBehaviour[0];
         mapController.GetComponent<DoorsController>().DoorKeysPrefabs = new DoorKeyBehaviour[0];
+        // The ball the man throws in the first dialog.
+        ItemBehaviour ball = Prefab<ItemBehaviour>(prefabs, "ThrownBall");
+        ball.gameObject.AddComponent<GuidForObject>().ItemGUIDString = "af235241-b237-455f-a35f-6913a614318b";
+        ball.gameObject.AddComponent<Rigidbody2D>();
+        mapController.GetComponent<ItemsController>().itemsPrefabs = new List<ItemBehaviour> { ball };
         AdminWallController walls = new GameObject("AdminWalls").AddComponent<AdminWallController>();
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
         walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;
@@ -229,17 +234,38 @@ public static class Program
         dropped.SpriteRenderer = dropped.gameObject.AddComponent<SpriteRenderer>();
         GrandmaCharacterController grandma = new GameObject("Grandma", typeof(Spine.Unity.SkeletonAnimation), typeof(GrandmaCharacterController)).GetComponent<GrandmaCharacterController>();
         grandma.anim = grandma.GetComponent<Spine.Unity.SkeletonAnimation>();
-        // The camera, which the background layers follow, and the man on the surface.
-        new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera)).tag = "MainCamera";
+        // The camera, which the background layers follow and the first dialog zooms in and out
+        // (placeholder sizes; the dialog only switches its follow off and on, so that has no
+        // target), and the man on the surface, a few cells from the dog.
+        GameObject mainCamera = new GameObject("Main Camera", typeof(Camera), typeof(ParallaxCamera), typeof(FollowBehaviour));
+        mainCamera.tag = "MainCamera";
+        TutorialSceneCameraScaler zoom = mainCamera.AddComponent<TutorialSceneCameraScaler>();
+        zoom.camera = mainCamera.GetComponent<Camera>();
+        zoom.follow = mainCamera.GetComponent<FollowBehaviour>();
+        zoom.zoomInState = 3f;
+        zoom.zoomOutState = 5f;
         GameObject man = new GameObject("Man", typeof(Spine.Unity.SkeletonAnimation), typeof(OnGroundCharacterController), typeof(OnGroundRandomAnimator));
         man.GetComponent<OnGroundCharacterController>().anim = man.GetComponent<OnGroundRandomAnimator>().anim = man.GetComponent<Spine.Unity.SkeletonAnimation>();
         man.GetComponent<OnGroundRandomAnimator>().notloopAnim = new[] { "wave" };
+        man.transform.position = new Vector3(3, 0, 0);
 
-        // The scene tutorial of the first location, with the interface's screen arrow and the first stage.
+        // The scene tutorial of the first location, with the interface's screen arrow and the first
+        // stage: the man's start dialog (its text a key of the language file, the cloud's place a
+        // placeholder), the cloud hidden until then, the catcher a tap on which ends the cloud, and
+        // the man throwing the ball from his place (his throw lets it go at 0.3 s).
         ui.screenArrow = new GameObject("ScreenArrow", typeof(Valdavio.IngameTutorialScreenArrow)).GetComponent<Valdavio.IngameTutorialScreenArrow>();
         ui.screenArrow.image = ui.screenArrow.gameObject.AddComponent<Image>();
-        new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>().stages =
-            new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame } };
+        TutorialSceneController tutorial = new GameObject("TutorialSceneController", typeof(TutorialSceneController)).GetComponent<TutorialSceneController>();
+        tutorial.stages = new[] { new TutorialSceneStage { type = TutorialController.TutorialType.FirstInGame, haveStartDialog = true,
+            startTexts = "Tutorial.Message.14", DialogNPC = man.transform, cloudPosition = new Vector3(3, 2, 0), StartZoomAnimation = true, EndZoomAnimation = true } };
+        tutorial.npcCloud = Hidden("NpcCloud").AddComponent<TutorialSceneCloud>();
+        tutorial.npcCloud.animation = tutorial.npcCloud.gameObject.AddComponent<Animation>();
+        tutorial.npcCloud.message = Prefab<Text>(tutorial.npcCloud.gameObject, "Message").gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
+        Hidden("CloudCatcher").AddComponent<TutorialSceneCloudDisabler>();
+        tutorial.ballMan = man.AddComponent<ThrowableBallMan>();
+        tutorial.ballMan.animation = man.GetComponent<Spine.Unity.SkeletonAnimation>();
+        tutorial.ballMan.animation.skeleton.Data.Animations.Add(new Spine.Animation("Throw", 1f, new Spine.Event(0.3f, new Spine.EventData("Ball"))));
+        tutorial.ballManPosition = man.transform;
         // The in-game lessons (none start on a save from version 2256 on) with the grandfather's
         // screen, and the shop popup and alert they check; the kennel with its five stickers (wear
         // shop, heal, upgrade, sleep, eat: the tutorial opens the first alone, then the last), which

@@ -62,7 +62,7 @@ public class MainSceneTests : GameTest
     }
 
     [Fact]
-    public void TheScreenArrowPointsOffScreenAndTheFirstStageFinishes()
+    public void TheScreenArrowPointsAtATargetOffScreen()
     {
         Valdavio.IngameTutorialScreenArrow arrow = InterfaceController.instance.screenArrow;
         GameObject target = new GameObject("Target");
@@ -70,8 +70,33 @@ public class MainSceneTests : GameTest
         arrow.Show(target.transform);
         Frames(2);
         Assert.True(arrow.image.enabled);
-        Assert.True(TutorialSceneController.FinishTutorial(TutorialController.TutorialType.FirstInGame));
+    }
+
+    [Fact]
+    public void TheMansDialogThrowsTheBallOnATapAndEndsTheFirstStageForGood()
+    {
+        // The camera zooms in (0.6 s), then the cloud waits; the zoom out takes 0.6 s more.
+        Frames(6);
+        Assert.Equal("Swipe to move the dog.", TutorialSceneController.Instance.npcCloud.message.GetComponent<Text>().text);
+        DogBehaviour.instance.Move(Direction.Right);
+        Assert.Equal(MovementState.NOTHING, DogBehaviour.instance.state);
+        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
+        Frames(7);
+        Assert.Single(ItemsController.Instance.Items, i => i.ItemGUIDString == "af235241-b237-455f-a35f-6913a614318b");
+        Assert.True(Camera.main.GetComponent<FollowBehaviour>().enabled);
+        Frames(11);
+        Assert.Equal(TutorialSceneController.TutorialState.STARTED, TutorialSceneController.GetKey(TutorialSceneTypes.DIALOG_MAN));
         Frames(2);
+        Assert.Equal(TutorialSceneController.TutorialState.FINISHED, TutorialSceneController.GetKey(TutorialSceneTypes.DIALOG_MAN));
+        MultipleTrigger.Instance.OnTriggerEnter2D(PlayerController.Instance.GetComponent<Collider2D>());
+        Frames(2);
+        Assert.All(MultipleTrigger.Instance.Animators, sticker => Assert.True(sticker.gameObject.activeSelf));
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+        Assert.Equal(TutorialSceneController.TutorialState.FINISHED, TutorialSceneController.GetKey(TutorialSceneTypes.DIALOG_MAN));
+        Assert.Equal(TutorialSceneTypes.NONE, TutorialSceneController.GetCurrentSceneType());
     }
 
     [Fact]
@@ -97,6 +122,10 @@ public class MainSceneTests : GameTest
     [Fact]
     public void TheDogStopsAtAStoneAndSaysSo()
     {
+        // The first dialog, played through, lets the dog go.
+        Frames(6);
+        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
+        Frames(20);
         Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
         DropStoneBehaviour stone = Singleton<Map>.Instance.GetComponentInChildren<DropStoneBehaviour>();
         PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
