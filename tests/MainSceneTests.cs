@@ -35,6 +35,15 @@ public class MainSceneTests : GameTest
             Frames(1);
     }
 
+    /// <summary>The program quits and starts again, until its location has loaded.</summary>
+    void Restart()
+    {
+        Application.Quit();
+        NewRun();
+        Program.OpenMain();
+        Load();
+    }
+
     /// <summary>Nothing the engine ran may have logged an exception.</summary>
     public override void Dispose()
     {
@@ -92,10 +101,7 @@ public class MainSceneTests : GameTest
         MultipleTrigger.Instance.OnTriggerEnter2D(PlayerController.Instance.GetComponent<Collider2D>());
         Frames(2);
         Assert.All(MultipleTrigger.Instance.Animators, sticker => Assert.True(sticker.gameObject.activeSelf));
-        Application.Quit();
-        NewRun();
-        Program.OpenMain();
-        Load();
+        Restart();
         Assert.Equal(TutorialSceneController.TutorialState.FINISHED, TutorialSceneController.GetKey(TutorialSceneTypes.DIALOG_MAN));
         Assert.Equal(TutorialSceneTypes.NONE, TutorialSceneController.GetCurrentSceneType());
     }
@@ -149,6 +155,7 @@ public class MainSceneTests : GameTest
             Assert.Equal(level == 1 ? "Location1Shop(Clone)" : "Shop(Clone)", Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).name);
         }
         Assert.Equal(walls, AdminWallController.Instance.transform.childCount);
+        Assert.Equal(2, AchievementsController.instance.GetStages().Count);
         Assert.Equal(launches, DBController.GetLaunchCounter());
         Assert.Equal(1f, Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData().AchievementStageLink.progress);
         Assert.Equal(TaskLocationState.STARTED, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
@@ -199,10 +206,7 @@ public class MainSceneTests : GameTest
     {
         int stones = MapTest.OnMap<DropStoneBehaviour>().Count;
         int boxes = MapTest.OnMap<BoxBehaviour>().Count;
-        Application.Quit();
-        NewRun();
-        Program.OpenMain();
-        Load();
+        Restart();
         Assert.Equal(stones, MapTest.OnMap<DropStoneBehaviour>().Count);
         Assert.Equal(boxes, MapTest.OnMap<BoxBehaviour>().Count);
         Assert.True(stones > 0 && boxes > 0);
@@ -228,10 +232,7 @@ public class MainSceneTests : GameTest
     {
         DigTo(LevelController.currentLevelData.partsPrefabs[0]);
         List<string> left = ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
-        Application.Quit();
-        NewRun();
-        Program.OpenMain();
-        Load();
+        Restart();
         Assert.Equal(left, ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
         Assert.Equal(4, left.Count);
         DigTo(LevelController.currentLevelData.partsPrefabs[1]);
@@ -300,10 +301,7 @@ public class MainSceneTests : GameTest
     void RestartWithTheNextTaskDue()
     {
         PlayerPrefs.SetString("next_quest_issue", System.DateTime.Now.AddMinutes(-1).ToBinary().ToString());
-        Application.Quit();
-        NewRun();
-        Program.OpenMain();
-        Load();
+        Restart();
     }
 
     /// <summary>A later start, where grandma's task is taken.</summary>
