@@ -59,6 +59,12 @@ public static class Program
         ui.tutorialText.animator = ui.tutorialText.gameObject.AddComponent<Animator>();
         ui.tutorialText.text = ui.tutorialText.gameObject.AddComponent<Text>();
         ui.tutorialText.localizedText = ui.tutorialText.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
+        // The world buttons' settings: blank icons, texts that are keys of the language file.
+        Sprite blank = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+        ui.worldButtonSettings = new[] {
+            new WorldButtonSettings { type = WorldButtonsTypes.SELL, text = "UI.WorldButtons.Sell", icon = blank },
+            new WorldButtonSettings { type = WorldButtonsTypes.PORTAL_SETPART, text = "UI.WorldButtons.SetPart", icon = blank },
+            new WorldButtonSettings { type = WorldButtonsTypes.STONE_TNT, text = "TutorialScene.Text.4", icon = blank } };
         new GameObject("SoundsController", typeof(SoundsController));
         new GameObject("BackButton", typeof(BackButtonBehaviour));
         PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
@@ -122,8 +128,9 @@ public static class Program
         prefabs.SetActive(false);
         new GameObject("Map", typeof(Map));
         GameObject mapController = new GameObject("MapController", typeof(MapController), typeof(ItemsController), typeof(StonesController), typeof(BoxesAndChestsController), typeof(EnemiesController), typeof(DoorsController));
+        // A stone's collider is its zone's too: beside one that only TNT breaks, its button blows it up.
         DropStoneBehaviour stone = mapController.GetComponent<StonesController>().stonePrefab = Prefab<DropStoneBehaviour>(prefabs, "Stone");
-        stone.gameObject.AddComponent<BoxCollider2D>();
+        Zone<StoneTNTTrigger>(stone.gameObject, WorldButtonsTypes.STONE_TNT);
         stone.gameObject.layer = MAP_LAYER;
         mapController.GetComponent<BoxesAndChestsController>().boxPrefabs = new[] { Prefab<BoxBehaviour>(prefabs, "Box") };
         mapController.GetComponent<BoxesAndChestsController>().keyPrefabs = new KeyBehaviour[0];
@@ -137,9 +144,10 @@ public static class Program
         walls.LeftWall = Prefab<SpriteRenderer>(prefabs, "LeftWall").gameObject;
         walls.RightWall = Prefab<SpriteRenderer>(prefabs, "RightWall").gameObject;
         walls.downWall = Prefab<SpriteRenderer>(prefabs, "DownWall").gameObject;
-        // The background and its top objects: the shop's place, with its blank prefab (location 1 has its own).
+        // The background and its top objects: the shop's place, with its blank prefab (location 1 has its own)
+        // and the zone of its SELL button.
         BackgroundController background = new GameObject("BackgroundController", typeof(BackgroundController), typeof(TopObjectRegistrator)).GetComponent<BackgroundController>();
-        background.objectsPrefabs = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Prefab<RectTransform>(prefabs, "Shop").gameObject } };
+        background.objectsPrefabs = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Shop(prefabs, "Shop") } };
         TopObjectPlace shopPlace = Prefab<TopObjectPlace>(background.gameObject, "ShopPlace");
         shopPlace.type = TopObjectTypes.SHOP;
         shopPlace.transform.position = new Vector3(3, 1, 0);
@@ -314,16 +322,17 @@ public static class Program
     }
 
     /// <summary>
-    /// A location: two ground layers with their stones and boxes, the four parts of its portal and a
-    /// bone buried in the first, its background scene in its bundle, a blank portal; location 1 has its
-    /// own shop top object.
+    /// A location: two ground layers with their stones (one in the second only TNT breaks) and boxes,
+    /// the four parts of its portal and a bone buried in the first, its background scene in its bundle,
+    /// a blank portal prefab with the zone of its PORTAL_SETPART button; location 1 has its own shop
+    /// top object.
     /// </summary>
     static UniLocationData Location(GameObject prefabs, int number, AssetLoadingManager.Assets bundle)
     {
         string name = "Location" + number;
         LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
             new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
-            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1 } } };
+            new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1, UndestroyableDropStone = 1 } } };
         LocationItemData[] items = Enumerable.Range(0, 5).Select(i =>
         {
             ItemBehaviour item = Prefab<ItemBehaviour>(prefabs, i < 4 ? name + "Part" + i : name + "Bone");
@@ -333,13 +342,37 @@ public static class Program
         location.partsPrefabs = items.Take(4).Select(item => item.GetComponent<ItemBehaviour>()).ToList();
         location.layers[0].items = items.Select(item => new ItemCountEntry { item = item, count = 1 }).ToArray();
         location.bgData.BGScene = new AssetLoadingManager.AssetBundleAssetEntry { assetbundle = bundle, assetName = name };
-        location.bgData.portalPrefab = new GameObject("Portal");
+        location.bgData.portalPrefab = Zone<WorldButtonTrigger>(Prefab<RectTransform>(prefabs, name + "Portal").gameObject, WorldButtonsTypes.PORTAL_SETPART).gameObject;
         if (number == 1)
-            location.bgData.SpecificBgObjectEntries = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Prefab<RectTransform>(prefabs, name + "Shop").gameObject } };
+            location.bgData.SpecificBgObjectEntries = new List<BgObjectEntry> { new BgObjectEntry { type = TopObjectTypes.SHOP, go = Shop(prefabs, name + "Shop") } };
         UniLocationData data = new GameObject(name).AddComponent<UniLocationData>();
         data.prefabList = new List<PrefabLibrary.PrefabData>();
         data.locations = new[] { new LocationVersionEntry { location = location, version = new List<PlatformVersionEntry> { new PlatformVersionEntry() } } };
         return data;
+    }
+
+    /// <summary>A blank shop top-object prefab with the zone of its SELL button.</summary>
+    static GameObject Shop(GameObject prefabs, string name)
+    {
+        return Zone<TrashButtonTrigger>(Prefab<RectTransform>(prefabs, name).gameObject, WorldButtonsTypes.SELL).gameObject;
+    }
+
+    /// <summary>
+    /// A world-button zone of the type on the object, with the collider the dog enters and its own
+    /// button, hidden until the zone shows it (its show clip, icon, text, price and arrow).
+    /// </summary>
+    static T Zone<T>(GameObject go, WorldButtonsTypes type) where T : WorldButtonTrigger
+    {
+        go.AddComponent<BoxCollider2D>();
+        T zone = go.AddComponent<T>();
+        zone.type = type;
+        zone.button = Hidden("WorldButton").AddComponent<WorldButton>();
+        zone.button.transform.SetParent(go.transform);
+        zone.button.animation = zone.button.gameObject.AddComponent<Animation>();
+        zone.button.animation.clip = new AnimationClip { name = WorldButton.ANIMATION_NAME };
+        zone.button.text = Prefab<Text>(zone.button.gameObject, "Text").gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
+        Fill(zone.button, "icon", "priceCrystal", "priceText", "arrow");
+        return zone;
     }
 
     static PauseButtonController PauseButton(string name, PausePanel panel)

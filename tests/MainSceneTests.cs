@@ -265,6 +265,52 @@ public class MainSceneTests : GameTest
         Assert.False(free.activeSelf);
     }
 
+    /// <summary>The dog enters the one world-button zone whose collider holds the point, as the engine would tell it; its button.</summary>
+    static WorldButton Enter(Vector3 point)
+    {
+        Collider2D[] found = new Collider2D[8];
+        int count = Physics2D.OverlapPointNonAlloc(point, found, ~0);
+        WorldButtonTrigger zone = found.Take(count).Select(c => c.GetComponent<WorldButtonTrigger>()).Single(z => z != null);
+        zone.OnTriggerEnter2D(PlayerController.Instance.GetComponent<Collider2D>());
+        Assert.True(zone.button.gameObject.activeSelf);
+        return zone.button;
+    }
+
+    [Fact]
+    public void TheWorldButtonsSetAPortalPartSellTheBagAndBlowUpAStoneButNotWithTheItemPanelOpen()
+    {
+        ItemBehaviour part = LevelController.currentLevelData.partsPrefabs[0];
+        DigTo(part);
+        WorldButton button = Enter(LevelController.currentLevelData.bgData.portalPosition);
+        Assert.Equal("Set the part", button.text.textObject.text);
+        button.OnClick();
+        Assert.Equal(part.ItemGUIDString, DBController.Instance.GetParamData(4800, 0).StringValue);
+        Frames(120);
+        TrialGameWindow.Instance.Free();
+        Frames(10);
+        Assert.True(TrialGameManager.Instance.IsTrialStarted());
+
+        BagController.Instance.AddItem(InventoryItemsController.Instance.ball.ItemGUIDString);
+        int money = MoneyController.Instance.Money;
+        button = Enter(Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position);
+        Assert.Equal("Sell", button.text.textObject.text);
+        Singleton<ItemPanelController>.Instance.Open(new Vector3(0, 0, 0));
+        Assert.True(Singleton<ItemPanelController>.Instance.IsOpened());
+        button.OnClick();
+        Assert.Single(BagController.Instance.Items);
+        Singleton<ItemPanelController>.Instance.CloseIgnoreAnimation(true);
+        button.OnClick();
+        Assert.Empty(BagController.Instance.Items);
+        Assert.True(MoneyController.Instance.Money > money);
+
+        BagController.Instance.AddItem(InventoryItemsController.Instance.buyableItems[0].ItemGUIDString);
+        DropStoneBehaviour stone = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy);
+        PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
+        Enter(stone.transform.position).OnClick();
+        Frames(1);
+        Assert.True(stone == null);
+    }
+
     [Fact]
     public void ANewInstallsOfferRowCountsDownItsFirstDay()
     {
