@@ -59,6 +59,9 @@ public static class Program
         ui.tutorialText.animator = ui.tutorialText.gameObject.AddComponent<Animator>();
         ui.tutorialText.text = ui.tutorialText.gameObject.AddComponent<Text>();
         ui.tutorialText.localizedText = ui.tutorialText.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
+        // The award screen (an icon and a count), hidden until an award shows it.
+        ui.awardScreen = Hidden("RollAwardScreen").AddComponent<RollAwardScreen>();
+        Fill(ui.awardScreen, "icon", "countText");
         new GameObject("SoundsController", typeof(SoundsController));
         new GameObject("BackButton", typeof(BackButtonBehaviour));
         PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
@@ -97,7 +100,7 @@ public static class Program
             Fill(menuShop, "_popupImage", "_popupImageUiScale", "_closeButton", "_content");
             DonatWindowElement offerRow = Prefab<DonatWindowElement>(menuShop.gameObject, "OfferRow");
             offerRow.item = offer;
-            Fill(offerRow, "lbl_price", "_actionTimer");
+            Fill(offerRow, "lbl_price", "_actionTimer", "animator");
             Set(menuShop, "_donatWindowElement", new[] { offerRow });
             Set(menuShop, "_actionBuyableItem", offer);
             AwardMainMenuWindow menuAward = Prefab<AwardMainMenuWindow>(dogs, "AwardMainMenuWindow");
@@ -182,6 +185,7 @@ public static class Program
         new GameObject("SleepController", typeof(SleepController));
         new GameObject("DeathContoller", typeof(DeathContoller)).GetComponent<DeathContoller>().respawnPoint = new GameObject("RespawnPoint").transform;
         new GameObject("MoneyController", typeof(MoneyController));
+        new GameObject("CrystalController", typeof(CrystalController));
         new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
         BagController bag = new GameObject("BagController", typeof(BagController)).GetComponent<BagController>();
@@ -279,10 +283,13 @@ public static class Program
         tutorial.ballMan.animation.skeleton.Data.Animations.Add(new Spine.Animation("Throw", 1f, new Spine.Event(0.3f, new Spine.EventData("Ball"))));
         tutorial.ballManPosition = man.transform;
         // The in-game lessons (none start on a save from version 2256 on) with the grandfather's
-        // screen, and the shop popup and alert they check; the kennel with its five stickers (wear
-        // shop, heal, upgrade, sleep, eat: the tutorial opens the first alone, then the last), which
-        // carry a hint arrow until first tapped.
-        new GameObject("DonatPopup", typeof(DonatPopup));
+        // screen, the award screen and the TNT the STONE_TNT lesson's end gives, and the shop popup
+        // (a page for each DonatType, its crystal sprite) and alert they check; the kennel with its
+        // five stickers (wear shop, heal, upgrade, sleep, eat: the tutorial opens the first alone,
+        // then the last), which carry a hint arrow until first tapped.
+        DonatPopup shop = new GameObject("DonatPopup", typeof(DonatPopup)).GetComponent<DonatPopup>();
+        shop.crystalSprite = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+        shop.pages = Enum.GetNames(typeof(DonatType)).Select(page => Prefab<RectTransform>(shop.gameObject, page).gameObject).ToArray();
         ui.UniversalAlertWindow = new GameObject("UniversalAlertWindow").AddComponent<UniversalAlertWindow>();
         Fill(ui.UniversalAlertWindow, "notGoldContent", "notInternetContent", "priceText");
         ui.UniversalAlertWindow.gameObject.SetActive(false);
@@ -296,6 +303,8 @@ public static class Program
         lessons.text = ui.tutorialText;
         lessons.dogArrow = Hidden("DogArrow");
         lessons.inventoryArrow = Hidden("InventoryArrow");
+        lessons.awardScreen = ui.awardScreen;
+        lessons.tnt = (TNTBehaviour)prizes[3];
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
         MultipleTrigger kennel = new GameObject("Kennel", typeof(BoxCollider2D)).AddComponent<MultipleTrigger>();
         UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickWear, kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickSleep, kennel.OnClickEat };

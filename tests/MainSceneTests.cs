@@ -335,4 +335,37 @@ public class MainSceneTests : GameTest
         Assert.Null(Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData());
         Assert.Equal(TaskLocationState.WAIT_AVAILABLE, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
     }
+
+    [Fact]
+    public void TheOfferRowPaidInTheSceneCreditsItsCrystalsWithTheAwardAndTheStoneLessonsEndGivesATnt()
+    {
+        DonatWindowElement row = DogsChoiser.Instance.DonatPopupMainMenuScript.GetComponentInChildren<DonatWindowElement>(true);
+        row.Buy();
+        Frames(2);
+        Assert.Null(DBController.Instance.GetParamData(100));
+        row.Buy();
+        Assert.True(UnityPurchasing.CompletePendingPurchase());
+        Assert.Equal(1000, DBController.Instance.GetParamData(100).IntValue);
+        Assert.True(InterfaceController.instance.awardScreen.gameObject.activeSelf);
+        Assert.Equal("1000", InterfaceController.instance.awardScreen.countText.text);
+        // The FULLGAME world button's popup.
+        DonatPopup shop = Singleton<DonatPopup>.Instance;
+        shop.Show(DonatType.FULL_GAME);
+        Frames(10);
+        Assert.Equal(new[] { true, false }, shop.pages.Select(page => page.activeSelf));
+        shop.Hide();
+        // A save from before version 2256, past its first lesson, still runs the lessons.
+        DBParametrData version = DBController.Instance.GetParamData((int)ParametrID.GAME_VERSION);
+        version.IntValue = 2255;
+        DBController.Instance.AddObject(version);
+        PlayerPrefs.SetInt("FIND_FIRST_ITEM", 1);
+        Restart();
+        DogEvents.OnFailDigStone.Call();
+        Valdavio.IngameTutorialEvents.FinishTutorial.Call(IngameTutorial.IngameTutorialTypes.STONE_TNT);
+        Singleton<Valdavio.IngameTutorialGrandfatherScreen>.Instance.Close();
+        TNTBehaviour tnt = Singleton<IngameTutorial>.Instance.tnt;
+        Assert.Single(ItemsController.Instance.useableItemsBehaviour, i => i.useableItem == tnt && i.transform.position == PlayerController.Instance.transform.position);
+        Assert.True(InterfaceController.instance.awardScreen.gameObject.activeSelf);
+        Assert.Same(tnt.icon, InterfaceController.instance.awardScreen.icon.sprite);
+    }
 }
