@@ -65,6 +65,9 @@ public static class Program
             new WorldButtonSettings { type = WorldButtonsTypes.SELL, text = "UI.WorldButtons.Sell", icon = blank },
             new WorldButtonSettings { type = WorldButtonsTypes.PORTAL_SETPART, text = "UI.WorldButtons.SetPart", icon = blank },
             new WorldButtonSettings { type = WorldButtonsTypes.STONE_TNT, text = "TutorialScene.Text.4", icon = blank } };
+        // The award screen (an icon and a count), hidden until an award shows it.
+        ui.awardScreen = Hidden("RollAwardScreen").AddComponent<RollAwardScreen>();
+        Fill(ui.awardScreen, "icon", "countText");
         new GameObject("SoundsController", typeof(SoundsController));
         new GameObject("BackButton", typeof(BackButtonBehaviour));
         PausePanel pause = new GameObject("PausePanel", typeof(Animation), typeof(PausePanel)).GetComponent<PausePanel>();
@@ -103,7 +106,7 @@ public static class Program
             Fill(menuShop, "_popupImage", "_popupImageUiScale", "_closeButton", "_content");
             DonatWindowElement offerRow = Prefab<DonatWindowElement>(menuShop.gameObject, "OfferRow");
             offerRow.item = offer;
-            Fill(offerRow, "lbl_price", "_actionTimer");
+            Fill(offerRow, "lbl_price", "_actionTimer", "animator");
             Set(menuShop, "_donatWindowElement", new[] { offerRow });
             Set(menuShop, "_actionBuyableItem", offer);
             AwardMainMenuWindow menuAward = Prefab<AwardMainMenuWindow>(dogs, "AwardMainMenuWindow");
@@ -190,6 +193,7 @@ public static class Program
         new GameObject("SleepController", typeof(SleepController));
         new GameObject("DeathContoller", typeof(DeathContoller)).GetComponent<DeathContoller>().respawnPoint = new GameObject("RespawnPoint").transform;
         new GameObject("MoneyController", typeof(MoneyController));
+        new GameObject("CrystalController", typeof(CrystalController));
         new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
         BagController bag = new GameObject("BagController", typeof(BagController)).GetComponent<BagController>();
@@ -287,10 +291,13 @@ public static class Program
         tutorial.ballMan.animation.skeleton.Data.Animations.Add(new Spine.Animation("Throw", 1f, new Spine.Event(0.3f, new Spine.EventData("Ball"))));
         tutorial.ballManPosition = man.transform;
         // The in-game lessons (none start on a save from version 2256 on) with the grandfather's
-        // screen, and the shop popup and alert they check; the kennel with its five stickers (wear
-        // shop, heal, upgrade, sleep, eat: the tutorial opens the first alone, then the last), which
-        // carry a hint arrow until first tapped.
-        new GameObject("DonatPopup", typeof(DonatPopup));
+        // screen, the award screen and the TNT the STONE_TNT lesson's end gives, and the shop popup
+        // (a page for each DonatType, its crystal sprite) and alert they check; the kennel with its
+        // five stickers (wear shop, heal, upgrade, sleep, eat: the tutorial opens the first alone,
+        // then the last), which carry a hint arrow until first tapped.
+        DonatPopup shop = new GameObject("DonatPopup", typeof(DonatPopup)).GetComponent<DonatPopup>();
+        shop.crystalSprite = blank;
+        shop.pages = Enum.GetNames(typeof(DonatType)).Select(page => Prefab<RectTransform>(shop.gameObject, page).gameObject).ToArray();
         ui.UniversalAlertWindow = new GameObject("UniversalAlertWindow").AddComponent<UniversalAlertWindow>();
         Fill(ui.UniversalAlertWindow, "notGoldContent", "notInternetContent", "priceText");
         ui.UniversalAlertWindow.gameObject.SetActive(false);
@@ -304,6 +311,8 @@ public static class Program
         lessons.text = ui.tutorialText;
         lessons.dogArrow = Hidden("DogArrow");
         lessons.inventoryArrow = Hidden("InventoryArrow");
+        lessons.awardScreen = ui.awardScreen;
+        lessons.tnt = (TNTBehaviour)prizes[3];
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
         MultipleTrigger kennel = new GameObject("Kennel", typeof(BoxCollider2D)).AddComponent<MultipleTrigger>();
         UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickWear, kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickSleep, kennel.OnClickEat };
