@@ -142,6 +142,9 @@ public class DogBehaviour : MonoBehaviour
         step.x = ((direction & Direction.Right) == Direction.Right ? 1 : 0) - ((direction & Direction.Left) == Direction.Left ? 1 : 0);
         step.y = ((direction & Direction.Up) == Direction.Up ? 1 : 0) - (down ? 1 : 0);
         transform.position += step * speed * Time.deltaTime;
+        // A cell the dog digs into is empty once the dog is in it.
+        if (moving == MovementState.Dig)
+            MapController.Instance.ExplodeZone(0, transform.position, false, false, null, false, false, false, true);
         SetState(moving);
     }
 

@@ -15,7 +15,7 @@ public class DropStoneBehaviour : MonoBehaviour
         if (block != null)
         {
             block.ContainType = ContainObjectType.None;
-            block.IsEmpty = true;
+            MapController.Instance.ExplodeZone(0, transform.position, false, false, null, false, false, false, true);
         }
         Singleton<DBController>.Instance.AddToDeletableList(data);
         Destroy(gameObject);

@@ -37,8 +37,9 @@ public class MapController : Singleton<MapController>
     /// <summary>
     /// Clears the old map and builds the location's: Width by Height + 1 ground cells. A level is
     /// generated once: MapGenerator fills it over several frames, and once its objects have
-    /// started the level is saved and marked generated. Later its saved stones, keys, boxes, doors,
-    /// items and hazards are loaded into fresh ground. Then the walls go up if the scene has them.
+    /// started the level is saved and marked generated. Later its emptied cells are emptied again in
+    /// fresh ground, and its saved stones, keys, boxes, doors, items and hazards are loaded into it.
+    /// Then the walls go up if the scene has them.
     /// </summary>
     public IEnumerator BuildMap(AbstractLocationData location)
     {
@@ -66,6 +67,8 @@ public class MapController : Singleton<MapController>
             for (int y = 0; y <= location.Height; y++)
                 for (int x = 0; x < location.Width; x++)
                     InitFilledBlockController(x, y, (location.layers.FirstOrDefault(l => y >= l.startDepth && y <= l.endDepth) ?? last).type);
+            foreach (DBDataUBlock cell in db.GetObjects<DBDataUBlock>(LevelController.currentLevel))
+                getBC(cell.PositionX, cell.PositionY).IsEmpty = true;
             if (Singleton<StonesController>.Instance != null)
                 Singleton<StonesController>.Instance.Load();
             if (Singleton<BoxesAndChestsController>.Instance != null)
@@ -116,8 +119,9 @@ public class MapController : Singleton<MapController>
 
     /// <summary>
     /// Empties the cells within radius of the world position (radius 0: that cell only); what
-    /// they hold stays. The flags choose the blast's effects in play (sound, shake, dust...),
-    /// which nothing here shows.
+    /// they hold stays. A cell it empties is cleared on the mini-map and kept in a cell record, for
+    /// the level's later builds. The flags choose the blast's effects in play (sound, shake,
+    /// dust...), which nothing here shows.
     /// </summary>
     public void ExplodeZone(int radius, Vector2 position, bool playSound, bool shake, Vector3? effectPosition, bool flash, bool dust, bool debris = false, bool quiet = false)
     {
@@ -128,8 +132,13 @@ public class MapController : Singleton<MapController>
             for (int y = cy - radius; y <= cy + radius; y++)
             {
                 BlockController block = getBC(x, y);
-                if (block != null && (x - cx) * (x - cx) + (y - cy) * (y - cy) <= radius * radius)
+                if (block != null && !block.IsEmpty && (x - cx) * (x - cx) + (y - cy) * (y - cy) <= radius * radius)
+                {
                     block.IsEmpty = true;
+                    if (MiniMapManager.Instance != null)
+                        MiniMapManager.Instance.SetEmptyBlock(x, -y);
+                    Singleton<DBController>.Instance.AddObject(new DBDataUBlock(LevelController.currentLevel) { PositionX = x, PositionY = y }, false);
+                }
             }
         }
     }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DiggyDog.EnemyObject.DangerDoor;
+using DiggyDog.EnemyObject.Thicket;
 using MiriZa.SDK.ExEvent;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,12 +37,14 @@ public class MainSceneTests : GameTest
             Frames(1);
     }
 
-    /// <summary>The program quits and starts again, until its location has loaded.</summary>
-    void Restart()
+    /// <summary>The program quits and starts again (beforeLoad run on its new scene), until its location has loaded.</summary>
+    void Restart(System.Action beforeLoad = null)
     {
         Application.Quit();
         NewRun();
         Program.OpenMain();
+        if (beforeLoad != null)
+            beforeLoad();
         Load();
     }
 
@@ -334,5 +338,74 @@ public class MainSceneTests : GameTest
         RestartWithTheNextTaskDue();
         Assert.Null(Singleton<TaskLocationController>.Instance.GetCurrentTaskQuestData());
         Assert.Equal(TaskLocationState.WAIT_AVAILABLE, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
+    }
+
+    /// <summary>A thicket and a danger door in the location's prefab library, as a location with them has.</summary>
+    static void HazardPrefabs()
+    {
+        GameObject holder = new GameObject("Hazards");
+        holder.SetActive(false);
+        GameObject[] prefabs = { new GameObject("Thicket"), new GameObject("DangerDoor") };
+        foreach (GameObject prefab in prefabs)
+            prefab.transform.SetParent(holder.transform);
+        prefabs[0].AddComponent<ThicketBehaviour>().graphicRenderer = prefabs[0].AddComponent<SpriteRenderer>();
+        DangerDoorBehaviour door = prefabs[1].AddComponent<DangerDoorBehaviour>();
+        foreach (string part in new[] { "_upDoorTransform", "_downDoorTransform" })
+            typeof(DangerDoorBehaviour).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(door, new GameObject(part).transform);
+        Singleton<LevelController>.Instance.locations[0].prefabList.AddRange(new[] {
+            new PrefabLibrary.PrefabData { type = PrefabLibrary.PrefabType.thicket, prefab = prefabs[0] },
+            new PrefabLibrary.PrefabData { type = PrefabLibrary.PrefabType.dangerDoor, prefab = prefabs[1] } });
+    }
+
+    /// <summary>The cell at world (x, y) is empty and clear on the mini-map.</summary>
+    static bool Emptied(int x, int y)
+    {
+        Texture texture = ((RawImage)typeof(MiniMapManager).GetField("_levelImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MiniMapManager.Instance)).texture;
+        Color[] pixels = (Color[])typeof(Texture2D).GetField("pixels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(texture);
+        return MapController.getBC(x, y).IsEmpty && pixels[-y * texture.width + x].a == 0;
+    }
+
+    [Fact]
+    public void DugAndBlownCellsAndTheHazardsCellsStayEmptyAndClearOnTheMiniMapOnASecondStart()
+    {
+        Frames(6);
+        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
+        Frames(20);
+        // The generator's template lays a thicket and a danger door in row 12; the level is saved, as on a pause.
+        HazardPrefabs();
+        new MapGenerator().DrawGenerateTemplate(new GenerateTemplate { SizeX = 2, SizeY = 1, chests = new ChestBehaviour[0], tiles = new[] {
+            new TemplateObject { typ = GenerateTemplateDesignations.TH }, new TemplateObject { typ = GenerateTemplateDesignations.DD } } }, 2, 12, null);
+        Frames(1);
+        MapController.Instance.SaveLevel();
+
+        // A drag left from (6, -10) digs (5, -10) and (4, -10); a drag back right runs through them.
+        PlayerController.Instance.transform.position = new Vector3(6, -10, 0);
+        TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
+        touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
+        touch.OnDrag(new PointerEventData(null) { position = new Vector2(400, 500) });
+        Frames(15);
+        Assert.True(Emptied(5, -10) && Emptied(4, -10));
+        float x = PlayerController.Instance.transform.position.x;
+        touch.OnDrag(new PointerEventData(null) { position = new Vector2(600, 500) });
+        Frames(2);
+        Assert.Equal(MovementState.Run, DogBehaviour.instance.state);
+        Assert.Equal(x + 0.6f, PlayerController.Instance.transform.position.x, 3);
+        touch.OnPointerUp(new PointerEventData(null));
+
+        // A TNT (blast radius 1) used at (8, -14), and a stone blown up (the stone button's work).
+        PlayerController.Instance.transform.position = new Vector3(8, -14, 0);
+        UseableItemController.Instance.GetItem("5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b05").GetComponent<TNTBehaviour>().ClickFromPanel();
+        Frames(21);
+        DropStoneBehaviour stone = Singleton<Map>.Instance.GetComponentInChildren<DropStoneBehaviour>();
+        Vector3 stoneAt = stone.transform.position;
+        stone.Explode();
+
+        Restart(HazardPrefabs);
+        int[] emptied = { 5, -10, 4, -10, 8, -14, 7, -14, 9, -14, 8, -13, 8, -15, 2, -12, 3, -12, (int)stoneAt.x, (int)stoneAt.y };
+        for (int i = 0; i < emptied.Length; i += 2)
+            Assert.True(Emptied(emptied[i], emptied[i + 1]), emptied[i] + ", " + emptied[i + 1]);
+        Assert.False(MapController.getBC(6, -12).IsEmpty);
+        Assert.Equal(new Vector3(2, -12, 0), Assert.Single(MapTest.OnMap<ThicketBehaviour>()).transform.position);
+        Assert.Equal(new Vector3(3, -12, 0), Assert.Single(MapTest.OnMap<DangerDoorBehaviour>()).transform.position);
     }
 }
