@@ -48,6 +48,23 @@ public class MainSceneTests : GameTest
         Load();
     }
 
+    /// <summary>The man's first dialog, played through with a tap, lets the dog go.</summary>
+    void EndTheMansDialog()
+    {
+        Frames(6);
+        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
+        Frames(20);
+    }
+
+    /// <summary>The trial's window, shown after the first part set, is answered with the free trial, which starts.</summary>
+    void TakeTheTrial()
+    {
+        Frames(120);
+        TrialGameWindow.Instance.Free();
+        Frames(10);
+        Assert.True(TrialGameManager.Instance.IsTrialStarted());
+    }
+
     /// <summary>Nothing the engine ran may have logged an exception.</summary>
     public override void Dispose()
     {
@@ -133,10 +150,7 @@ public class MainSceneTests : GameTest
     [Fact]
     public void TheDogStopsAtAStoneAndSaysSo()
     {
-        // The first dialog, played through, lets the dog go.
-        Frames(6);
-        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
-        Frames(20);
+        EndTheMansDialog();
         Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
         DropStoneBehaviour stone = Singleton<Map>.Instance.GetComponentInChildren<DropStoneBehaviour>();
         PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
@@ -241,10 +255,7 @@ public class MainSceneTests : GameTest
         Assert.Equal(4, left.Count);
         DigTo(LevelController.currentLevelData.partsPrefabs[1]);
         PortalController.Instance.OnTrigger();
-        Frames(120);
-        TrialGameWindow.Instance.Free();
-        Frames(10);
-        Assert.True(TrialGameManager.Instance.IsTrialStarted());
+        TakeTheTrial();
     }
 
     [Fact]
@@ -289,10 +300,7 @@ public class MainSceneTests : GameTest
         Assert.Equal("Set the part", button.text.textObject.text);
         button.OnClick();
         Assert.Equal(part.ItemGUIDString, DBController.Instance.GetParamData(4800, 0).StringValue);
-        Frames(120);
-        TrialGameWindow.Instance.Free();
-        Frames(10);
-        Assert.True(TrialGameManager.Instance.IsTrialStarted());
+        TakeTheTrial();
 
         BagController.Instance.AddItem(InventoryItemsController.Instance.ball.ItemGUIDString);
         int money = MoneyController.Instance.Money;
@@ -447,9 +455,7 @@ public class MainSceneTests : GameTest
     [Fact]
     public void DugAndBlownCellsAndTheHazardsCellsStayEmptyAndClearOnTheMiniMapOnASecondStart()
     {
-        Frames(6);
-        TutorialSceneCloudDisabler.Instance.OnPointerClick(new PointerEventData(null));
-        Frames(20);
+        EndTheMansDialog();
         // The generator's template lays a thicket and a danger door in row 12; the level is saved, as on a pause.
         HazardPrefabs();
         new MapGenerator().DrawGenerateTemplate(new GenerateTemplate { SizeX = 2, SizeY = 1, chests = new ChestBehaviour[0], tiles = new[] {
