@@ -39,6 +39,7 @@ public abstract class GameScreenTest : GameTest
         Create<MoneyController>();
         Create<CollectionController>();
         Create<Map>();
+        MapController.MAP_WIDTH = 12;
         dog = Create<DogBehaviour>();
         dog.gameObject.AddComponent<PlayerController>();
         dog.dogAnimator.skeleton = dog.gameObject.AddComponent<SkeletonAnimation>();

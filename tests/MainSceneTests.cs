@@ -159,6 +159,23 @@ public class MainSceneTests : GameTest
     }
 
     [Fact]
+    public void TheSideWallsKeepTheDogInTheMapBelowGroundAndOnTheSurface()
+    {
+        EndTheMansDialog();
+        TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
+        int last = MapController.MAP_WIDTH - 1;
+        foreach (Vector3 start in new[] { new Vector3(0, -5, 0), new Vector3(last, -5, 0), new Vector3(1, 1, 0), new Vector3(last - 1, 1, 0) })
+        {
+            PlayerController.Instance.transform.position = start;
+            touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
+            touch.OnDrag(new PointerEventData(null) { position = new Vector2(start.x < last / 2 ? 400 : 600, 500) });
+            Frames(60);
+            touch.OnPointerUp(new PointerEventData(null));
+            Assert.Equal(start.x < last / 2 ? 0 : last, Mathf.RoundToInt(PlayerController.Instance.transform.position.x));
+        }
+    }
+
+    [Fact]
     public void ALocationChangeLoadsAFreshSceneWithItsOwnTopObjectsAndKeepsTheTasksProgress()
     {
         Assert.Equal("Shop(Clone)", Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).name);
@@ -463,13 +480,16 @@ public class MainSceneTests : GameTest
         Frames(1);
         MapController.Instance.SaveLevel();
 
-        // A drag left from (6, -10) digs (5, -10) and (4, -10); a drag back right runs through them.
-        PlayerController.Instance.transform.position = new Vector3(6, -10, 0);
+        // A drag left from (6, -row) digs (5, -row) and (4, -row), in a row of the second layer where the three hold
+        // no stone and may be dug; a drag back right runs through them.
+        int row = Enumerable.Range(10, 9).First(r => r != 12 && new[] { 4, 5, 6 }.All(c => MapController.getBC(c, -r).IsDigable
+            && !MapTest.OnMap<DropStoneBehaviour>().Any(s => s.transform.position == new Vector3(c, -r, 0))));
+        PlayerController.Instance.transform.position = new Vector3(6, -row, 0);
         TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
         touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
         touch.OnDrag(new PointerEventData(null) { position = new Vector2(400, 500) });
         Frames(15);
-        Assert.True(Emptied(5, -10) && Emptied(4, -10));
+        Assert.True(Emptied(5, -row) && Emptied(4, -row));
         float x = PlayerController.Instance.transform.position.x;
         touch.OnDrag(new PointerEventData(null) { position = new Vector2(600, 500) });
         Frames(2);
@@ -486,7 +506,7 @@ public class MainSceneTests : GameTest
         stone.Explode();
 
         Restart(HazardPrefabs);
-        int[] emptied = { 5, -10, 4, -10, 8, -14, 7, -14, 9, -14, 8, -13, 8, -15, 2, -12, 3, -12, (int)stoneAt.x, (int)stoneAt.y };
+        int[] emptied = { 5, -row, 4, -row, 8, -14, 7, -14, 9, -14, 8, -13, 8, -15, 2, -12, 3, -12, (int)stoneAt.x, (int)stoneAt.y };
         for (int i = 0; i < emptied.Length; i += 2)
             Assert.True(Emptied(emptied[i], emptied[i + 1]), emptied[i] + ", " + emptied[i + 1]);
         Assert.False(MapController.getBC(6, -12).IsEmpty);

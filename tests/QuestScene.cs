@@ -100,6 +100,7 @@ public abstract class QuestTest : GameTest
         foreach (System.Type type in new[] { typeof(DBController), typeof(LevelController), typeof(SoundsController), typeof(SleepController), typeof(EnergyController),
             typeof(Map), typeof(InterfaceController), typeof(AutoEatController), typeof(VegetableAutoSleepController) })
             new GameObject(type.Name, type);
+        MapController.MAP_WIDTH = 12;
         Create<MultipleTrigger>().Animators = new List<KennelSticker>();
         recorder = Create<Recorder>();
         dog = Create<DogBehaviour>();

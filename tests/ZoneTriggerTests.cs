@@ -19,6 +19,7 @@ public class ZoneTriggerTests : GameTest
     {
         TutorialSceneController.CAN_SLEEP = true;
         Create<Map>();
+        MapController.MAP_WIDTH = 12;
         Create<SleepController>();
         Create<DeathContoller>();
         dog = Create<DogBehaviour>();
