@@ -187,7 +187,10 @@ public static class Program
         GameObject dog = new GameObject("Dog", typeof(Spine.Unity.SkeletonAnimation), typeof(PlayerController), typeof(DogBehaviour));
         dog.GetComponent<DogBehaviour>().dogAnimator.skeleton = dog.GetComponent<Spine.Unity.SkeletonAnimation>();
         dog.GetComponent<DogBehaviour>().mapLayerMask = 1 << MAP_LAYER;
-        dog.AddComponent<BoxCollider2D>();
+        // Its body: the engine tells the zones it overlaps. Wider than a cell, so a dog stopped against
+        // a stone is in that stone's zone.
+        dog.AddComponent<Rigidbody2D>();
+        dog.AddComponent<BoxCollider2D>().size = new Vector2(1.4f, 1.4f);
         dog.AddComponent<Healthable>();
         new GameObject("EnergyController", typeof(EnergyController), typeof(AutoEatController), typeof(VegetableAutoSleepController));
         new GameObject("SleepController", typeof(SleepController));
@@ -315,6 +318,7 @@ public static class Program
         lessons.tnt = (TNTBehaviour)prizes[3];
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
         MultipleTrigger kennel = new GameObject("Kennel", typeof(BoxCollider2D)).AddComponent<MultipleTrigger>();
+        kennel.transform.position = new Vector3(7, 1, 0);
         UnityEngine.Events.UnityAction[] clicks = { kennel.OnClickWear, kennel.OnClickHealthSticker, kennel.OnClickUpgrade, kennel.OnClickSleep, kennel.OnClickEat };
         StickerType[] types = { StickerType.WEAR, StickerType.HEALTH, StickerType.UPGRADE, StickerType.SLEEP, StickerType.EAT };
         kennel.Animators = clicks.Select(click =>

@@ -162,16 +162,12 @@ public class MainSceneTests : GameTest
     public void TheSideWallsKeepTheDogInTheMapBelowGroundAndOnTheSurface()
     {
         EndTheMansDialog();
-        TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
         int last = MapController.MAP_WIDTH - 1;
         foreach (Vector3 start in new[] { new Vector3(0, -5, 0), new Vector3(last, -5, 0), new Vector3(1, 1, 0), new Vector3(last - 1, 1, 0) })
         {
             PlayerController.Instance.transform.position = start;
-            touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
-            touch.OnDrag(new PointerEventData(null) { position = new Vector2(start.x < last / 2 ? 400 : 600, 500) });
-            Frames(60);
-            touch.OnPointerUp(new PointerEventData(null));
-            Assert.Equal(start.x < last / 2 ? 0 : last, Mathf.RoundToInt(PlayerController.Instance.transform.position.x));
+            Drag(start.x < last / 2 ? Direction.Left : Direction.Right, () => false, 60);
+            Assert.Equal(start.x < last / 2 ? 0 : last, Mathf.RoundToInt(Dog.x));
         }
     }
 
@@ -297,45 +293,125 @@ public class MainSceneTests : GameTest
         Assert.False(free.activeSelf);
     }
 
-    /// <summary>The dog enters the one world-button zone whose collider holds the point, as the engine would tell it; its button.</summary>
-    static WorldButton Enter(Vector3 point)
+    /// <summary>The one world-button zone whose collider holds the point.</summary>
+    static WorldButtonTrigger ZoneAt(Vector3 point)
     {
         Collider2D[] found = new Collider2D[8];
         int count = Physics2D.OverlapPointNonAlloc(point, found, ~0);
-        WorldButtonTrigger zone = found.Take(count).Select(c => c.GetComponent<WorldButtonTrigger>()).Single(z => z != null);
-        zone.OnTriggerEnter2D(PlayerController.Instance.GetComponent<Collider2D>());
-        Assert.True(zone.button.gameObject.activeSelf);
-        return zone.button;
+        return found.Take(count).Select(c => c.GetComponent<WorldButtonTrigger>()).Single(z => z != null);
+    }
+
+    static bool Shown(WorldButton button) => button.gameObject.activeSelf && button.animation[WorldButton.ANIMATION_NAME].speed == -1;
+
+    static Vector3 Dog => PlayerController.Instance.transform.position;
+
+    /// <summary>The player holds a drag that way until the condition holds (or for the frames given), then lets go.</summary>
+    static void Drag(Direction direction, System.Func<bool> until, int frames = 300)
+    {
+        TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
+        Vector2 to = new Vector2(direction == Direction.Right ? 600 : direction == Direction.Left ? 400 : 500, direction == Direction.Up ? 600 : direction == Direction.Down ? 400 : 500);
+        touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
+        touch.OnDrag(new PointerEventData(null) { position = to });
+        for (int frame = 0; frame < frames && !until(); frame++)
+            Frames(1);
+        touch.OnPointerUp(new PointerEventData(null));
+        Frames(1);
+    }
+
+    /// <summary>The dog runs or digs along its row to x, or along its column to y.</summary>
+    static void DragX(float x) => Drag(x > Dog.x ? Direction.Right : Direction.Left, () => Mathf.Abs(Dog.x - x) < 0.2f);
+    static void DragY(float y) => Drag(y > Dog.y ? Direction.Up : Direction.Down, () => Mathf.Abs(Dog.y - y) < 0.2f);
+
+    /// <summary>
+    /// The column nearest x that the dog can dig down from the surface to the row, and then along the row to
+    /// (x, -row), with no stone or block it may not dig in the way; -1 if none.
+    /// </summary>
+    static int Way(int x, int row)
+    {
+        return Enumerable.Range(0, MapController.MAP_WIDTH).OrderBy(c => Mathf.Abs(c - x)).Where(c => Enumerable.Range(0, row + 1).All(r => Open(c, r))
+            && Enumerable.Range(Mathf.Min(c, x), Mathf.Abs(c - x) + 1).All(cx => Open(cx, row))).DefaultIfEmpty(-1).First();
+    }
+
+    /// <summary>The cell (x, -row) is dug, or the dog may dig it.</summary>
+    static bool Open(int x, int row) => MapController.getBC(x, -row) != null && (MapController.getBC(x, -row).IsEmpty || MapController.getBC(x, -row).IsDigable);
+
+    /// <summary>From the surface, the dog digs its way down the column and along the row to (x, -row).</summary>
+    static void DigDown(int column, int x, int row)
+    {
+        DragX(column);
+        DragY(-row);
+        DragX(x);
+    }
+
+    /// <summary>The dog digs its way to the shallowest of the items on the map that it has a way to (taking what lies on it), and back up; its GUID.</summary>
+    static string DigUp(IEnumerable<ItemBehaviour> prefabs)
+    {
+        ItemBehaviour item = ItemsController.Instance.Items.OrderByDescending(i => i.transform.position.y).First(i => prefabs.Any(p => p.ItemGUIDString == i.ItemGUIDString)
+            && Way(Mathf.RoundToInt(i.transform.position.x), -Mathf.RoundToInt(i.transform.position.y)) >= 0);
+        int x = Mathf.RoundToInt(item.transform.position.x), row = -Mathf.RoundToInt(item.transform.position.y), column = Way(x, row);
+        string guid = item.ItemGUIDString;
+        DigDown(column, x, row);
+        DragX(column);
+        DragY(1);
+        return guid;
     }
 
     [Fact]
-    public void TheWorldButtonsSetAPortalPartSellTheBagAndBlowUpAStoneButNotWithTheItemPanelOpen()
+    public void TheDogWalkingIntoZonesGetsTheirButtonsAndStickersSetsAPartSellsTheBagBlowsUpAStoneButNotWithTheItemPanelOpen()
     {
-        ItemBehaviour part = LevelController.currentLevelData.partsPrefabs[0];
-        DigTo(part);
-        WorldButton button = Enter(LevelController.currentLevelData.bgData.portalPosition);
+        // At the start the dog stands in the portal's zone: its button shows, and hides as the dog leaves.
+        WorldButton button = ZoneAt(LevelController.currentLevelData.bgData.portalPosition).button;
+        Assert.True(Shown(button));
+        EndTheMansDialog();
+        DragY(1);
+        DragX(2);
+        Assert.False(Shown(button));
+        // With a part dug up, the dog back in the zone sets it with the button.
+        string part = DigUp(LevelController.currentLevelData.partsPrefabs);
+        DragX(0);
+        Assert.True(Shown(button));
         Assert.Equal("Set the part", button.text.textObject.text);
         button.OnClick();
-        Assert.Equal(part.ItemGUIDString, DBController.Instance.GetParamData(4800, 0).StringValue);
+        Assert.Contains(part, DBController.Instance.GetParamData(4800, 0).StringValue);
         TakeTheTrial();
 
-        BagController.Instance.AddItem(InventoryItemsController.Instance.ball.ItemGUIDString);
-        int money = MoneyController.Instance.Money;
-        button = Enter(Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position);
+        // The dog carrying items at the shop sells them with its button, but not while the item panel is open.
+        if (!BagController.Instance.HaveItems())
+            DigUp(LevelController.currentLevelData.layers[0].items.Select(entry => entry.item.GetComponent<ItemBehaviour>()));
+        int money = MoneyController.Instance.Money, carried = BagController.Instance.Items.Count();
+        Vector3 shop = Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position;
+        DragX(shop.x);
+        button = ZoneAt(shop).button;
+        Assert.True(Shown(button));
         Assert.Equal("Sell", button.text.textObject.text);
         Singleton<ItemPanelController>.Instance.Open(new Vector3(0, 0, 0));
-        Assert.True(Singleton<ItemPanelController>.Instance.IsOpened());
         button.OnClick();
-        Assert.Single(BagController.Instance.Items);
+        Assert.Equal(carried, BagController.Instance.Items.Count());
         Singleton<ItemPanelController>.Instance.CloseIgnoreAnimation(true);
         button.OnClick();
         Assert.Empty(BagController.Instance.Items);
         Assert.True(MoneyController.Instance.Money > money);
 
-        BagController.Instance.AddItem(InventoryItemsController.Instance.buyableItems[0].ItemGUIDString);
+        // At the kennel its stickers show, and they hide as the dog leaves.
+        DragX(MultipleTrigger.Instance.transform.position.x);
+        Frames(10);
+        Assert.All(MultipleTrigger.Instance.Animators, sticker => Assert.True(sticker.gameObject.activeSelf));
+        DragX(shop.x);
+        Frames(10);
+        Assert.All(MultipleTrigger.Instance.Animators, sticker => Assert.False(sticker.gameObject.activeSelf));
+
+        // Digging at the stone only TNT breaks, from two cells above or beside it, the dog stops against it and
+        // gets its button, which blows it up.
         DropStoneBehaviour stone = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy);
-        PlayerController.Instance.transform.position = stone.transform.position + Vector3.up;
-        Enter(stone.transform.position).OnClick();
+        int sx = Mathf.RoundToInt(stone.transform.position.x), sRow = -Mathf.RoundToInt(stone.transform.position.y);
+        var from = new[] { new { x = sx, row = sRow - 2, dx = 0, toward = Direction.Down }, new { x = sx - 2, row = sRow, dx = 1, toward = Direction.Right },
+            new { x = sx + 2, row = sRow, dx = -1, toward = Direction.Left } }
+            .First(a => a.x >= 0 && a.x < MapController.MAP_WIDTH && Way(a.x, a.row) >= 0 && Open(a.x + a.dx, a.row + 1 - System.Math.Abs(a.dx)));
+        DigDown(Way(from.x, from.row), from.x, from.row);
+        Drag(from.toward, () => false, 30);
+        button = ZoneAt(stone.transform.position).button;
+        Assert.True(Shown(button));
+        button.OnClick();
         Frames(1);
         Assert.True(stone == null);
     }

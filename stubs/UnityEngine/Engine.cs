@@ -1,7 +1,8 @@
 // The frame runner of the stand-in engine: the one entry outside Unity's own names, for the host
-// and for tests only. Frame runs one frame (Start, Update, Invoke timers, coroutines, LateUpdate)
-// with a given delta time; Reset clears the world between tests; Press presses a key for the next
-// frame. The rest is internal: the lifecycle messages that Unity itself would send.
+// and for tests only. Frame runs one frame (FixedUpdate, the physics step's trigger messages, Start,
+// Update, Invoke timers, coroutines, LateUpdate) with a given delta time; Reset clears the world
+// between tests; Press presses a key for the next frame. The rest is internal: the lifecycle
+// messages that Unity itself would send.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,6 +52,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours)
                 if (mb.live)
                     CallMessage(mb, "FixedUpdate", null);
+            Physics2D.Simulate();
             foreach (MonoBehaviour mb in behaviours)
                 if (mb.live && !mb.started)
                 {
