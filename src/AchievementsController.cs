@@ -218,6 +218,7 @@ public class AchievementsController : EventBehaviour {
 	public void OnCompleteAchievement(AchievementEvents.OnCompleteAchievementStage e ){
 
 		CheckCompletedSticker();
+		if (Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnAchievementComplete();
 
 		// With the task system, a completion only counts when this stage is the current started
 		// task.

@@ -19,6 +19,7 @@ public class AutoEatController : Singleton<AutoEatController>
     public void StartEat()
     {
         eating = true;
+        if (Singleton<IngameTutorial>.Instance != null) Singleton<IngameTutorial>.Instance.FinishFoodTutorial();
     }
 
     public void StopEat()

@@ -55,6 +55,7 @@ public class BagController : Singleton<BagController>
             Singleton<TutorialSceneController>.Instance.OnGetItem(itemGuid);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItem();
+        IngameTutorial.StartPortalTutorial();
         return true;
     }
 
@@ -74,6 +75,7 @@ public class BagController : Singleton<BagController>
         Singleton<MoneyController>.Instance.AddMoney(count * itemPrice);
         if (Singleton<TutorialSceneController>.Instance != null)
             Singleton<TutorialSceneController>.Instance.OnSellItem();
+        Valdavio.IngameTutorialEvents.FinishTutorial.Call(IngameTutorial.IngameTutorialTypes.SELL_FIRST_ITEM);
     }
 
     /// <summary>Empties the bag without pay.</summary>

@@ -60,5 +60,6 @@ public class DeathContoller : Singleton<DeathContoller>
             return;
         DogBehaviour.instance.transform.position = respawnPoint.position;
         DogEvents.OnRevive.Call();
+        IngameTutorial.TryStartNewTutorial();
     }
 }

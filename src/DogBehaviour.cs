@@ -123,6 +123,7 @@ public class DogBehaviour : MonoBehaviour
         Neighbour next = Neighbour.OverlapBlock(transform.position, direction, mapLayerMask);
         if (next.Type == Neighbour.NType.Stone)
         {
+            if (IngameTutorial.CheckStoneAround()) IngameTutorial.StartTntExplodeTutorial();
             Block(true);
             return;
         }
@@ -130,6 +131,7 @@ public class DogBehaviour : MonoBehaviour
         {
             if (!next.IsDigable || (down && !Singleton<ScareController>.Instance.CanDig()))
             {
+                if (next.IsDigable && Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnFearStart();
                 Block(false);
                 return;
             }

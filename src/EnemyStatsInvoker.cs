@@ -29,5 +29,6 @@ public class EnemyStatsInvoker : MonoBehaviour
         if (!(bool)((UnityEngine.Object)component))
             return;
         this.StartCoroutine(this.StatsCoroutine());
+        if (Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnFirstEnemy();
     }
 }

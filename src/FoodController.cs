@@ -45,5 +45,6 @@ public class FoodController : Singleton<FoodController>
     {
         if (!Singleton<SleepController>.Instance.IsSleeping && Singleton<DeathContoller>.Instance.IsAlive)
             Value -= usePerSecond * Time.deltaTime;
+        if (Value <= 0 && Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnFoodStart();
     }
 }

@@ -584,6 +584,8 @@ public class IngameTutorial : Singleton<IngameTutorial>
     public void OnFinishCloseScreen(IngameTutorialEvents.OnCloseGFScreen e)
     {
         FinishCurrentTutorialDelayed();
+        // STONE_TNT's own screen, closed, ends it: its finish screen shows, whose close gives the TNT above.
+        IngameTutorialEvents.FinishTutorial.Call(IngameTutorialTypes.STONE_TNT);
     }
 
     void FinishCurrentTutorialDelayed()

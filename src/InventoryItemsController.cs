@@ -186,6 +186,7 @@ public class InventoryItemsController : Singleton<InventoryItemsController>
             throw new NotEnoughEmptySlotsException("Slot " + slot + " holds another item");
         }
         Changed(isBag, slot);
+        if (item is BallAsGood && Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnGetBall();
     }
 
     /// <summary>

@@ -272,6 +272,7 @@ public class ItemPanelController : Singleton<ItemPanelController>
         SoundsController.instance.PlaySound(AudioTypes.INVENTORY_OPEN);
         if (TutorialSceneController.Instance)
             TutorialSceneController.Instance.OnOpenInventory();
+        if (Singleton<IngameTutorial>.Instance != null) Singleton<IngameTutorial>.Instance.OnOpenInventory();
 
         if (LevelController.currentLevel == 0)
         {
@@ -384,6 +385,7 @@ public class ItemPanelController : Singleton<ItemPanelController>
         SoundsController.instance.PlaySoundUI(AudioTypes.INVENTORY_OPEN, 0);
         if (TutorialSceneController.Instance)
             TutorialSceneController.Instance.OnOpenInventory();
+        if (Singleton<IngameTutorial>.Instance != null) Singleton<IngameTutorial>.Instance.OnOpenInventory();
     }
     public bool IsOpened()
     {
@@ -411,6 +413,7 @@ public class ItemPanelController : Singleton<ItemPanelController>
         CloseAnimation();
         if (TutorialSceneController.Instance)
             TutorialSceneController.Instance.OnCloseInventory();
+        if (Singleton<IngameTutorial>.Instance != null) Singleton<IngameTutorial>.Instance.OnCloseInventory();
     }
 
     /// <summary>

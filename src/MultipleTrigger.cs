@@ -190,6 +190,7 @@ public class MultipleTrigger : Singleton<MultipleTrigger>
         }
 
         TutorialSceneController.OnKennel();
+        IngameTutorial.OnKennel();
     }
 
     public void Hide()
@@ -208,6 +209,7 @@ public class MultipleTrigger : Singleton<MultipleTrigger>
             return;
 
         TutorialSceneController.OffKennel();
+        IngameTutorial.OffKennel();
         if (soundPlay)
         {
             SoundsController.instance.PlaySound(AudioTypes.KENNEL_STICKERS_CLOSE, false);

@@ -20,6 +20,7 @@ public class ScareController : Singleton<ScareController>
     public void OnFinishInitDB(ApplicationEvents.OnFinishInitDB e)
     {
         Upgrader.Load(UPGRADE_KEY);
+        Upgrader.OnUpgrade += () => { if (Singleton<IngameTutorial>.Instance != null) IngameTutorial.FinishFear(); };
     }
 
     /// <summary>Whether the dog dares to dig deeper than it is.</summary>

@@ -44,6 +44,7 @@ public class SleepController : Singleton<SleepController>
     public void SleepByLowEnergy()
     {
         Sleep(true);
+        if (Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnEnergyStart();
     }
 
     private void Sleep(bool lowEnergy)
