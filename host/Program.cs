@@ -10,6 +10,8 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using L = IngameTutorial.IngameTutorialTypes;
+using M = IngameTutorial.IngameTutorialModes;
 
 public static class Program
 {
@@ -305,12 +307,27 @@ public static class Program
         grandfather.text = grandfather.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
         grandfather.character = grandfather.gameObject.AddComponent<Image>();
         IngameTutorial lessons = new GameObject("IngameTutorial").AddComponent<IngameTutorial>();
-        lessons.tutorials = Enum.GetValues(typeof(IngameTutorial.IngameTutorialTypes)).Cast<IngameTutorial.IngameTutorialTypes>()
-            .Select(t => new IngameTutorial.IngameTutorailEntry { type = t, text = "Tutorial.Message.14" }).ToArray();
+        // Each lesson's mode as its code reads it: FIND_FIRST_ITEM's arrow points at the item it puts
+        // a magnet on, SELL_FIRST_ITEM waits for the sale, the kennel lessons point at the kennel, then
+        // at the sticker of their action, STONE_TNT has a finish screen, the TNT lessons point into the
+        // inventory; the others only show their screen.
+        lessons.tutorials = Enum.GetValues<L>().Select(t => new IngameTutorial.IngameTutorailEntry
+        {
+            type = t,
+            mode = t switch { L.FIND_FIRST_ITEM => M.OneAction, L.SELL_FIRST_ITEM => 0, L.FOOD or L.FEAR => M.KennelAction, L.STONE_TNT => M.FinishAction,
+                L.TNT_EXPLODE or L.TNT_EXPLODE_NEW => M.ActionInInventory, _ => M.JustShow },
+            isKennelTutorial = t is L.FOOD or L.FEAR,
+            text = t == L.STONE_TNT ? "TutorialScene.Text.4" : t is L.TNT_EXPLODE or L.TNT_EXPLODE_NEW ? "Tutorial.Message.12" : "Tutorial.Message.14",
+            finishText = t == L.STONE_TNT ? "Tutorial.Message.12" : null
+        }).ToArray();
         lessons.tutorialArrowForScreen = ui.screenArrow;
         lessons.text = ui.tutorialText;
+        lessons.arrowPrefab = Prefab<SpriteRenderer>(prefabs, "LessonArrow").gameObject;
         lessons.dogArrow = Hidden("DogArrow");
+        // The arrow over the inventory's TNT slot, its child the arrow that plays its show.
         lessons.inventoryArrow = Hidden("InventoryArrow");
+        lessons.inventoryArrow.AddComponent<RectTransform>();
+        Prefab<Animator>(lessons.inventoryArrow, "UpArrow");
         lessons.awardScreen = ui.awardScreen;
         lessons.tnt = (TNTBehaviour)prizes[3];
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
@@ -325,6 +342,14 @@ public static class Program
             sticker.GetComponent<Button>().onClick.AddListener(click);
             return sticker;
         }).ToList();
+        // The kennel lessons' magnets: at the kennel, then at the sticker of their action (eat, upgrade).
+        foreach ((L lesson, int sticker) in new[] { (L.FOOD, 4), (L.FEAR, 2) })
+            foreach ((GameObject at, Valdavio.IngameTutorialState state) in new[] { (kennel.gameObject, Valdavio.IngameTutorialState.STARTED), (kennel.Animators[sticker].gameObject, Valdavio.IngameTutorialState.SECOND_STAGE) })
+            {
+                Valdavio.IngameTutorialArrowMagnet magnet = at.AddComponent<Valdavio.IngameTutorialArrowMagnet>();
+                magnet.type = lesson;
+                magnet.state = state;
+            }
         StickersManager hints = new GameObject("StickersManager").AddComponent<StickersManager>();
         Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = types[i], GO = s.gameObject }).ToList());
         Set(hints, "_arrowPrefab", Prefab<RectTransform>(prefabs, "StickerArrow").gameObject);

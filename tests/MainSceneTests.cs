@@ -9,6 +9,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using L = IngameTutorial.IngameTutorialTypes;
+using S = Valdavio.IngameTutorialState;
 
 /// <summary>The scene "Main" as the start builds it, driven with the engine's own input.</summary>
 public class MainSceneTests : GameTest
@@ -395,7 +397,7 @@ public class MainSceneTests : GameTest
     }
 
     [Fact]
-    public void TheOfferRowPaidInTheSceneCreditsItsCrystalsWithTheAwardAndTheStoneLessonsEndGivesATnt()
+    public void TheOfferRowPaidInTheSceneCreditsItsCrystalsWithTheAward()
     {
         DonatWindowElement row = DogsChoiser.Instance.DonatPopupMainMenuScript.GetComponentInChildren<DonatWindowElement>(true);
         row.Buy();
@@ -412,19 +414,48 @@ public class MainSceneTests : GameTest
         Frames(10);
         Assert.Equal(new[] { true, false }, shop.pages.Select(page => page.activeSelf));
         shop.Hide();
-        // A save from before version 2256, past its first lesson, still runs the lessons.
+    }
+
+    /// <summary>The dog bumps the stone only TNT breaks; the lessons' screen, if it shows.</summary>
+    static Valdavio.IngameTutorialGrandfatherScreen BumpTheTntStone()
+    {
+        PlayerController.Instance.transform.position = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy).transform.position + Vector3.up;
+        DogBehaviour.instance.Move(Direction.Down);
+        return Singleton<Valdavio.IngameTutorialGrandfatherScreen>.Instance;
+    }
+
+    [Fact]
+    public void OnASaveBefore2256TheLessonsEndWithTheirActionsAndTheStoneLessonsScreensGiveATntOnce()
+    {
+        // This build's save (2290) runs no lesson.
+        EndTheMansDialog();
+        Assert.False(BumpTheTntStone().gameObject.activeSelf);
+        Assert.False(Singleton<IngameTutorial>.Instance.IsTutorialActive());
         DBParametrData version = DBController.Instance.GetParamData((int)ParametrID.GAME_VERSION);
         version.IntValue = 2255;
         DBController.Instance.AddObject(version);
-        PlayerPrefs.SetInt("FIND_FIRST_ITEM", 1);
         Restart();
-        DogEvents.OnFailDigStone.Call();
-        Valdavio.IngameTutorialEvents.FinishTutorial.Call(IngameTutorial.IngameTutorialTypes.STONE_TNT);
+        // The bone found ends the first lesson and starts the sale's, which the sale ends, its hint hidden.
+        DigTo(LevelController.currentLevelData.layers[0].items[4].item.GetComponent<ItemBehaviour>());
+        Assert.Equal(new[] { S.FINISHED, S.STARTED }, new[] { L.FIND_FIRST_ITEM, L.SELL_FIRST_ITEM }.Select(IngameTutorial.GetKey));
         Singleton<Valdavio.IngameTutorialGrandfatherScreen>.Instance.Close();
+        Enter(Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position).OnClick();
+        Assert.Equal(S.FINISHED, IngameTutorial.GetKey(L.SELL_FIRST_ITEM));
+        Assert.True(InterfaceController.instance.tutorialText.animator.GetCurrentAnimatorStateInfo(0).IsName("TutorialReverseScale"));
+
+        // The stone lesson's screen, closed, shows its finish screen, which closed gives a TNT; once.
+        Valdavio.IngameTutorialGrandfatherScreen screen = BumpTheTntStone();
+        Assert.Equal("TutorialScene.Text.4", screen.text.localizedKey);
+        screen.Close();
+        Assert.True(screen.gameObject.activeSelf);
+        Assert.Equal("Tutorial.Message.12", screen.text.localizedKey);
+        screen.Close();
         TNTBehaviour tnt = Singleton<IngameTutorial>.Instance.tnt;
         Assert.Single(ItemsController.Instance.useableItemsBehaviour, i => i.useableItem == tnt && i.transform.position == PlayerController.Instance.transform.position);
         Assert.True(InterfaceController.instance.awardScreen.gameObject.activeSelf);
         Assert.Same(tnt.icon, InterfaceController.instance.awardScreen.icon.sprite);
+        Restart();
+        Assert.False(BumpTheTntStone().gameObject.activeSelf);
     }
 
     /// <summary>A thicket and a danger door in the location's prefab library, as a location with them has.</summary>
