@@ -308,12 +308,32 @@ public static class Program
         grandfather.text = grandfather.gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
         grandfather.character = grandfather.gameObject.AddComponent<Image>();
         IngameTutorial lessons = new GameObject("IngameTutorial").AddComponent<IngameTutorial>();
+        // Each lesson's mode as its code reads it: FIND_FIRST_ITEM's arrow points at the item it puts
+        // a magnet on, SELL_FIRST_ITEM waits for the sale, the kennel lessons point at the kennel, then
+        // at the sticker of their action, STONE_TNT has a finish screen, the TNT lessons point into the
+        // inventory; the others only show their screen.
+        Dictionary<IngameTutorial.IngameTutorialTypes, IngameTutorial.IngameTutorialModes> modes = new Dictionary<IngameTutorial.IngameTutorialTypes, IngameTutorial.IngameTutorialModes> {
+            { IngameTutorial.IngameTutorialTypes.FIND_FIRST_ITEM, IngameTutorial.IngameTutorialModes.OneAction },
+            { IngameTutorial.IngameTutorialTypes.SELL_FIRST_ITEM, 0 },
+            { IngameTutorial.IngameTutorialTypes.FOOD, IngameTutorial.IngameTutorialModes.KennelAction },
+            { IngameTutorial.IngameTutorialTypes.FEAR, IngameTutorial.IngameTutorialModes.KennelAction },
+            { IngameTutorial.IngameTutorialTypes.STONE_TNT, IngameTutorial.IngameTutorialModes.FinishAction },
+            { IngameTutorial.IngameTutorialTypes.TNT_EXPLODE, IngameTutorial.IngameTutorialModes.ActionInInventory },
+            { IngameTutorial.IngameTutorialTypes.TNT_EXPLODE_NEW, IngameTutorial.IngameTutorialModes.ActionInInventory } };
         lessons.tutorials = Enum.GetValues(typeof(IngameTutorial.IngameTutorialTypes)).Cast<IngameTutorial.IngameTutorialTypes>()
-            .Select(t => new IngameTutorial.IngameTutorailEntry { type = t, text = "Tutorial.Message.14" }).ToArray();
+            .Select(t => new IngameTutorial.IngameTutorailEntry { type = t, mode = modes.ContainsKey(t) ? modes[t] : IngameTutorial.IngameTutorialModes.JustShow,
+                isKennelTutorial = modes.ContainsKey(t) && modes[t] == IngameTutorial.IngameTutorialModes.KennelAction,
+                text = t == IngameTutorial.IngameTutorialTypes.STONE_TNT ? "TutorialScene.Text.4"
+                    : modes.ContainsKey(t) && modes[t] == IngameTutorial.IngameTutorialModes.ActionInInventory ? "Tutorial.Message.12" : "Tutorial.Message.14",
+                finishText = "Tutorial.Message.12" }).ToArray();
         lessons.tutorialArrowForScreen = ui.screenArrow;
         lessons.text = ui.tutorialText;
+        lessons.arrowPrefab = Prefab<SpriteRenderer>(prefabs, "LessonArrow").gameObject;
         lessons.dogArrow = Hidden("DogArrow");
+        // The arrow over the inventory's TNT slot, its child the arrow that plays its show.
         lessons.inventoryArrow = Hidden("InventoryArrow");
+        lessons.inventoryArrow.AddComponent<RectTransform>();
+        Prefab<Animator>(lessons.inventoryArrow, "UpArrow");
         lessons.awardScreen = ui.awardScreen;
         lessons.tnt = (TNTBehaviour)prizes[3];
         Hidden("WearShop").AddComponent<komposter.WearShopController>();
@@ -329,6 +349,11 @@ public static class Program
             sticker.GetComponent<Button>().onClick.AddListener(click);
             return sticker;
         }).ToList();
+        // The kennel lessons' magnets: at the kennel, then at the sticker of their action (eat, upgrade).
+        Magnet(kennel.gameObject, IngameTutorial.IngameTutorialTypes.FOOD, Valdavio.IngameTutorialState.STARTED);
+        Magnet(kennel.Animators[4].gameObject, IngameTutorial.IngameTutorialTypes.FOOD, Valdavio.IngameTutorialState.SECOND_STAGE);
+        Magnet(kennel.gameObject, IngameTutorial.IngameTutorialTypes.FEAR, Valdavio.IngameTutorialState.STARTED);
+        Magnet(kennel.Animators[2].gameObject, IngameTutorial.IngameTutorialTypes.FEAR, Valdavio.IngameTutorialState.SECOND_STAGE);
         StickersManager hints = new GameObject("StickersManager").AddComponent<StickersManager>();
         Set(hints, "_stickers", kennel.Animators.Select((s, i) => new StickerWidget { StickerTypeValue = types[i], GO = s.gameObject }).ToList());
         Set(hints, "_arrowPrefab", Prefab<RectTransform>(prefabs, "StickerArrow").gameObject);
@@ -386,6 +411,14 @@ public static class Program
         zone.button.text = Prefab<Text>(zone.button.gameObject, "Text").gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>();
         Fill(zone.button, "icon", "priceCrystal", "priceText", "arrow");
         return zone;
+    }
+
+    /// <summary>Where a lesson's arrow points in the state.</summary>
+    static void Magnet(GameObject at, IngameTutorial.IngameTutorialTypes lesson, Valdavio.IngameTutorialState state)
+    {
+        Valdavio.IngameTutorialArrowMagnet magnet = at.AddComponent<Valdavio.IngameTutorialArrowMagnet>();
+        magnet.type = lesson;
+        magnet.state = state;
     }
 
     static PauseButtonController PauseButton(string name, PausePanel panel)

@@ -130,6 +130,7 @@ public class DogBehaviour : MonoBehaviour
         }
         if (next.Type == Neighbour.NType.Stone)
         {
+            if (IngameTutorial.CheckStoneAround()) IngameTutorial.StartTntExplodeTutorial();
             Block(true);
             return;
         }
@@ -137,6 +138,7 @@ public class DogBehaviour : MonoBehaviour
         {
             if (!next.IsDigable || (down && !Singleton<ScareController>.Instance.CanDig()))
             {
+                if (next.IsDigable && Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnFearStart();
                 Block(false);
                 return;
             }
