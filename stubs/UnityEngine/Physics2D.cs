@@ -86,11 +86,11 @@ namespace UnityEngine
         internal static void Simulate()
         {
             List<Collider2D> colliders = Engine.Active<Collider2D>();
+            bool[] bodies = colliders.ConvertAll(c => c.GetComponentInParent<Rigidbody2D>() != null).ToArray();
             List<Collider2D[]> now = new List<Collider2D[]>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                    if (colliders[i].gameObject != colliders[j].gameObject && colliders[i].Overlaps(colliders[j])
-                        && (colliders[i].GetComponentInParent<Rigidbody2D>() != null || colliders[j].GetComponentInParent<Rigidbody2D>() != null))
+                    if ((bodies[i] || bodies[j]) && colliders[i].gameObject != colliders[j].gameObject && colliders[i].Overlaps(colliders[j]))
                         now.Add(new[] { colliders[i], colliders[j] });
             List<Collider2D[]> before = new List<Collider2D[]>(_contacts);
             _contacts.Clear();
