@@ -348,14 +348,13 @@ public class MainSceneTests : GameTest
     /// <summary>The dog digs its way to the shallowest of the items on the map that it has a way to (taking what lies on it), and back up; its GUID.</summary>
     static string DigUp(IEnumerable<ItemBehaviour> prefabs)
     {
-        ItemBehaviour item = ItemsController.Instance.Items.OrderByDescending(i => i.transform.position.y).First(i => prefabs.Any(p => p.ItemGUIDString == i.ItemGUIDString)
-            && Way(Mathf.RoundToInt(i.transform.position.x), -Mathf.RoundToInt(i.transform.position.y)) >= 0);
-        int x = Mathf.RoundToInt(item.transform.position.x), row = -Mathf.RoundToInt(item.transform.position.y), column = Way(x, row);
-        string guid = item.ItemGUIDString;
-        DigDown(column, x, row);
-        DragX(column);
+        var item = ItemsController.Instance.Items.Where(i => prefabs.Any(p => p.ItemGUIDString == i.ItemGUIDString)).OrderByDescending(i => i.transform.position.y)
+            .Select(i => new { guid = i.ItemGUIDString, x = Mathf.RoundToInt(i.transform.position.x), row = -Mathf.RoundToInt(i.transform.position.y) })
+            .Select(i => new { i.guid, i.x, i.row, column = Way(i.x, i.row) }).First(i => i.column >= 0);
+        DigDown(item.column, item.x, item.row);
+        DragX(item.column);
         DragY(1);
-        return guid;
+        return item.guid;
     }
 
     [Fact]
@@ -407,9 +406,9 @@ public class MainSceneTests : GameTest
         DropStoneBehaviour stone = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy);
         int sx = Mathf.RoundToInt(stone.transform.position.x), sRow = -Mathf.RoundToInt(stone.transform.position.y);
         var from = new[] { new { x = sx, row = sRow - 2, dx = 0, toward = Direction.Down }, new { x = sx - 2, row = sRow, dx = 1, toward = Direction.Right },
-            new { x = sx + 2, row = sRow, dx = -1, toward = Direction.Left } }
-            .First(a => a.x >= 0 && a.x < MapController.MAP_WIDTH && Way(a.x, a.row) >= 0 && Open(a.x + a.dx, a.row + 1 - System.Math.Abs(a.dx)));
-        DigDown(Way(from.x, from.row), from.x, from.row);
+            new { x = sx + 2, row = sRow, dx = -1, toward = Direction.Left } }.Where(a => a.x >= 0 && a.x < MapController.MAP_WIDTH && Open(a.x + a.dx, a.row + 1 - System.Math.Abs(a.dx)))
+            .Select(a => new { a.x, a.row, a.toward, column = Way(a.x, a.row) }).First(a => a.column >= 0);
+        DigDown(from.column, from.x, from.row);
         Drag(from.toward, () => false, 30);
         button = ZoneAt(stone.transform.position).button;
         Assert.True(Shown(button));
@@ -592,8 +591,7 @@ public class MainSceneTests : GameTest
 
         // A drag left from (6, -row) digs (5, -row) and (4, -row), in a row of the second layer where the three hold
         // no stone and may be dug; a drag back right runs through them.
-        int row = Enumerable.Range(10, 9).First(r => r != 12 && new[] { 4, 5, 6 }.All(c => MapController.getBC(c, -r).IsDigable
-            && !MapTest.OnMap<DropStoneBehaviour>().Any(s => s.transform.position == new Vector3(c, -r, 0))));
+        int row = Enumerable.Range(10, 9).First(r => r != 12 && new[] { 4, 5, 6 }.All(c => Open(c, r)));
         PlayerController.Instance.transform.position = new Vector3(6, -row, 0);
         TouchInputHandler touch = TouchBehaviour.Instance.GetComponent<TouchInputHandler>();
         touch.OnPointerDown(new PointerEventData(null) { position = new Vector2(500, 500) });
