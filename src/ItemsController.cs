@@ -75,10 +75,13 @@ public class ItemsController : Singleton<ItemsController>
     /// <summary>
     /// The dog is in the cell at world position (x, y): a door key lying there is found for its
     /// door, a location item goes into the bag; either leaves the map, and its record with it. With
-    /// the bag full the item stays where it lies.
+    /// the bag full the item stays where it lies. A usable item lying there goes into the
+    /// inventory's bag, on its own kind where it stacks, unless the bag has no room for it.
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
+        foreach (ItemBehaviour useable in useableItemsBehaviour.Where(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y).ToList())
+            PickUp(useable);
         ItemBehaviour item = Items.FirstOrDefault(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y);
         if (item is DoorKeyBehaviour)
         {
@@ -92,6 +95,21 @@ public class ItemsController : Singleton<ItemsController>
         Destroy(item.gameObject);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItemAfterPIckup();
+    }
+
+    private void PickUp(ItemBehaviour useable)
+    {
+        try
+        {
+            Singleton<InventoryItemsController>.Instance.SetItemToSlot(useable.useableItem, true, -1);
+        }
+        catch (NotEnoughEmptySlotsException)
+        {
+            return;
+        }
+        Destroy(useable.gameObject);
+        if (Singleton<TutorialSceneController>.Instance != null)
+            Singleton<TutorialSceneController>.Instance.OnGetItem(useable.ItemGUIDString);
     }
 
     /// <summary>

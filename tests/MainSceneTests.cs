@@ -488,6 +488,51 @@ public class MainSceneTests : GameTest
         Assert.Equal(TaskLocationState.WAIT_AVAILABLE, Singleton<TaskLocationController>.Instance.GetStateOfCurrentTask());
     }
 
+    static int InTheBag(AbstractItem item) => Singleton<InventoryItemsController>.Instance.inventoryItems.Values.Where(d => d.item == item).Sum(d => d.count);
+
+    [Fact]
+    public void AwardsLyingWhereTheDogComesGoIntoTheBagAndStayLyingWhileItHasNoRoom()
+    {
+        // A grandma task's award of two balls drops at the dog, which has it at once.
+        DBController.Instance.AddObject(new DBParametrData((int)ParametrID.IDTASKLOCATION) { IntValue = (int)TaskLocationState.WAIT_AWARD, StringValue = "7:0:2:2" });
+        Restart(() =>
+        {
+            DBAchievementData run = DBController.Instance.GetObjects<DBAchievementData>().Single(a => a.achievementGuid.EndsWith("72"));
+            run.status = AchievementStageStatus.COMPLETED;
+            DBController.Instance.AddObject(run);
+        });
+        InventoryItemsController inventory = Singleton<InventoryItemsController>.Instance;
+        EndTheMansDialog();
+        Singleton<TaskLocationController>.Instance.ShowTask();
+        Frames(12);
+        Singleton<TaskLocationController>.Instance.windowAward.OKButton();
+        Frames(1);
+        Assert.Equal(2, InTheBag(inventory.ball));
+        // A paid achievement stage's crystals drop at grandma; the dog walks away and back to them.
+        DragX(3);
+        AchievementEvents.OnClickGetAwardForAchievementStage.Call(AchievementsController.instance.GetStages().Single(s => s.status == AchievementStageStatus.COMPLETED));
+        Frames(12);
+        AchievementsController.instance.windowAward.OKButton();
+        Frames(1);
+        Assert.Equal(2, ItemsController.Instance.useableItemsBehaviour.Count());
+        DragX(0);
+        Assert.Empty(ItemsController.Instance.useableItemsBehaviour);
+        Restart();
+        inventory = Singleton<InventoryItemsController>.Instance;
+        Assert.Equal(new[] { 2, 2 }, new[] { inventory.ball, inventory.crystalPrefab }.Select(InTheBag));
+        // With every free bag slot holding gold, a TNT stays lying at the dog.
+        for (int slot = 0; slot < inventory.bagSlotsCount; slot++)
+            if (!inventory.inventoryItems.ContainsKey(slot) && !inventory.IsBlocked(slot))
+                inventory.SetItemToSlot(inventory.goldPrefab, true, slot);
+        Singleton<IngameTutorial>.Instance.tnt.OnGetByRoll(1, false, null);
+        Frames(5);
+        Assert.Single(ItemsController.Instance.useableItemsBehaviour);
+        Assert.False(inventory.IsHaveTntInInventory());
+        inventory.ClearSlot(true, inventory.inventoryItems.First(pair => pair.Value.item == inventory.goldPrefab).Key);
+        Frames(1);
+        Assert.True(inventory.IsHaveTntInInventory());
+    }
+
     [Fact]
     public void TheOfferRowPaidInTheSceneCreditsItsCrystalsWithTheAward()
     {
@@ -546,11 +591,21 @@ public class MainSceneTests : GameTest
         Assert.Equal("Tutorial.Message.12", screen.text.localizedKey);
         screen.Close();
         TNTBehaviour tnt = Singleton<IngameTutorial>.Instance.tnt;
-        Assert.Single(ItemsController.Instance.useableItemsBehaviour, i => i.useableItem == tnt && i.transform.position == PlayerController.Instance.transform.position);
+        Frames(1);
+        Assert.True(Singleton<InventoryItemsController>.Instance.IsHaveTntInInventory());
+        Assert.Empty(ItemsController.Instance.useableItemsBehaviour);
         Assert.True(InterfaceController.instance.awardScreen.gameObject.activeSelf);
         Assert.Same(tnt.icon, InterfaceController.instance.awardScreen.icon.sprite);
+        // A ball picked up starts its lesson.
+        Singleton<InventoryItemsController>.Instance.ball.OnGetByRoll(1, false, null);
+        Frames(1);
+        Assert.Equal(Valdavio.IngameTutorialState.FINISHED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.FIRST_ROLL_BALL));
+        Assert.True(screen.gameObject.activeSelf);
+        // Once: a later bump starts the lesson of the TNT in the bag instead.
         Restart();
-        Assert.False(BumpTheTntStone().gameObject.activeSelf);
+        BumpTheTntStone();
+        Assert.Equal(1, InTheBag(Singleton<IngameTutorial>.Instance.tnt));
+        Assert.Equal(Valdavio.IngameTutorialState.STARTED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.TNT_EXPLODE_NEW));
     }
 
     /// <summary>A thicket and a danger door in the location's prefab library, as a location with them has.</summary>

@@ -78,7 +78,7 @@ public class TaskLocationTests : QuestTest
         award.OKButton();
         Frames(12);
         Assert.False(award.gameObject.activeSelf);
-        Assert.Equal(3, items.useableItemsBehaviour.Count(i => i.transform.position == dog.transform.position));
+        Assert.Equal(3, Singleton<InventoryItemsController>.Instance.inventoryItems.Values.Sum(d => d.count));
         Assert.Single(recorder.seen, "COMPLETED");
     }
 
