@@ -198,7 +198,9 @@ public static class Program
         new GameObject("MoneyController", typeof(MoneyController));
         new GameObject("CrystalController", typeof(CrystalController));
         new GameObject("FoodController", typeof(FoodController)).GetComponent<FoodController>().Upgrader = Upgrader(upgradeWindow);
-        new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
+        // Fear stops the dog digging down part-way at level 0; each level lets it deeper, the last to the bottom row.
+        UpgradeBehaviour fear = new GameObject("ScareController", typeof(ScareController)).GetComponent<ScareController>().Upgrader = Upgrader(upgradeWindow);
+        fear.ValuePerUpgrade = new[] { 12, 14, 16, 18, 20 };
         BagController bag = new GameObject("BagController", typeof(BagController)).GetComponent<BagController>();
         bag.Upgrader = Upgrader(upgradeWindow);
         bag.itemPrice = 10;

@@ -104,7 +104,7 @@ public class DogBehaviour : MonoBehaviour
 
     /// <summary>
     /// One physics step toward the held direction; Undefined, a sleeping or dead dog, or the
-    /// tutorial's ignore stop it. A stone, a block it may not dig or a side wall stops it too, and the first
+    /// tutorial's ignore stop it. A stone, a block it may not dig, a side wall or the map's bottom stops it too, and the first
     /// bump raises DogEvents.OnFailDigStone or OnFailDigAnyProblem.
     /// </summary>
     public void Move(Direction direction)
@@ -121,9 +121,10 @@ public class DogBehaviour : MonoBehaviour
         MovementState moving = down ? MovementState.Fall : MovementState.Run;
         float speed = runSpeed;
         Neighbour next = Neighbour.OverlapBlock(transform.position, direction, mapLayerMask);
-        // The map's side walls stop the dog, as a block it may not dig does.
+        // The map's side walls and its bottom stop the dog, as a block it may not dig does.
         int column = Mathf.RoundToInt(transform.position.x + (direction == Direction.Right ? 0.6f : direction == Direction.Left ? -0.6f : 0f));
-        if (column < 0 || column >= MapController.MAP_WIDTH)
+        int row = Mathf.RoundToInt(transform.position.y - (down ? 0.6f : 0f));
+        if (column < 0 || column >= MapController.MAP_WIDTH || row < -MapController.MAP_HEIGTH)
         {
             Block(false);
             return;

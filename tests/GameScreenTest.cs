@@ -40,6 +40,7 @@ public abstract class GameScreenTest : GameTest
         Create<CollectionController>();
         Create<Map>();
         MapController.MAP_WIDTH = 12;
+        MapController.MAP_HEIGTH = 20;
         dog = Create<DogBehaviour>();
         dog.gameObject.AddComponent<PlayerController>();
         dog.dogAnimator.skeleton = dog.gameObject.AddComponent<SkeletonAnimation>();

@@ -171,6 +171,51 @@ public class MainSceneTests : GameTest
         }
     }
 
+    /// <summary>
+    /// The dog digs down from the surface, the drag held, in a column open to the map's bottom with an
+    /// open cell beside it at the fear's depth; the column.
+    /// </summary>
+    static int DigDownTillItStops()
+    {
+        int depth = (int)ScareController.Instance.Upgrader.GetMaxValue();
+        int column = Enumerable.Range(0, MapController.MAP_WIDTH).First(c => Enumerable.Range(0, MapController.MAP_HEIGTH + 1).All(r => Open(c, r))
+            && (c > 0 && Open(c - 1, depth) || c + 1 < MapController.MAP_WIDTH && Open(c + 1, depth)));
+        DragX(column);
+        Drag(Direction.Down, () => false);
+        return column;
+    }
+
+    [Fact]
+    public void FearStopsTheDigDownEachLevelBoughtLetsItDeeperAndTheMapsBottomKeepsTheDogIn()
+    {
+        EndTheMansDialog();
+        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
+        UpgradeBehaviour fear = ScareController.Instance.Upgrader;
+        int column = DigDownTillItStops(), depth = (int)fear.GetMaxValue();
+        Assert.Equal(-depth, Mathf.RoundToInt(Dog.y));
+        Assert.Equal(new[] { "AnyProblem" }, recorder.seen);
+        int side = column > 0 && Open(column - 1, depth) ? column - 1 : column + 1;
+        DragX(side);
+        Assert.Equal(side, Mathf.RoundToInt(Dog.x));
+        // Coins earned by selling buy a fear level, which lets the dog deeper.
+        DragX(column);
+        DragY(1);
+        for (int i = 0; i < 10; i++)
+            BagController.Instance.AddItem(LevelController.currentLevelData.layers[0].items[4].item.ItemGUIDString);
+        Vector3 shop = Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position;
+        DragX(shop.x);
+        ZoneAt(shop).button.OnClick();
+        fear.Upgrade();
+        Assert.Equal(1, fear.GetUpgradeLevel());
+        DigDownTillItStops();
+        Assert.Equal(-fear.ValuePerUpgrade[1], Mathf.RoundToInt(Dog.y));
+        // At the last level it digs to the bottom row and stays there.
+        fear.SetValue(fear.ValuePerUpgrade.Length - 1);
+        DragY(1);
+        DigDownTillItStops();
+        Assert.Equal(-MapController.MAP_HEIGTH, Mathf.RoundToInt(Dog.y));
+    }
+
     [Fact]
     public void ALocationChangeLoadsAFreshSceneWithItsOwnTopObjectsAndKeepsTheTasksProgress()
     {
@@ -403,6 +448,8 @@ public class MainSceneTests : GameTest
 
         // Digging at the stone only TNT breaks, from two cells above or beside it, the dog stops against it and
         // gets its button, which blows it up.
+        // A fearless dog digs to it however deep it lies.
+        ScareController.Instance.Upgrader.SetValue(ScareController.Instance.Upgrader.ValuePerUpgrade.Length - 1);
         DropStoneBehaviour stone = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy);
         int sx = Mathf.RoundToInt(stone.transform.position.x), sRow = -Mathf.RoundToInt(stone.transform.position.y);
         var from = new[] { new { x = sx, row = sRow - 2, dx = 0, toward = Direction.Down }, new { x = sx - 2, row = sRow, dx = 1, toward = Direction.Right },
@@ -582,6 +629,17 @@ public class MainSceneTests : GameTest
         ZoneAt(shop).button.OnClick();
         Assert.Equal(Valdavio.IngameTutorialState.FINISHED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.SELL_FIRST_ITEM));
         Assert.True(InterfaceController.instance.tutorialText.animator.GetCurrentAnimatorStateInfo(0).IsName("TutorialReverseScale"));
+        // The fear stop starts the fear lesson, which at the kennel moves on to its upgrade sticker; the level bought ends it.
+        DigDownTillItStops();
+        Assert.Equal(Valdavio.IngameTutorialState.STARTED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.FEAR));
+        Singleton<Valdavio.IngameTutorialGrandfatherScreen>.Instance.Close();
+        DragY(1);
+        DragX(MultipleTrigger.Instance.transform.position.x);
+        Frames(10);
+        Assert.Equal(Valdavio.IngameTutorialState.SECOND_STAGE, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.FEAR));
+        MoneyController.Instance.AddMoney(100);
+        ScareController.Instance.Upgrader.Upgrade();
+        Assert.Equal(Valdavio.IngameTutorialState.FINISHED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.FEAR));
 
         // The stone lesson's screen, closed, shows its finish screen, which closed gives a TNT; once.
         Valdavio.IngameTutorialGrandfatherScreen screen = BumpTheTntStone();

@@ -101,6 +101,7 @@ public abstract class QuestTest : GameTest
             typeof(Map), typeof(InterfaceController), typeof(AutoEatController), typeof(VegetableAutoSleepController) })
             new GameObject(type.Name, type);
         MapController.MAP_WIDTH = 12;
+        MapController.MAP_HEIGTH = 20;
         Create<MultipleTrigger>().Animators = new List<KennelSticker>();
         recorder = Create<Recorder>();
         dog = Create<DogBehaviour>();

@@ -20,6 +20,7 @@ public class ZoneTriggerTests : GameTest
         TutorialSceneController.CAN_SLEEP = true;
         Create<Map>();
         MapController.MAP_WIDTH = 12;
+        MapController.MAP_HEIGTH = 20;
         Create<SleepController>();
         Create<DeathContoller>();
         dog = Create<DogBehaviour>();
