@@ -104,8 +104,8 @@ public class DogBehaviour : MonoBehaviour
 
     /// <summary>
     /// One physics step toward the held direction; Undefined, a sleeping or dead dog, or the
-    /// tutorial's ignore stop it. A stone, a block it may not dig, a side wall or the map's bottom stops it too, and the first
-    /// bump raises DogEvents.OnFailDigStone or OnFailDigAnyProblem.
+    /// tutorial's ignore stop it. A stone, a block it may not dig, a side wall or the map's bottom
+    /// stops it too, and the first bump raises DogEvents.OnFailDigStone or OnFailDigAnyProblem.
     /// </summary>
     public void Move(Direction direction)
     {
