@@ -80,9 +80,9 @@ public class ItemsController : Singleton<ItemsController>
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
-        foreach (ItemBehaviour useable in useableItemsBehaviour.Where(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y).ToList())
+        foreach (ItemBehaviour useable in useableItemsBehaviour.Where(i => InCell(i, x, y)).ToList())
             PickUp(useable);
-        ItemBehaviour item = Items.FirstOrDefault(i => Mathf.RoundToInt(i.transform.position.x) == x && Mathf.RoundToInt(i.transform.position.y) == y);
+        ItemBehaviour item = Items.FirstOrDefault(i => InCell(i, x, y));
         if (item is DoorKeyBehaviour)
         {
             Singleton<DoorsController>.Instance.FindKey(item.ItemGUIDString);
@@ -95,6 +95,11 @@ public class ItemsController : Singleton<ItemsController>
         Destroy(item.gameObject);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItemAfterPIckup();
+    }
+
+    private static bool InCell(ItemBehaviour item, int x, int y)
+    {
+        return Mathf.RoundToInt(item.transform.position.x) == x && Mathf.RoundToInt(item.transform.position.y) == y;
     }
 
     private void PickUp(ItemBehaviour useable)
