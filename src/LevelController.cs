@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Loads the player's location. Once the database is ready the main menu starts and the location
-/// of the saved level loads, LoadingScreen.IS_LOADING_NOW set meanwhile: InitByLocation, the map
+/// of the saved level loads, LoadingScreen.IS_LOADING_NOW set from the scene's load: InitByLocation, the map
 /// is built (MapController), OnFinishInitMap, OnLoad, then OnFinishLoad. GoToLocation saves
 /// another level and loads the scene "Main" again, which loads that level the same way. Level -1
 /// is the tutorial.
@@ -28,6 +28,7 @@ public class LevelController : Singleton<LevelController>
     {
         base.Awake();
         Instance = this;
+        LoadingScreen.IS_LOADING_NOW = true;
     }
 
     public static bool ISTutorialStarted()
@@ -61,7 +62,6 @@ public class LevelController : Singleton<LevelController>
     /// </summary>
     private IEnumerator LoadLocation()
     {
-        LoadingScreen.IS_LOADING_NOW = true;
         yield return null;
         Debug.Log("Loading location " + currentLevel);
         currentMainUniLocationData = currentMainLevel >= 0 && currentMainLevel < locations.Length ? locations[currentMainLevel] : null;

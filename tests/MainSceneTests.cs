@@ -664,6 +664,11 @@ public class MainSceneTests : GameTest
         BumpTheTntStone();
         Assert.Equal(1, InTheBag(Singleton<IngameTutorial>.Instance.tnt));
         Assert.Equal(Valdavio.IngameTutorialState.STARTED, IngameTutorial.GetKey(IngameTutorial.IngameTutorialTypes.TNT_EXPLODE_NEW));
+        // The start's first open of the panel shows the TNT in its slot, the inventory arrow on it.
+        ATapOnTheTouchAreaOpensTheItemPanel();
+        InventoryElement slot = Singleton<ItemPanelController>.Instance.GetElementWithTnt();
+        Assert.Same(Singleton<IngameTutorial>.Instance.inventoryArrow.transform.parent, slot.transform);
+        Assert.True(Singleton<IngameTutorial>.Instance.inventoryArrow.activeSelf);
     }
 
     /// <summary>A thicket and a danger door in the location's prefab library, as a location with them has.</summary>

@@ -181,8 +181,8 @@ public class WorldButtonTests : GameTest
     [Fact]
     public void ReturnFromTheSecondLocationGoesToTheFirstOnANewSave()
     {
-        Interface(WorldButtonsTypes.RETURN_TO_PREVIOUS_LOCATION);
         Create<LevelController>();
+        Interface(WorldButtonsTypes.RETURN_TO_PREVIOUS_LOCATION);
         Frames(3);
         LevelController.currentLevel = 2;
         Zone<WorldButtonTrigger>(WorldButtonsTypes.RETURN_TO_PREVIOUS_LOCATION).OnTriggerEnter2D(player);
