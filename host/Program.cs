@@ -208,9 +208,11 @@ public static class Program
         new GameObject("HealthController", typeof(HealthController)).GetComponent<HealthController>().Upgrader = Upgrader(upgradeWindow);
         new GameObject("LightController", typeof(LightController)).GetComponent<LightController>().Upgrader = Upgrader(upgradeWindow);
         AbstractItem[] prizes = { Prefab<CrystalsAsGoods>("Crystal", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b01"),
-            Prefab<CrystalsAsGoods>("Gold", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b02"), Prefab<BallAsGood>("Ball", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b03"),
+            Prefab<GoldAsGoods>("Gold", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b02"), Prefab<BallAsGood>("Ball", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b03"),
             Prefab<TNTBehaviour>("TNT", "5b1e0c57-4f0e-4a6e-9c37-2a9f7d1e8b05") };
         ((TNTBehaviour)prizes[3]).level = 1;
+        // A crystal or a gold item lying in the world is one crystal or one coin.
+        ((CrystalsAsGoods)prizes[0]).money = ((CrystalsAsGoods)prizes[1]).money = 1;
         new GameObject("UseableItemController", typeof(UseableItemController)).GetComponent<UseableItemController>().items = prizes.Select(p => p.gameObject).ToArray();
         InventoryItemsController inventory = new GameObject("InventoryItemsController", typeof(InventoryItemsController)).GetComponent<InventoryItemsController>();
         inventory.crystalPrefab = prizes[0];
@@ -363,7 +365,7 @@ public static class Program
 
     /// <summary>
     /// A location: two ground layers with their stones (one in the second only TNT breaks) and boxes,
-    /// the four parts of its portal and a bone buried in the first, its background scene in its bundle,
+    /// the four parts of its portal, a bone, three crystals and two roll balls buried in the first, its background scene in its bundle,
     /// a blank portal prefab with the zone of its PORTAL_SETPART button; location 1 has its own shop
     /// top object.
     /// </summary>
@@ -371,7 +373,7 @@ public static class Program
     {
         string name = "Location" + number;
         LocationData location = new LocationData { Width = 12, Height = 20, layers = new[] {
-            new GroundLayer { endDepth = 9, StonesCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
+            new GroundLayer { endDepth = 9, StonesCount = 2, crystalsCount = 3, rollBallsCount = 2, boxes = new[] { new GroundLayer.BoxTypeEntry { count = 2 } } },
             new GroundLayer { startDepth = 10, endDepth = 19, StonesCount = 3, BlocksCount = 1, UndestroyableDropStone = 1 } } };
         LocationItemData[] items = Enumerable.Range(0, 5).Select(i =>
         {

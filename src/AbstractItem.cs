@@ -84,6 +84,15 @@ public abstract class AbstractItem : MonoBehaviour
     }
 
     /// <summary>
+    /// Picked up where it lies: it goes to the bag, onto its own kind where it stacks. With no room
+    /// in the bag it throws NotEnoughEmptySlotsException and stays lying.
+    /// </summary>
+    public virtual void OnPickUp()
+    {
+        Singleton<InventoryItemsController>.Instance.SetItemToSlot(this, true, -1);
+    }
+
+    /// <summary>
     /// An award (roulette, achievement, task): count of the item drop into the world at the
     /// position, or at the player when none is given, to be picked up there.
     /// </summary>

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A pack of crystals sold in the shop. Bought, it adds its crystals to the balance instead of
-/// going to the bag.
+/// A pack of crystals, sold in the shop or lying in the world. Bought or picked up, it adds its
+/// crystals to the balance instead of going to the bag.
 /// </summary>
 public class CrystalsAsGoods : AbstractItem
 {
@@ -15,5 +15,10 @@ public class CrystalsAsGoods : AbstractItem
         {
             InterfaceController.instance.awardScreen.Show(GetIcon(), money);
         }
+    }
+
+    public override void OnPickUp()
+    {
+        FinishBuy(false);
     }
 }

@@ -75,8 +75,8 @@ public class ItemsController : Singleton<ItemsController>
     /// <summary>
     /// The dog is in the cell at world position (x, y): a door key lying there is found for its
     /// door, a location item goes into the bag; either leaves the map, and its record with it. With
-    /// the bag full the item stays where it lies. A usable item lying there goes into the
-    /// inventory's bag, on its own kind where it stacks, unless the bag has no room for it.
+    /// the bag full the item stays where it lies. A usable item lying there is picked up as its kind
+    /// is (AbstractItem.OnPickUp), and leaves the map with its record, unless the bag has no room.
     /// </summary>
     public void OnEnterToCell(int x, int y)
     {
@@ -91,7 +91,7 @@ public class ItemsController : Singleton<ItemsController>
         }
         if (item == null || !Singleton<BagController>.Instance.AddItem(item.ItemGUIDString))
             return;
-        Singleton<DBController>.Instance.AddToDeletableList(Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel).FirstOrDefault(k => k.Guid == item.ItemGUIDString && k.PositionX == x && k.PositionY == y));
+        Forget(item);
         Destroy(item.gameObject);
         if (Singleton<IngameTutorial>.Instance != null)
             IngameTutorial.FinishFindItemAfterPIckup();
@@ -102,16 +102,26 @@ public class ItemsController : Singleton<ItemsController>
         return Mathf.RoundToInt(item.transform.position.x) == x && Mathf.RoundToInt(item.transform.position.y) == y;
     }
 
+    /// <summary>
+    /// The taken item's key record, which kept it for the level's later builds, goes.
+    /// </summary>
+    private static void Forget(ItemBehaviour item)
+    {
+        Vector2 at = item.transform.position;
+        Singleton<DBController>.Instance.AddToDeletableList(Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel).FirstOrDefault(k => k.Guid == item.ItemGUIDString && k.PositionX == at.x && k.PositionY == at.y));
+    }
+
     private void PickUp(ItemBehaviour useable)
     {
         try
         {
-            Singleton<InventoryItemsController>.Instance.SetItemToSlot(useable.useableItem, true, -1);
+            useable.useableItem.OnPickUp();
         }
         catch (NotEnoughEmptySlotsException)
         {
             return;
         }
+        Forget(useable);
         Destroy(useable.gameObject);
         if (Singleton<TutorialSceneController>.Instance != null)
             Singleton<TutorialSceneController>.Instance.OnGetItem(useable.ItemGUIDString);
@@ -162,7 +172,8 @@ public class ItemsController : Singleton<ItemsController>
 
     /// <summary>
     /// Buries again the level's saved location items: the key records whose GUID is an item of the
-    /// location's layers or, made from a template, of the location itself.
+    /// location's layers or, made from a template, of the location itself. The records of usable
+    /// items put them back where they lay.
     /// </summary>
     public void Load(AbstractLocationData location)
     {
@@ -173,8 +184,11 @@ public class ItemsController : Singleton<ItemsController>
         foreach (DBDataKey key in Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel))
         {
             ItemCountEntry entry = entries.FirstOrDefault(e => e.item.ItemGUIDString == key.Guid);
+            GameObject useable = Singleton<UseableItemController>.Instance.GetItem(key.Guid);
             if (entry != null)
                 SpawnItem(MapController.getBC((int)key.PositionX, (int)key.PositionY) as FilledBlockController, entry.item.gameObject);
+            else if (useable != null)
+                PlaceUseable(useable.GetComponent<AbstractItem>(), new Vector2(key.PositionX, key.PositionY), false);
         }
     }
 
@@ -268,7 +282,10 @@ public class ItemsController : Singleton<ItemsController>
         return item;
     }
 
-    private void PlaceUseable(AbstractItem useable, Vector2 position)
+    /// <summary>
+    /// A new one (not put back by Load) gets a key record of its place, for the level's later builds.
+    /// </summary>
+    private void PlaceUseable(AbstractItem useable, Vector2 position, bool isNew = true)
     {
         ItemBehaviour item = Instantiate(useableItemPrefab, position, Quaternion.identity);
         item.transform.SetParent(Singleton<Map>.Instance.transform);
@@ -276,5 +293,7 @@ public class ItemsController : Singleton<ItemsController>
         item.useableItem = useable;
         item.SpriteRenderer.sprite = useable.GetIcon();
         _useableItems.Add(item);
+        if (isNew)
+            Singleton<DBController>.Instance.AddObject(new DBDataKey { level = LevelController.currentLevel, PositionX = position.x, PositionY = position.y, Guid = useable.ItemGUIDString }, false);
     }
 }

@@ -197,11 +197,12 @@ public class MainSceneTests : GameTest
         int side = column > 0 && Open(column - 1, depth) ? column - 1 : column + 1;
         DragX(side);
         Assert.Equal(side, Mathf.RoundToInt(Dog.x));
-        // Coins earned by selling buy a fear level, which lets the dog deeper.
-        DragX(column);
-        DragY(1);
+        // Coins earned by selling buy a fear level, which lets the dog deeper. The bag is filled
+        // first: the sale's zone shows no button to a dog coming up into it with an empty bag.
         for (int i = 0; i < 10; i++)
             BagController.Instance.AddItem(LevelController.currentLevelData.layers[0].items[4].item.ItemGUIDString);
+        DragX(column);
+        DragY(1);
         Vector3 shop = Singleton<BackgroundController>.Instance.GetTopObject(TopObjectTypes.SHOP).transform.position;
         DragX(shop.x);
         ZoneAt(shop).button.OnClick();
@@ -293,7 +294,7 @@ public class MainSceneTests : GameTest
     /// <summary>The dog digs to the map's copy of the location item.</summary>
     static void DigTo(ItemBehaviour prefab)
     {
-        PlayerController.Instance.transform.position = ItemsController.Instance.Items.First(i => i.ItemGUIDString == prefab.ItemGUIDString).transform.position;
+        PlayerController.Instance.transform.position = ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).First(i => i.ItemGUIDString == prefab.ItemGUIDString).transform.position;
         Frames(1);
     }
 
@@ -308,11 +309,14 @@ public class MainSceneTests : GameTest
     [Fact]
     public void ASecondStartShowsTheItemsLeftInTheirCellsAndItsFirstSetPartStartsTheTrial()
     {
+        // A part and a ball dug to, of the five parts and bones and the three crystals and two balls buried.
         DigTo(LevelController.currentLevelData.partsPrefabs[0]);
-        List<string> left = ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
+        DigTo(ItemsController.Instance.useableItemsBehaviour.First(i => i.useableItem == Singleton<InventoryItemsController>.Instance.ball));
+        List<string> left = ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
         Restart();
-        Assert.Equal(left, ItemsController.Instance.Items.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
-        Assert.Equal(4, left.Count);
+        Assert.Equal(left, ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
+        Assert.Equal(8, left.Count);
+        Assert.Equal(1, InTheBag(Singleton<InventoryItemsController>.Instance.ball));
         DigTo(LevelController.currentLevelData.partsPrefabs[1]);
         PortalController.Instance.OnTrigger();
         TakeTheTrial();
@@ -537,8 +541,10 @@ public class MainSceneTests : GameTest
 
     static int InTheBag(AbstractItem item) => Singleton<InventoryItemsController>.Instance.inventoryItems.Values.Where(d => d.item == item).Sum(d => d.count);
 
+    static int Lying(AbstractItem item) => ItemsController.Instance.useableItemsBehaviour.Count(i => i.useableItem == item);
+
     [Fact]
-    public void AwardsLyingWhereTheDogComesGoIntoTheBagAndStayLyingWhileItHasNoRoom()
+    public void AwardsLyingWhereTheDogComesGoIntoTheBagOrTheirBalancesAndStayLyingWhileTheBagHasNoRoom()
     {
         // A grandma task's award of two balls drops at the dog, which has it at once.
         DBController.Instance.AddObject(new DBParametrData((int)ParametrID.IDTASKLOCATION) { IntValue = (int)TaskLocationState.WAIT_AWARD, StringValue = "7:0:2:2" });
@@ -555,25 +561,35 @@ public class MainSceneTests : GameTest
         Singleton<TaskLocationController>.Instance.windowAward.OKButton();
         Frames(1);
         Assert.Equal(2, InTheBag(inventory.ball));
-        // A paid achievement stage's crystals drop at grandma; the dog walks away and back to them.
+        // A task's gold, had at once, is money, in no bag slot.
+        inventory.goldPrefab.OnGetByRoll(120, false, null);
+        Frames(1);
+        Assert.Equal(120, MoneyController.Instance.Money);
+        Assert.Equal(0, Lying(inventory.goldPrefab));
+        // A paid achievement stage's crystals drop at grandma, beside the three buried; the dog walks
+        // away, and they still lie there on a second start, until it walks back: crystals, in no bag slot.
         DragX(3);
         AchievementEvents.OnClickGetAwardForAchievementStage.Call(AchievementsController.instance.GetStages().Single(s => s.status == AchievementStageStatus.COMPLETED));
         Frames(12);
         AchievementsController.instance.windowAward.OKButton();
         Frames(1);
-        Assert.Equal(2, ItemsController.Instance.useableItemsBehaviour.Count());
-        DragX(0);
-        Assert.Empty(ItemsController.Instance.useableItemsBehaviour);
+        Assert.Equal(5, Lying(inventory.crystalPrefab));
         Restart();
         inventory = Singleton<InventoryItemsController>.Instance;
-        Assert.Equal(new[] { 2, 2 }, new[] { inventory.ball, inventory.crystalPrefab }.Select(InTheBag));
+        Assert.Equal(5, Lying(inventory.crystalPrefab));
+        DragX(0);
+        Assert.Equal(new[] { 3, 2, 120, 2 }, new[] { Lying(inventory.crystalPrefab), InTheBag(inventory.ball), MoneyController.Instance.Money, DBController.Instance.GetParamData(100).IntValue });
+        Assert.Single(inventory.inventoryItems);
+        // The gold buys a skill's first level.
+        ScareController.Instance.Upgrader.Upgrade();
+        Assert.Equal(1, ScareController.Instance.Upgrader.GetUpgradeLevel());
         // With every free bag slot holding gold, a TNT stays lying at the dog.
         for (int slot = 0; slot < inventory.bagSlotsCount; slot++)
             if (!inventory.inventoryItems.ContainsKey(slot) && !inventory.IsBlocked(slot))
                 inventory.SetItemToSlot(inventory.goldPrefab, true, slot);
         Singleton<IngameTutorial>.Instance.tnt.OnGetByRoll(1, false, null);
         Frames(5);
-        Assert.Single(ItemsController.Instance.useableItemsBehaviour);
+        Assert.Equal(1, Lying(Singleton<IngameTutorial>.Instance.tnt));
         Assert.False(inventory.IsHaveTntInInventory());
         inventory.ClearSlot(true, inventory.inventoryItems.First(pair => pair.Value.item == inventory.goldPrefab).Key);
         Frames(1);
@@ -619,6 +635,9 @@ public class MainSceneTests : GameTest
         version.IntValue = 2255;
         DBController.Instance.AddObject(version);
         Restart();
+        // The buried balls and crystals are taken away, so the lesson's ball is the first the dog finds.
+        foreach (ItemBehaviour buried in ItemsController.Instance.useableItemsBehaviour.ToList())
+            Object.Destroy(buried.gameObject);
         // The bone found ends the first lesson and starts the sale's, which the sale ends, its hint hidden.
         DigTo(LevelController.currentLevelData.layers[0].items[4].item.GetComponent<ItemBehaviour>());
         Assert.Equal(new[] { Valdavio.IngameTutorialState.FINISHED, Valdavio.IngameTutorialState.STARTED }, new[] { IngameTutorial.IngameTutorialTypes.FIND_FIRST_ITEM, IngameTutorial.IngameTutorialTypes.SELL_FIRST_ITEM }.Select(IngameTutorial.GetKey));
@@ -651,7 +670,7 @@ public class MainSceneTests : GameTest
         TNTBehaviour tnt = Singleton<IngameTutorial>.Instance.tnt;
         Frames(1);
         Assert.True(Singleton<InventoryItemsController>.Instance.IsHaveTntInInventory());
-        Assert.Empty(ItemsController.Instance.useableItemsBehaviour);
+        Assert.Equal(0, Lying(tnt));
         Assert.True(InterfaceController.instance.awardScreen.gameObject.activeSelf);
         Assert.Same(tnt.icon, InterfaceController.instance.awardScreen.icon.sprite);
         // A ball picked up starts its lesson.

@@ -31,6 +31,7 @@ public abstract class MapTest : GameTest
         boxes.boxPrefabs = new[] { Prefab<BoxBehaviour>("Box") };
         boxes.keyPrefabs = new[] { key = Prefab<KeyBehaviour>("Key", KEY) };
         Create<ItemsController>();
+        Create<UseableItemController>();
         Create<EnemiesController>().shellEnemyPrefab = Prefab<Transform>("Shell").gameObject;
     }
 

@@ -98,7 +98,7 @@ public abstract class QuestTest : GameTest
         LevelController.currentLevel = 0;
         TutorialSceneController.CAN_SLEEP = true;
         foreach (System.Type type in new[] { typeof(DBController), typeof(LevelController), typeof(SoundsController), typeof(SleepController), typeof(EnergyController),
-            typeof(Map), typeof(InterfaceController), typeof(AutoEatController), typeof(VegetableAutoSleepController) })
+            typeof(Map), typeof(InterfaceController), typeof(AutoEatController), typeof(VegetableAutoSleepController), typeof(CrystalController) })
             new GameObject(type.Name, type);
         MapController.MAP_WIDTH = 12;
         MapController.MAP_HEIGTH = 20;
@@ -117,7 +117,10 @@ public abstract class QuestTest : GameTest
 
         AbstractItem[] prizes = Enumerable.Range(0, 3).Select(i => (AbstractItem)Prefab<CrystalsAsGoods>(i + "f8fad5b-d9cb-469f-a165-70867728950e")).ToArray();
         foreach (AbstractItem prize in prizes)
+        {
             prize.icon = Sprite.Create(null, new Rect(0, 0, 2, 1), Vector2.zero, 100);
+            ((CrystalsAsGoods)prize).money = 1;
+        }
         InventoryItemsController inventory = Create<InventoryItemsController>();
         inventory.crystalPrefab = crystal = prizes[0]; inventory.goldPrefab = prizes[1]; inventory.ball = prizes[2];
         Create<UseableItemController>().items = prizes.Select(p => p.gameObject).ToArray();

@@ -78,7 +78,7 @@ public class TaskLocationTests : QuestTest
         award.OKButton();
         Frames(12);
         Assert.False(award.gameObject.activeSelf);
-        Assert.Equal(3, Singleton<InventoryItemsController>.Instance.inventoryItems.Values.Sum(d => d.count));
+        Assert.Equal(3, Singleton<DBController>.Instance.GetParamData(100).IntValue);
         Assert.Single(recorder.seen, "COMPLETED");
     }
 
