@@ -103,6 +103,14 @@ public class ItemsController : Singleton<ItemsController>
     }
 
     /// <summary>
+    /// An item put into the level gets a key record of its place, for Load on the level's later builds.
+    /// </summary>
+    public static void Keep(string guid, Vector2 position)
+    {
+        Singleton<DBController>.Instance.AddObject(new DBDataKey { level = LevelController.currentLevel, PositionX = position.x, PositionY = position.y, Guid = guid }, false);
+    }
+
+    /// <summary>
     /// The taken item's key record, which kept it for the level's later builds, goes.
     /// </summary>
     private static void Forget(ItemBehaviour item)
@@ -184,10 +192,9 @@ public class ItemsController : Singleton<ItemsController>
         foreach (DBDataKey key in Singleton<DBController>.Instance.GetObjects<DBDataKey>(LevelController.currentLevel))
         {
             ItemCountEntry entry = entries.FirstOrDefault(e => e.item.ItemGUIDString == key.Guid);
-            GameObject useable = Singleton<UseableItemController>.Instance.GetItem(key.Guid);
             if (entry != null)
                 SpawnItem(MapController.getBC((int)key.PositionX, (int)key.PositionY) as FilledBlockController, entry.item.gameObject);
-            else if (useable != null)
+            else if (Singleton<UseableItemController>.Instance.GetItem(key.Guid) is GameObject useable)
                 PlaceUseable(useable.GetComponent<AbstractItem>(), new Vector2(key.PositionX, key.PositionY), false);
         }
     }
@@ -283,7 +290,7 @@ public class ItemsController : Singleton<ItemsController>
     }
 
     /// <summary>
-    /// A new one (not put back by Load) gets a key record of its place, for the level's later builds.
+    /// A new one (not put back by Load) is kept for the level's later builds.
     /// </summary>
     private void PlaceUseable(AbstractItem useable, Vector2 position, bool isNew = true)
     {
@@ -294,6 +301,6 @@ public class ItemsController : Singleton<ItemsController>
         item.SpriteRenderer.sprite = useable.GetIcon();
         _useableItems.Add(item);
         if (isNew)
-            Singleton<DBController>.Instance.AddObject(new DBDataKey { level = LevelController.currentLevel, PositionX = position.x, PositionY = position.y, Guid = useable.ItemGUIDString }, false);
+            Keep(useable.ItemGUIDString, position);
     }
 }

@@ -355,8 +355,7 @@ public class MapGenerator : System.IDisposable
     public void DrawItem(LocationItemData item, FilledBlockController block)
     {
         Singleton<ItemsController>.Instance.SpawnItem(block, item.gameObject);
-        // Its place is kept in a key record, for ItemsController.Load on the level's later builds.
-        Singleton<DBController>.Instance.AddObject(new DBDataKey { level = LevelController.currentLevel, PositionX = block.Position.x, PositionY = block.Position.y, Guid = item.ItemGUIDString }, false);
+        ItemsController.Keep(item.ItemGUIDString, block.Position);
     }
 
     /// <summary>

@@ -291,10 +291,13 @@ public class MainSceneTests : GameTest
         Assert.True(stones > 0 && boxes > 0);
     }
 
+    /// <summary>The location items and usable items lying in the world.</summary>
+    static IEnumerable<ItemBehaviour> InTheWorld => ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour);
+
     /// <summary>The dog digs to the map's copy of the location item.</summary>
     static void DigTo(ItemBehaviour prefab)
     {
-        PlayerController.Instance.transform.position = ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).First(i => i.ItemGUIDString == prefab.ItemGUIDString).transform.position;
+        PlayerController.Instance.transform.position = InTheWorld.First(i => i.ItemGUIDString == prefab.ItemGUIDString).transform.position;
         Frames(1);
     }
 
@@ -312,9 +315,9 @@ public class MainSceneTests : GameTest
         // A part and a ball dug to, of the five parts and bones and the three crystals and two balls buried.
         DigTo(LevelController.currentLevelData.partsPrefabs[0]);
         DigTo(ItemsController.Instance.useableItemsBehaviour.First(i => i.useableItem == Singleton<InventoryItemsController>.Instance.ball));
-        List<string> left = ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
+        List<string> left = InTheWorld.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList();
         Restart();
-        Assert.Equal(left, ItemsController.Instance.Items.Concat(ItemsController.Instance.useableItemsBehaviour).Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
+        Assert.Equal(left, InTheWorld.Select(i => i.ItemGUIDString + i.transform.position).OrderBy(s => s).ToList());
         Assert.Equal(8, left.Count);
         Assert.Equal(1, InTheBag(Singleton<InventoryItemsController>.Instance.ball));
         DigTo(LevelController.currentLevelData.partsPrefabs[1]);
