@@ -220,7 +220,7 @@ public static class Program
         inventory.ball = prizes[2];
         inventory.buyableItems = new[] { prizes[3] };
         new GameObject("RollController", typeof(RollController));
-        // The item panel: one slot a bag slot, enabled while the location loads and closed until a tap opens it.
+        // The item panel: one slot a bag slot, enabled while the location loads; closed, it then waits inactive until a tap opens it.
         ItemPanelController panel = inventory.itemPanelController = new GameObject("ItemPanel").AddComponent<ItemPanelController>();
         panel.CircleLayoutGroup = panel.gameObject.AddComponent<CircleLayoutGroup>();
         panel.VerticalLayoutGroup = panel.gameObject.AddComponent<VerticalLayoutGroup>();

@@ -110,6 +110,9 @@ public class ItemPanelController : Singleton<ItemPanelController>
         catch (Exception)
         {
         }
+        // A closed panel waits inactive, as EndCloseAnim leaves it, so each open runs OnEnable's set-up.
+        if (closed)
+            gameObject.SetActive(false);
    }
 
     private void InstanceOnOnInventoryItemsChange(int i, ItemData itemData)

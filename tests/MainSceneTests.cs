@@ -90,6 +90,10 @@ public class MainSceneTests : GameTest
         touch.OnPointerUp(tap);
         Frames(10);
         Assert.True(Singleton<ItemPanelController>.Instance.IsOpened());
+        // The open panel blocks the kennel's upgrade sticker from opening its window.
+        MultipleTrigger.Instance.Animators[2].Show();
+        MultipleTrigger.Instance.Animators[2].GetComponent<Button>().onClick.Invoke();
+        Assert.False(UpgradeWindow.Instance.gameObject.activeSelf);
     }
 
     [Fact]
@@ -691,6 +695,9 @@ public class MainSceneTests : GameTest
         InventoryElement slot = Singleton<ItemPanelController>.Instance.GetElementWithTnt();
         Assert.Same(Singleton<IngameTutorial>.Instance.inventoryArrow.transform.parent, slot.transform);
         Assert.True(Singleton<IngameTutorial>.Instance.inventoryArrow.activeSelf);
+        // A tap on that slot underground uses the TNT from the bag.
+        slot.OnClick();
+        Assert.Equal(0, InTheBag(Singleton<IngameTutorial>.Instance.tnt));
     }
 
     /// <summary>A thicket and a danger door in the location's prefab library, as a location with them has.</summary>
