@@ -55,6 +55,20 @@ public class AchievementTests : QuestTest
     }
 
     [Fact]
+    public void CompletedStagesThePlatformDoesNotListAreReported()
+    {
+        Ach(7, BIRD, 3, 5);
+        Start(2256);
+        AchievementEvents.OnProgressAdd.Call(BIRD, 3);
+        AchievementEvents.OnGetAwardAchievementStage.Call(Stage(7));
+        AchievementEvents.OnProgressAdd.Call(BIRD, 5);
+        GameCenterController.socialInited = true;
+        achievements.Checkachievements();
+        Frames(3);
+        Assert.Contains("Error: Callback achievement False", Logs);
+    }
+
+    [Fact]
     public void FromVersion2284OnlyAStartedTaskStageProgresses()
     {
         Ach(7, BIRD, 3);
