@@ -137,7 +137,7 @@ public class AchievementsController : EventBehaviour {
 		for (int i = 0;i < stages.Count; i++) {
 			// Checks every stage before the current one, and the current one too once it is no
 			// longer in progress. Example: current index 2 in progress checks j = 0 and 1.
-			for (int j = 0; j < (stages[i].status == AchievementStageStatus.IN_PROGRESS ? stages[i].indexInAchievement - 1 : stages[i].indexInAchievement); j++) {
+			for (int j = 0; j < (stages[i].status == AchievementStageStatus.IN_PROGRESS ? stages[i].indexInAchievement : stages[i].indexInAchievement + 1); j++) {
 				// A stage the platform does not list yet was never reported, so it is reported now.
 				var achievement = achievements.FirstOrDefault(data => data.id.Equals(stages[i].achievementData.conditions[j].AndroidID));
 				if (achievement == null || !achievement.completed) {
