@@ -45,6 +45,8 @@ public class QuestBushTrigger : EventBehaviour
         {
             minuteWaited = false;
             StopAllCoroutines();
+            if (triggered)
+                StartCoroutine(WaitMinuteCoroutine());
         }
     }
 

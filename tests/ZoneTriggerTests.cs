@@ -122,6 +122,19 @@ public class ZoneTriggerTests : GameTest
     }
 
     [Fact]
+    public void TreeProgressInTheBushStartsItsMinuteAgain()
+    {
+        QuestBushTrigger bush = Create<QuestBushTrigger>();
+        bush.OnTriggerEnter2D(null);
+        Frames(30, 1f);
+        AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.PEE_ON_TREE, 1);
+        Frames(59, 1f);
+        Assert.False(QuestBushTrigger.minuteWaited);
+        Frames(2, 1f);
+        Assert.True(QuestBushTrigger.minuteWaited);
+    }
+
+    [Fact]
     public void ThePlayerEnteringANamedTriggerTellsTheListener()
     {
         World();
