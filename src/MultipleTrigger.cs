@@ -115,7 +115,8 @@ public class MultipleTrigger : Singleton<MultipleTrigger>
     {
         if (CheckPlayer(other))
         {
-            // Leaving hides the stickers without a sound.
+            // Leaving hides the stickers without a sound, and drops a delayed enter not yet run.
+            CancelInvoke("DelayedOnTriggerEnter2D");
             triggered = false;
             HideSound(false);
         }

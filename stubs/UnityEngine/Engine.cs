@@ -247,11 +247,29 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour mb, string methodName, float delay)
         {
-            _timers.Add(new KeyValuePair<float, Action>(Time.time + delay, () =>
+            _timers.Add(new KeyValuePair<float, Action>(Time.time + delay, new Invocation { mb = mb, name = methodName }.Run));
+        }
+
+        internal static void CancelInvoke(MonoBehaviour mb, string methodName)
+        {
+            _timers.RemoveAll(t =>
+            {
+                Invocation call = t.Value.Target as Invocation;
+                return call != null && ReferenceEquals(call.mb, mb) && call.name == methodName;
+            });
+        }
+
+        /// <summary>A pending Invoke: its timer's action, which CancelInvoke finds by behaviour and name.</summary>
+        class Invocation
+        {
+            public MonoBehaviour mb;
+            public string name;
+
+            public void Run()
             {
                 if (!mb.destroyed)
-                    CallMessage(mb, methodName, null);
-            }));
+                    CallMessage(mb, name, null);
+            }
         }
 
         static void RunTimers()

@@ -32,5 +32,10 @@ namespace UnityEngine
         {
             Engine.Invoke(this, methodName, time);
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.CancelInvoke(this, methodName);
+        }
     }
 }
