@@ -33,6 +33,12 @@ public class TrashTrigger : MonoBehaviour
         transform.position = new Vector3(transform.position.x - 1, transform.position.y, transform.position.z);
     }
 
+    void OnDestroy()
+    {
+        // The wake-up handler is static: a destroyed zone must not react to a later wake-up.
+        SleepController.OnWakeUpStatic -= SleepControllerOnOnWakeUp;
+    }
+
     private void SleepControllerOnOnWakeUp()
     {
         // Unlike on entry and idle, the bag is not checked here.
