@@ -277,7 +277,7 @@ public class InGameAdController : EventBehaviour
             // without duplicate-key errors.
             if (PlayerPrefs.HasKey(AD_SAVE_BASE + "_" + (int)VARIABLE.Key) && !saves.ContainsKey(VARIABLE.Key))
             {
-                saves.Add(VARIABLE.Key, new DBParametrData(AD_SAVE_BASE + (int)VARIABLE.Key, 0){DateTimeValue = DateTime.Parse(PlayerPrefs.GetString(AD_SAVE_BASE + "_" + (int)VARIABLE.Key), CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind)});
+                saves.Add(VARIABLE.Key, new DBParametrData(AD_SAVE_BASE + (int)VARIABLE.Key, 0){DateTimeValue = DateTime.Parse(PlayerPrefs.GetString(AD_SAVE_BASE + "_" + (int)VARIABLE.Key), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)});
                 UnityEngine.Debug.Log(saves[VARIABLE.Key].DateTimeValue);
             }
         }
@@ -318,7 +318,7 @@ public class InGameAdController : EventBehaviour
             SaveTime(AD_SOURCES.REVIVE_SPEED_TWO, GetDateTime(AD_SOURCES.REVIVE_SPEED_ONE));
             return;
         }
-        if (d2 > d)
+        if (d2 < d)
         {
             SaveTime(AD_SOURCES.REVIVE_SPEED_ONE, GetDateTime(AD_SOURCES.REVIVE_SPEED_TWO));
             return;

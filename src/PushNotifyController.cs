@@ -10,7 +10,7 @@ public class PushNotifyController : MonoBehaviour
 {
 	private string api_key_ = "YOUR_PUSH_API_KEY";
 	
-	private string url_ = "http://api.pushhub.example";
+	private string url_ = "https://api.pushhub.example";
 
 	public int[] daysForNotify;
 

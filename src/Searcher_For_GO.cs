@@ -110,16 +110,16 @@ public static class ExPrefabSearcher
 	/// <summary>
 	/// Each list seen is indexed by GUID; WeakReference keys let the lists themselves be collected.
 	/// </summary>
-	private static SortedDictionary<WeakReference, SortedDictionary<Guid, GameObject>> hash =
-		new SortedDictionary<WeakReference, SortedDictionary<Guid, GameObject>>();
+	private static Dictionary<WeakReference, SortedDictionary<Guid, GameObject>> hash =
+		new Dictionary<WeakReference, SortedDictionary<Guid, GameObject>>();
 
 	/// <summary>
-	/// Returns on the first live cached entry that matches the list; the indexer throws
-	/// KeyNotFoundException when the guid is not in that entry.
+	/// Returns on the first live cached entry that matches the list, null when the guid is not in
+	/// that entry.
 	/// </summary>
 	private static GameObject SearchInHash(IEnumerable<Component> list, Guid guid)
 	{
-		// first of all - collect references to other lists
+		// first of all - collect references to collected lists
 		List<WeakReference> dead = new List<WeakReference>(hash.Count);
 		foreach (var hashmember in hash)
 		{
@@ -130,11 +130,12 @@ public static class ExPrefabSearcher
 				if (hashmember.Key.Target == list)
 				{
 					//  return member in hash
-					return hashmember.Value[guid];
+					return hashmember.Value.ContainsKey(guid) ? hashmember.Value[guid] : null;
 				}
-				// else - remove it
-				dead.Add(hashmember.Key);
 			}
+			// else - remove it
+			else
+				dead.Add(hashmember.Key);
 		}
 
 		// remove collected
@@ -171,7 +172,7 @@ public static class ExPrefabSearcher
 	/// </summary>
 	private static GameObject SearchInHash(IEnumerable<GameObject> list, Guid guid)
 	{
-		// first of all - collect references to other lists
+		// first of all - collect references to collected lists
 		List<WeakReference> dead = new List<WeakReference>(hash.Count);
 		foreach (var hashmember in hash)
 		{
@@ -182,11 +183,12 @@ public static class ExPrefabSearcher
 				if (hashmember.Key.Target == list)
 				{
 					//  return member in hash
-					return hashmember.Value[guid];
+					return hashmember.Value.ContainsKey(guid) ? hashmember.Value[guid] : null;
 				}
-				// else - remove it
-				dead.Add(hashmember.Key);
 			}
+			// else - remove it
+			else
+				dead.Add(hashmember.Key);
 		}
 
 		// remove collected

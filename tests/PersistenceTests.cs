@@ -149,4 +149,25 @@ public class PersistenceTests : GameTest
         Assert.Same(prefab, PrefabSearcher.Search(new[] { other, prefab }, "0f8fad5b-d9cb-469f-a165-70867728950e"));
         Assert.Null(PrefabSearcher.Search(new[] { other, prefab }, "not a guid"));
     }
+
+    const string G = "0f8fad5b-d9cb-469f-a165-70867728950e";
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    static void SearchOnce(GameObject prefab)
+    {
+        Assert.Same(prefab, ExPrefabSearcher.Search(new[] { prefab }, G));
+    }
+
+    [Fact]
+    public void TheListCacheOutlivesACollectedListAndKeepsTwoLists()
+    {
+        GameObject prefab = new GameObject("prefab");
+        prefab.AddComponent<GuidForObject>().ItemGUIDString = G;
+        SearchOnce(prefab);
+        System.GC.Collect();
+        GameObject[] a = { prefab }, b = { prefab };
+        Assert.Same(prefab, ExPrefabSearcher.Search(a, G));
+        Assert.Same(prefab, ExPrefabSearcher.Search(b, G));
+        Assert.Null(ExPrefabSearcher.Search(a, System.Guid.Empty));
+    }
 }

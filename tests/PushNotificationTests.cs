@@ -149,6 +149,13 @@ public class PushNotificationTests : GameTest
     }
 
     [Fact]
+    public void TheDeviceTokenGoesToThePushServerOverHttps()
+    {
+        Launch().DidFinishRegisterForRemoteNotificationEvent("token", null);
+        Assert.Contains(Logs, l => l.StartsWith("Log: WWW https://"));
+    }
+
+    [Fact]
     public void ThePlayersChoiceIsKeptInPlayerPrefsAcrossStarts()
     {
         PushNotifyController push = Launch();
