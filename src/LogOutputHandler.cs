@@ -13,13 +13,18 @@ public class LogOutputHandler : MonoBehaviour
 	static string message = string.Empty;
 
 	/// <summary>
-	/// Subscribes to Unity's log callback and never unsubscribes, and the last instance to wake
+	/// Subscribes to Unity's log callback until it is destroyed, and the last instance to wake
 	/// replaces the static reference.
 	/// </summary>
 	private void Awake ()
 	{
 		instance = this;
 		Application.logMessageReceived += HandleLog;
+	}
+
+	private void OnDestroy ()
+	{
+		Application.logMessageReceived -= HandleLog;
 	}
 
 	public void HandleLog (string logString, string stackTrace, LogType type)

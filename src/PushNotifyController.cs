@@ -131,6 +131,11 @@ public class PushNotifyController : MonoBehaviour
 
 			yield return w;
 
+			if (!String.IsNullOrEmpty(w.error))
+			{
+				wasRegistr = false;
+				yield break;
+			}
 			PlayerPrefs.SetInt("PushRemoteEnabled", 1);
 			PlayerPrefs.Save();
 		}

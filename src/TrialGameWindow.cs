@@ -101,13 +101,14 @@ public class TrialGameWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// When both sources can show, both ShowAd calls are made, one after the other.
+    /// When both sources can show, only the first one's ad is shown.
     /// </summary>
     public void VideoFreeGame()
     {
         if (InGameAdController.CanShowAD(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_ONE))
         {
             InGameAdController.ShowAd(OnGetVideoFreeGame, InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_ONE);
+            return;
         }
         
         if (InGameAdController.CanShowAD(InGameAdController.AD_SOURCES.TRIAL_GAME_FREE_TWO))
@@ -136,6 +137,7 @@ public class TrialGameWindow : MonoBehaviour
 
     private void OnHide()
     {
+        _lightImage.DOKill();
         gameObject.SetActive(false);
         _callback?.Invoke();
     }
