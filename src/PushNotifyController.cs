@@ -10,7 +10,7 @@ public class PushNotifyController : MonoBehaviour
 {
 	private string api_key_ = "YOUR_PUSH_API_KEY";
 	
-	private string url_ = "http://api.pushhub.example";
+	private string url_ = "https://api.pushhub.example";
 
 	public int[] daysForNotify;
 
@@ -131,6 +131,11 @@ public class PushNotifyController : MonoBehaviour
 
 			yield return w;
 
+			if (!String.IsNullOrEmpty(w.error))
+			{
+				wasRegistr = false;
+				yield break;
+			}
 			PlayerPrefs.SetInt("PushRemoteEnabled", 1);
 			PlayerPrefs.Save();
 		}
