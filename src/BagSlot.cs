@@ -13,7 +13,12 @@ public class BagSlot : SlotContainer
         {
             this.item = item;
         }
-        // A null item still reaches this line.
+        else
+        {
+            // No item: the slot shows empty, as the other SetItem does for a null item.
+            Clear();
+            return;
+        }
         icon.sprite = item.item.GetIcon();
         // Keeps the icon's aspect ratio from the sprite's width over its height.
         fitter.aspectRatio = icon.sprite.bounds.size.x/ icon.sprite.bounds.size.y;

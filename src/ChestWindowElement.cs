@@ -11,7 +11,7 @@ public class ChestWindowElement : AbstractChestDropSlot
         }
         else
         {
-            // Arguments are given as bag slot first and chest slot second, the same order
+            // Arguments are given as chest slot first and bag slot second, the same order
             // ChestWindowBagSlot uses.
             InventoryItemsController.Instance.ReplaceBagSlotAndChestSlot(slotNumber, slotFrom.slotNumber);
         }

@@ -259,15 +259,20 @@ public class ItemPanelController : Singleton<ItemPanelController>
         var opened_on_right = true;
         foreach (var element in elements)
         {
-            element.SetBlockedObjectsToDown(true);
+            element.SetBlockedObjectsToDown(opened_on_right == false);
         }
         openedOnRightSide = opened_on_right;
+        transform.localPosition = horizontalPosition.localPosition;
+        CircleLayoutGroup.enabled = false;
+        VerticalLayoutGroup.enabled = true;
 
         foreach (var element in elements)
             element.CheckSide();
 
         TouchBehaviour.Instance.DisableTouchCircle();
 
+        // A close still animating ends now (EndCloseAnim), so the panel opens afresh through OnEnable.
+        _bagBackground.DOKill(true);
         animation = true;
         closed = false;
         gameObject.SetActive(true);
@@ -299,6 +304,7 @@ public class ItemPanelController : Singleton<ItemPanelController>
         // 0.2 s.
         for (int i = elements.Length, j = 0; j < i; j++)
         {
+            elements[i - j - 1].transform.DOKill();
             elements[i - j - 1].transform.localScale = Vector3.zero;
             elements[i - j - 1].transform.DOScale(Vector3.one * 0.8f, 0.1f).SetEase(Ease.OutBack).SetDelay(j*0.04f).SetUpdate(true);
         }
@@ -368,6 +374,8 @@ public class ItemPanelController : Singleton<ItemPanelController>
             transform.localPosition = horizontalPosition.localPosition;
         }
 
+        // A close still animating ends now (EndCloseAnim), so the panel opens afresh through OnEnable.
+        _bagBackground.DOKill(true);
         animation = true;
         closed = false;
 

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class TutorHandSwipe : MonoBehaviour
 {
     [SerializeField] private SpriteRenderer _tutorHandSprite;
+    private Sequence _sequence;
 
     void OnEnable()
     {
@@ -21,7 +22,13 @@ public class TutorHandSwipe : MonoBehaviour
         seq.Append(_tutorHandSprite.DOFade(0f, 0.2f));
         seq.Append(_tutorHandSprite.transform.DOMove(new Vector3(3f, 0.1f, 0f), 0.7f).OnComplete(ShowSprite));
         seq.SetLoops(-1);
-        seq.Play();
+        _sequence = seq.Play();
+    }
+
+    void OnDisable()
+    {
+        // The endless swipe ends with the object; OnEnable starts a new one.
+        _sequence.Kill();
     }
 
     private void ShowSprite()

@@ -114,6 +114,15 @@ public class ChestWindowTests : GameScreenTest
     }
 
     [Fact]
+    public void ABagSlotGivenNoItemShowsEmpty()
+    {
+        BagSlot slot = Create<BagSlot>();
+        slot.icon = Child<Image>(slot.gameObject);
+        slot.SetItem((ItemData)null);
+        Assert.False(slot.icon.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void TheInventorySurvivesARestart()
     {
         OpenWithChest(0, 2);

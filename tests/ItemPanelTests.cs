@@ -66,6 +66,28 @@ public class ItemPanelTests : GameScreenTest
         panel.Open(new Vector2(300, -700));
         Assert.True(panel.CircleLayoutGroup.enabled && !panel.VerticalLayoutGroup.enabled);
         Assert.Equal(new Vector3(300, -700, 0), panel.transform.localPosition);
+
+        // The fixed-spot open is the column, after a ring too.
+        Frames(5);
+        panel.Close(false);
+        Frames(5);
+        panel.Open(Vector3.zero);
+        Assert.True(panel.VerticalLayoutGroup.enabled && !panel.CircleLayoutGroup.enabled);
+        Assert.Equal(new Vector3(470, 0, 0), panel.transform.localPosition);
+    }
+
+    [Fact]
+    public void ATapWhileThePanelClosesOpensItAgain()
+    {
+        OpenScreen();
+        BuildPanel();
+        panel.Open(Vector2.zero);
+        Frames(5);
+        panel.Close(false);
+        panel.Open(Vector2.zero);
+        Frames(5);
+        Assert.True(panel.gameObject.activeSelf && panel.IsOpened());
+        Assert.All(panel.elements, element => Assert.Equal(Vector3.one * 0.8f, element.transform.localScale));
     }
 
     [Fact]

@@ -301,4 +301,19 @@ public class TutorialSceneTests : GameTest
         Assert.Equal(new Vector3(5, 3, 0), stage.arrow.transform.position);
         Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
     }
+
+    [Fact]
+    public void TheHandSwipeStopsWhileItsObjectIsOff()
+    {
+        GameObject hand = Inactive("Hand");
+        SpriteRenderer sprite = Create<SpriteRenderer>();
+        TutorHandSwipe swipe = hand.AddComponent<TutorHandSwipe>();
+        Setup.Set(swipe, "_tutorHandSprite", sprite);
+        hand.SetActive(true);
+        Frames(5);
+        hand.SetActive(false);
+        Vector3 at = sprite.transform.position;
+        Frames(5);
+        Assert.Equal(at, sprite.transform.position);
+    }
 }

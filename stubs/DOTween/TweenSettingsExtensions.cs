@@ -56,5 +56,14 @@ namespace DG.Tweening
         {
             return t;
         }
+
+        /// <summary>Kills the tween, first moving it to its end if complete is true.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (complete && !t.killed && t.loops >= 0)
+                t.Goto(float.MaxValue);
+            t.killed = true;
+            DOTween.Remove(t);
+        }
     }
 }
