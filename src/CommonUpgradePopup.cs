@@ -180,14 +180,13 @@ public class CommonUpgradePopup : AbstractWindow<CommonUpgradePopup>
         {
             // The price is recomputed from the current mode, the same total Upgrade would charge.
             priceText.text = GetUpgradePrice().ToString();
+            priceText.gameObject.SetActive(true);
             button.SetActive(true);
             maxText.SetActive(false);
         }
         else
         {
             button.SetActive(false);
-            // The price text is never turned back on in the branch above, so a popup that reached
-            // max keeps it hidden.
             priceText.gameObject.SetActive(false);
             maxText.SetActive(true);
         }

@@ -493,6 +493,8 @@ public class IngameTutorial : Singleton<IngameTutorial>
         {
             yield return null;
         }
+        // The lesson may have been reset or finished while the kennel animated.
+        if (Singleton<IngameTutorial>.Instance.currentTutorial == null) yield break;
 
         SetKey(Singleton<IngameTutorial>.Instance.currentTutorial.type, IngameTutorialState.SECOND_STAGE);
 
@@ -759,7 +761,7 @@ public class IngameTutorial : Singleton<IngameTutorial>
 
     private void InstanceOnOnInventoryItemsChange(int i, ItemData itemData)
     {
-        if (Singleton<InventoryItemsController>.Instance.IsHaveEmptySlotInInventory())
+        if (!Singleton<InventoryItemsController>.Instance.IsHaveEmptySlotInInventory())
         {
             OnNoSpaceInBag();
         }

@@ -60,6 +60,8 @@ public class TutorialSceneMapScreen : AbstractWindow<TutorialSceneMapScreen>
     public override void OnDisable()
     {
         base.OnDisable();
+        // The endless spin ends with the window, however it closed; Click starts it again.
+        _circleContainer.DOKill();
         // Clears the guard so that Hide works again the next time the window opens.
         closing = false;
     }
@@ -331,6 +333,7 @@ public class TutorialSceneMapScreen : AbstractWindow<TutorialSceneMapScreen>
             GameObject go = new GameObject(part,
                 new System.Type[] { typeof(RectTransform), typeof(Image) });
             go.transform.SetParent(_circleContainer.transform);
+            _listPartsForDestroy.Add(go);
 
             go.GetComponent<Image>().sprite = LevelController.currentLevelData.partsPrefabs[index].SpriteRenderer.sprite;
             go.GetComponent<Image>().SetNativeSize();
@@ -344,7 +347,6 @@ public class TutorialSceneMapScreen : AbstractWindow<TutorialSceneMapScreen>
             go.transform.DOLocalMove(_partsPortal[index].transform.localPosition, 0.5f, false);
             go.transform.DOLocalRotateQuaternion(_partsPortal[index].transform.rotation, 0.5f);
 
-            _listPartsForDestroy.Add(go);
             yield return new WaitForSeconds(1);
         }
 
