@@ -1,4 +1,5 @@
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataGate : DBDataAbstract
 {
@@ -53,7 +54,7 @@ public class DBDataGate : DBDataAbstract
         {
             // Arguments must stay in the same order as the {n} placeholders: level is {0}, Number
             // is {5}.
-            return string.Format(ReadyToFillParamsStringQueryPart,
+            return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
                 level,
                 positionX, //x2
                 positionY, //x3
@@ -75,7 +76,7 @@ public class DBDataGate : DBDataAbstract
         {
             // Indexes restart at {0} here because level is not passed; the base part must not
             // contain format placeholders.
-            return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
+            return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
                           positionX, //x2
                           positionY, //x3
                           (int) Class, // x4 <<

@@ -4,6 +4,7 @@ using System.Data  ;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataIdol : DBDataAbstract
 {
@@ -51,7 +52,7 @@ public class DBDataIdol : DBDataAbstract
 	{
 		get
 		{
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
              	level,     // x1 <<
 				positionX, //x2
 				positionY, //x3
@@ -74,7 +75,7 @@ public class DBDataIdol : DBDataAbstract
 		{
 			// These placeholders count from {0} and leave out level, so the order must match
 			// ParamsListStringQueryPart column for column.
-			return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
+			return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
            		positionX, //x2
 				positionY, //x3
 				

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using UnityEngine;
 using Mono.Data.Sqlite;
+using System.Globalization;
 /// <summary>
 /// This is the only type here that calls the parameterless base constructor, so it does not take
 /// LevelController.currentLevel.
@@ -43,7 +44,7 @@ public class DBDataKey : DBDataAbstract
 	{
 		get
 		{
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
              	level,     // x1 <<
 				PositionX, //x2
 				PositionY, //x3
@@ -66,7 +67,7 @@ public class DBDataKey : DBDataAbstract
 		{
 			// Doubling the quotes keeps a Guid with an apostrophe from ending the SQL literal
 			// early; a null Guid gives ''.
-			return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, '{2}'",
+			return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, '{2}'",
 				PositionX, //x2
 				PositionY, //x3
 				

@@ -3,6 +3,7 @@ using System.Data;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataMoveBlock : DBDataAbstract
 {
@@ -60,7 +61,7 @@ public class DBDataMoveBlock : DBDataAbstract
         {
             // The ten arguments line up with {0} to {9}: level, then position, start, end,
             // velocity and ToForward.
-            return string.Format(ReadyToFillParamsStringQueryPart,
+            return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
                          level,
                          positionX,
                          positionY,
@@ -89,7 +90,7 @@ public class DBDataMoveBlock : DBDataAbstract
         {
             // Nine values fill {0} to {8} in the order of ParamsListStringQueryPart; a shift would
             // write values into the wrong columns.
-            return string.Format(base.ParamsFillListStringQueryPart +
+            return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart +
                 "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}",
                           positionX,
                           positionY,

@@ -3,6 +3,7 @@ using System.Data  ;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataRoundMoveBlock : DBDataAbstract
 {
@@ -63,7 +64,7 @@ public class DBDataRoundMoveBlock : DBDataAbstract
 		get
         {
 			// WayPoints must hold at least four entries, or indexing here throws.
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
 				  level,
 				  positionX,
 				  positionY,
@@ -97,7 +98,7 @@ public class DBDataRoundMoveBlock : DBDataAbstract
         {
             // Fourteen values fill {0} to {13} without level; the way point pairs must keep the
             // order used by Fill.
-            return string.Format(base.ParamsFillListStringQueryPart +
+            return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart +
                     "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11}, {12}, {13}",
                          positionX,
                          positionY,

@@ -2,6 +2,7 @@ using Mono.Data.Sqlite;
 using System;
 using System.Data ;
 using UnityEngine;
+using System.Globalization;
 
 public class DBDataScroll : DBDataAbstract
 {
@@ -41,7 +42,7 @@ public class DBDataScroll : DBDataAbstract
     {
         get
         {
-            return string.Format(ReadyToFillParamsStringQueryPart,
+            return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
                    level,     // x1 <<
                     PositionX, //x2
                     PositionY, //x3
@@ -64,7 +65,7 @@ public class DBDataScroll : DBDataAbstract
         {
             // The Guid quotes are written in the template, so a null Guid is stored as an empty
             // string.
-            return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, '{2}'",
+            return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, '{2}'",
                 PositionX, //x2
                 PositionY, //x3
 

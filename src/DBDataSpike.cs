@@ -4,6 +4,7 @@ using System.Data ;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataSpike : DBDataAbstract
 {
@@ -45,7 +46,7 @@ public class DBDataSpike : DBDataAbstract
 	{
 		get
 		{
-				return string.Format(ReadyToFillParamsStringQueryPart,
+				return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
              	level,     // x1 <<
 				positionX, //x2
 				positionY, //x3
@@ -66,7 +67,7 @@ public class DBDataSpike : DBDataAbstract
 		get
 		{
 				// Values fill {0} to {2}; level is left out of the insert values.
-				return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}",
+				return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}",
 				positionX, //x2
 				positionY, //x3
 				

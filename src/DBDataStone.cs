@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using UnityEngine;
 using Mono.Data.Sqlite;
+using System.Globalization;
 [Serializable]
 public class DBDataStone : DBDataAbstract
 {
@@ -55,7 +56,7 @@ public class DBDataStone : DBDataAbstract
 	{
 		get
 		{
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
              	level,     // x1 <<
 				PositionX, //x2
 				PositionY, //x3
@@ -83,7 +84,7 @@ public class DBDataStone : DBDataAbstract
 		{
 			// The order here must match ParamsListStringQueryPart: IsFullUndigableAdmin comes
 			// before IsUnDestroy, as in Fill.
-			return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, '{3}', {4}, {5}, {6}", 
+			return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, '{3}', {4}, {5}, {6}", 
 				PositionX, //x2
 				PositionY, //x3
 				

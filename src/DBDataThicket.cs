@@ -3,6 +3,7 @@ using System.Data  ;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 
 public class DBDataThicket : DBDataAbstract
 {
@@ -39,7 +40,7 @@ public class DBDataThicket : DBDataAbstract
 	{
 		get
 		{
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
 				     	level,     // x1 <<
 						positionX, //x2
 						positionY  //x3
@@ -60,7 +61,7 @@ public class DBDataThicket : DBDataAbstract
 		get
 		{
 			// The values fill {0} and {1}, in the same order as ParamsListStringQueryPart.
-			return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}", 
+			return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}", 
 				positionX, //x2
 				positionY
 				);

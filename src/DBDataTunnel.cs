@@ -2,6 +2,7 @@ using Mono.Data.Sqlite;
 using System;
 using System.Data ;
 using UnityEngine;
+using System.Globalization;
 
 [System.Serializable]
 public class DBDataTunnel : DBDataAbstract
@@ -64,7 +65,7 @@ public class DBDataTunnel : DBDataAbstract
     {
         get
         {
-            return string.Format(ReadyToFillParamsStringQueryPart,
+            return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
                    level,     // x1 <<
                    positionX, //x2
                    positionY, //x3
@@ -88,7 +89,7 @@ public class DBDataTunnel : DBDataAbstract
         {
                     // The order here must match ParamsListStringQueryPart: Class, then NumElement,
                     // then Opened.
-                    return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
+                    return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, {4}",
                        positionX, //x2
                        positionY, //x3
 

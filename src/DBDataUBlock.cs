@@ -4,6 +4,7 @@ using System.Data;
 using UnityEngine;
 
 using Mono.Data.Sqlite;
+using System.Globalization;
 [Serializable]
 public class DBDataUBlock : DBDataAbstract
 {
@@ -66,7 +67,7 @@ public class DBDataUBlock : DBDataAbstract
 	{
 		get
         {
-			return string.Format(ReadyToFillParamsStringQueryPart,
+			return string.Format(CultureInfo.InvariantCulture, ReadyToFillParamsStringQueryPart,
 				     	level,     // x1 <<
 						PositionX, //x2
 						PositionY, //x3
@@ -93,7 +94,7 @@ public class DBDataUBlock : DBDataAbstract
 		get
         {
 			// Values fill {0} to {6} in the order of ParamsListStringQueryPart; level is left out.
-			return string.Format(base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, '{4}', '{5}', {6}",
+			return string.Format(CultureInfo.InvariantCulture, base.ParamsFillListStringQueryPart + "{0}, {1}, {2}, {3}, '{4}', '{5}', {6}",
          					PositionX, //x2
 						    PositionY, //x3
 				

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Mono.Data.Sqlite;
 using UnityEngine;
 using Xunit;
@@ -62,6 +63,35 @@ public class PersistenceTests : GameTest
         DBDataTunnel tunnel = db.GetObjects<DBDataTunnel>()[0];
         Assert.Equal(new object[] { 3, DBDataTunnel.TunnelClass.gate, true }, new object[] { tunnel.NumElement, tunnel.Class, tunnel.Opened });
         Assert.True(db.GetObjects<DBDataDoor>(3)[0].IsClosed);
+    }
+
+    [Fact]
+    public void FractionsAreWrittenAndUpdatedUnderADecimalCommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            DBController db = StartDB();
+            DBDataStone stone = new DBDataStone { PositionX = 1.5f };
+            db.AddObject(stone);
+            stone.PositionY = -2.25f;
+            db.AddObject(stone);
+            DBDataMoveBlock block = new DBDataMoveBlock { positionX = 0.5f, velocityY = -0.5f };
+            db.AddObject(block);
+            db.AddObject(block);
+            db.AddObject(new DBDataIdol { positionY = -2.5f });
+            db.AddObject(new DBDataGate { positionX = 3.5f });
+            db.AddObject(new DBDataTunnel { positionY = -4.5f });
+            stone = db.GetObjects<DBDataStone>()[0];
+            block = db.GetObjects<DBDataMoveBlock>()[0];
+            Assert.Equal(new[] { 1.5f, -2.25f, 0.5f, -0.5f, -2.5f, 3.5f, -4.5f }, new[] { stone.PositionX, stone.PositionY, block.positionX, block.velocityY,
+                db.GetObjects<DBDataIdol>()[0].positionY, db.GetObjects<DBDataGate>()[0].positionX, db.GetObjects<DBDataTunnel>()[0].positionY });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
