@@ -134,6 +134,8 @@ public class MiniMapManager : EventBehaviour
         }
         else if (!_isActive)
         {
+            // A fade-out still running would hide the panel when it ends.
+            _canvasGroup.DOKill();
             _miniMapPanelGO.SetActive(true);
             _canvasGroup.DOFade(1f, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
             {

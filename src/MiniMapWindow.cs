@@ -26,6 +26,8 @@ public class MiniMapWindow : AbstractWindow<MiniMapWindow>
 		// The small panel comes back and fades in only when the player is not sleeping.
 		if (!Singleton<SleepController>.Instance.IsSleeping)
 		{
+			// The opening fade-out, if still running, would hide the panel when it ends.
+			_canvasGroup.DOKill();
 			_miniMapPanelGO.SetActive(true);
 			_canvasGroup.DOFade(1f, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
 			{

@@ -80,6 +80,23 @@ public class MiniMapTests : GameTest
     }
 
     [Fact]
+    public void TheCornerMapStaysWhenItIsShownAgainBeforeItsFadeOutEnds()
+    {
+        Start();
+        DogBehaviour.DOG_POS_IN_CURRENT_FRAME = new Vector3(2, 3, 0);
+        Frames(1);
+        DogBehaviour.DOG_POS_IN_CURRENT_FRAME = new Vector3(2, -3, 0);
+        Frames(5);
+        Assert.True(miniMap.GetMinimapPanelGO().activeSelf);
+
+        miniMap.OpenMiniMapWindow();
+        Frames(1);
+        miniMap.CloseMiniMapWindow();
+        Frames(10);
+        Assert.True(miniMap.GetMinimapPanelGO().activeSelf);
+    }
+
+    [Fact]
     public void TheLocationLoadedAtTheStartIsUnderFog()
     {
         Create<DBController>();
