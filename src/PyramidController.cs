@@ -177,7 +177,7 @@ public class PyramidController : Singleton<PyramidController>
         {
             collectedParts = new List<string>();
             
-			if (Singleton<LevelController>.Instance != null)
+			if (Singleton<LevelPortalBehaviour>.Instance != null)
 			{
 				Singleton<LevelPortalBehaviour>.Instance.PartsOnGround.ToList().ForEach(o => o.SetActive(false));
 			}
