@@ -174,7 +174,7 @@ public class DBDataStone : DBDataAbstract
             command.CommandText = "alter table DBDataStone add column [IsFullUndigableAdmin] BOOLEAN NULL";
            
             command.Prepare();
-            command.ExecuteReader();
+            command.ExecuteNonQuery();
         }
 
     }
@@ -186,7 +186,7 @@ public class DBDataStone : DBDataAbstract
             command.CommandText = "alter table DBDataStone add column [isUnDestroy] BOOLEAN NULL";
 
             command.Prepare();
-            command.ExecuteReader();
+            command.ExecuteNonQuery();
         }
 
     }

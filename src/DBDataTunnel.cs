@@ -233,7 +233,7 @@ public class DBDataTunnel : DBDataAbstract
                         command.CommandText = "alter table DBDataTunnel add column [Opened] BOOLEAN NULL";
 
                         command.Prepare();
-                        command.ExecuteReader();
+                        command.ExecuteNonQuery();
                     }
                 }
             }

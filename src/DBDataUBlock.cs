@@ -165,7 +165,7 @@ public class DBDataUBlock : DBDataAbstract
             command.CommandText = "alter table DBDataUBlock add column [IsFloorFall] BOOLEAN";
            
             command.Prepare();
-            command.ExecuteReader();
+            command.ExecuteNonQuery();
         }
 
     }

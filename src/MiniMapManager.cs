@@ -156,6 +156,8 @@ public class MiniMapManager : EventBehaviour
     [ExEventHandler(typeof(ApplicationEvents.InitByLocation))]
     public void InitByLocation(ApplicationEvents.InitByLocation e)
     {
+        // Blocks of the previous level still queued are written before its fog is replaced.
+        Save(true);
         _mapWidth = LevelController.currentLevelData.Width;
         // One extra row is added on top of the level height. The top row is drawn as a border in
         // both textures.

@@ -248,6 +248,8 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
 
     private void OnDisable()
     {
+      // OnEnable starts the spin again.
+      this.spikeTransform.DOKill();
     }
 
     /// <summary>
