@@ -134,6 +134,8 @@ public class MiniMapManager : EventBehaviour
         }
         else if (!_isActive)
         {
+            // A fade-out still running would hide the panel when it ends.
+            _canvasGroup.DOKill();
             _miniMapPanelGO.SetActive(true);
             _canvasGroup.DOFade(1f, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
             {
@@ -154,6 +156,8 @@ public class MiniMapManager : EventBehaviour
     [ExEventHandler(typeof(ApplicationEvents.InitByLocation))]
     public void InitByLocation(ApplicationEvents.InitByLocation e)
     {
+        // Blocks of the previous level still queued are written before its fog is replaced.
+        Save(true);
         _mapWidth = LevelController.currentLevelData.Width;
         // One extra row is added on top of the level height. The top row is drawn as a border in
         // both textures.
