@@ -45,10 +45,7 @@ namespace DG.Tweening
             foreach (Tween t in _tweens.ToArray())
                 if (!t.killed && ReferenceEquals(t.target, target))
                 {
-                    if (complete && t.loops >= 0)
-                        t.Goto(float.MaxValue);
-                    t.killed = true;
-                    _tweens.Remove(t);
+                    t.Kill(complete);
                     count++;
                 }
             return count;
