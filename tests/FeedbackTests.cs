@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-/// <summary>The dog's feedback overlays and the sound routing (JOBS.md §36, §44).</summary>
+/// <summary>The dog's feedback overlays and the sound routing.</summary>
 public class FeedbackTests : GameTest
 {
     static T Hidden<T>(string name) where T : Component

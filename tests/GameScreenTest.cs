@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The game screen's root objects that the bag, chest, skill and trash jobs reach (database,
+/// The game screen's root objects that the bag, chest, skill and trash tests reach (database,
 /// interface, sounds, dog, skills, money, inventory), with the database ready.
 /// </summary>
 public abstract class GameScreenTest : GameTest

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Touch input (JOBS.md §42).</summary>
+/// <summary>Touch input.</summary>
 public class TouchTests : GameTest
 {
     TouchBehaviour touch;

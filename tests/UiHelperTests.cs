@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>UI and visual helpers (JOBS.md §45).</summary>
+/// <summary>UI and visual helpers.</summary>
 public class UiHelperTests : GameTest
 {
     [Fact]

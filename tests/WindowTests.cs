@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Windows, the back key and the pause (JOBS.md §2, §35).</summary>
+/// <summary>Windows, the back key and the pause.</summary>
 public class WindowTests : GameTest
 {
     InterfaceController ui;
