@@ -18,7 +18,7 @@ public class IngameTutorialTests : GameScreenTest
         public readonly List<string> seen = new List<string>();
 
         [ExEventHandler(typeof(IngameTutorialEvents.ChangeStateTutorial))]
-        void A(IngameTutorialEvents.ChangeStateTutorial e) { seen.Add(e.tutorial + " " + e.oldState + ">" + e.newState); }
+        void OnChangeStateTutorial(IngameTutorialEvents.ChangeStateTutorial e) { seen.Add(e.tutorial + " " + e.oldState + ">" + e.newState); }
     }
 
     IngameTutorial tutorial;

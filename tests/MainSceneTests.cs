@@ -18,10 +18,10 @@ public class MainSceneTests : GameTest
         public readonly List<string> seen = new List<string>();
 
         [ExEventHandler(typeof(DogEvents.OnFailDigStone))]
-        void A(DogEvents.OnFailDigStone e) { seen.Add("Stone"); }
+        void OnFailDigStone(DogEvents.OnFailDigStone e) { seen.Add("Stone"); }
 
         [ExEventHandler(typeof(DogEvents.OnFailDigAnyProblem))]
-        void B(DogEvents.OnFailDigAnyProblem e) { seen.Add("AnyProblem"); }
+        void OnFailDigAnyProblem(DogEvents.OnFailDigAnyProblem e) { seen.Add("AnyProblem"); }
     }
 
     /// <summary>The start, until location 0 has loaded.</summary>

@@ -19,13 +19,13 @@ public abstract class QuestTest : GameTest
         public readonly List<string> seen = new List<string>();
 
         [ExEventHandler(typeof(AchievementEvents.OnProgressAdd))]
-        void A(AchievementEvents.OnProgressAdd e) { seen.Add(e.type + " " + e.value); }
+        void OnProgressAdd(AchievementEvents.OnProgressAdd e) { seen.Add(e.type + " " + e.value); }
 
         [ExEventHandler(typeof(AchievementEvents.OnCompleteAchievementStage))]
-        void B(AchievementEvents.OnCompleteAchievementStage e) { seen.Add("complete"); }
+        void OnCompleteAchievementStage(AchievementEvents.OnCompleteAchievementStage e) { seen.Add("complete"); }
 
         [ExEventHandler(typeof(TaskLocationEvents.OnTaskLocationStateChange))]
-        void C(TaskLocationEvents.OnTaskLocationStateChange e) { seen.Add(e.newValue.ToString()); }
+        void OnTaskLocationStateChange(TaskLocationEvents.OnTaskLocationStateChange e) { seen.Add(e.newValue.ToString()); }
     }
 
     /// <summary>Nothing the game ran may have logged an exception.</summary>

@@ -12,22 +12,22 @@ public class StartTests : GameTest
         public readonly List<string> seen = new List<string>();
 
         [ExEventHandler(typeof(ApplicationEvents.OnFinishInitDB))]
-        void A(ApplicationEvents.OnFinishInitDB e) { seen.Add("DB"); }
+        void OnFinishInitDB(ApplicationEvents.OnFinishInitDB e) { seen.Add("DB"); }
 
         [ExEventHandler(typeof(ApplicationEvents.OnStartMainMenu))]
-        void B(ApplicationEvents.OnStartMainMenu e) { seen.Add("MainMenu"); }
+        void OnStartMainMenu(ApplicationEvents.OnStartMainMenu e) { seen.Add("MainMenu"); }
 
         [ExEventHandler(typeof(ApplicationEvents.InitByLocation))]
-        void C(ApplicationEvents.InitByLocation e) { seen.Add("InitByLocation:" + LoadingScreen.IS_LOADING_NOW); }
+        void OnInitByLocation(ApplicationEvents.InitByLocation e) { seen.Add("InitByLocation:" + LoadingScreen.IS_LOADING_NOW); }
 
         [ExEventHandler(typeof(ApplicationEvents.OnFinishInitMap))]
-        void D(ApplicationEvents.OnFinishInitMap e) { seen.Add("Map"); }
+        void OnFinishInitMap(ApplicationEvents.OnFinishInitMap e) { seen.Add("Map"); }
 
         [ExEventHandler(typeof(ApplicationEvents.OnLoad))]
-        void E(ApplicationEvents.OnLoad e) { seen.Add("OnLoad"); }
+        void OnLoad(ApplicationEvents.OnLoad e) { seen.Add("OnLoad"); }
 
         [ExEventHandler(typeof(ApplicationEvents.OnFinishLoad))]
-        void F(ApplicationEvents.OnFinishLoad e) { seen.Add("OnFinishLoad:" + LoadingScreen.IS_LOADING_NOW); }
+        void OnFinishLoad(ApplicationEvents.OnFinishLoad e) { seen.Add("OnFinishLoad:" + LoadingScreen.IS_LOADING_NOW); }
     }
 
     [Fact]
