@@ -180,24 +180,24 @@ public class PersistenceTests : GameTest
         Assert.Null(PrefabSearcher.Search(new[] { other, prefab }, "not a guid"));
     }
 
-    const string G = "0f8fad5b-d9cb-469f-a165-70867728950e";
+    const string GUID = "0f8fad5b-d9cb-469f-a165-70867728950e";
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     static void SearchOnce(GameObject prefab)
     {
-        Assert.Same(prefab, ExPrefabSearcher.Search(new[] { prefab }, G));
+        Assert.Same(prefab, ExPrefabSearcher.Search(new[] { prefab }, GUID));
     }
 
     [Fact]
     public void TheListCacheOutlivesACollectedListAndKeepsTwoLists()
     {
         GameObject prefab = new GameObject("prefab");
-        prefab.AddComponent<GuidForObject>().ItemGUIDString = G;
+        prefab.AddComponent<GuidForObject>().ItemGUIDString = GUID;
         SearchOnce(prefab);
         System.GC.Collect();
-        GameObject[] a = { prefab }, b = { prefab };
-        Assert.Same(prefab, ExPrefabSearcher.Search(a, G));
-        Assert.Same(prefab, ExPrefabSearcher.Search(b, G));
-        Assert.Null(ExPrefabSearcher.Search(a, System.Guid.Empty));
+        GameObject[] first = { prefab }, second = { prefab };
+        Assert.Same(prefab, ExPrefabSearcher.Search(first, GUID));
+        Assert.Same(prefab, ExPrefabSearcher.Search(second, GUID));
+        Assert.Null(ExPrefabSearcher.Search(first, System.Guid.Empty));
     }
 }
