@@ -122,18 +122,18 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       this._data.velocityX = this.rb.velocity.x;
       this._data.velocityY = this.rb.velocity.y;
       this._data.TypeBlock = this._typeBlock;
-      List<Vector2> vector2List = new List<Vector2>();
-      vector2List.Add(this.WayPoints[0]);
+      List<Vector2> corners = new List<Vector2>();
+      corners.Add(this.WayPoints[0]);
       for (int index = 1; index < this.WayPoints.Length; ++index)
       {
         // Corner example: (0,0),(1,0),(1,1) gives a neighbour distance of about 1.41, so (1,0) is
         // kept. On a straight run, (0,0),(1,0),(2,0) gives 2, so (1,0) is dropped.
-        if ((double) Vector2.Distance(this.WayPoints[index - 1], this.WayPoints[(index + 1) % this.WayPoints.Length]) < 1.79999995231628)
-          vector2List.Add(this.WayPoints[index]);
+        if (Vector2.Distance(this.WayPoints[index - 1], this.WayPoints[(index + 1) % this.WayPoints.Length]) < 1.8f)
+          corners.Add(this.WayPoints[index]);
       }
-      while (vector2List.Count < 4)
-        vector2List.Add(Vector2.zero);
-      this._data.WayPoints = vector2List.ToArray();
+      while (corners.Count < 4)
+        corners.Add(Vector2.zero);
+      this._data.WayPoints = corners.ToArray();
       Singleton<DBController>.Instance.AddObject<DBDataRoundMoveBlock>(this._data, false);
     }
 
@@ -173,45 +173,45 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       if (this._data == null)
         return;
       this._typeBlock = this._data.TypeBlock;
-      List<Vector2> vector2List = new List<Vector2>();
-      int num1 = 0;
+      List<Vector2> cells = new List<Vector2>();
+      int cornerCount = 0;
       for (int index = 0; index < this._data.WayPoints.Length; ++index)
       {
         if (this._data.WayPoints[index] != Vector2.zero)
-          ++num1;
+          ++cornerCount;
       }
-      for (int index1 = 0; index1 < num1; ++index1)
+      for (int corner = 0; corner < cornerCount; ++corner)
       {
-        int num2 = (int) this._data.WayPoints[index1].x;
-        int num3 = (int) this._data.WayPoints[index1].y;
-        int x;
-        int y;
-        if (index1 < num1 - 1)
+        int cornerX = (int) this._data.WayPoints[corner].x;
+        int cornerY = (int) this._data.WayPoints[corner].y;
+        int nextX;
+        int nextY;
+        if (corner < cornerCount - 1)
         {
-          x = (int) this._data.WayPoints[index1 + 1].x;
-          y = (int) this._data.WayPoints[index1 + 1].y;
+          nextX = (int) this._data.WayPoints[corner + 1].x;
+          nextY = (int) this._data.WayPoints[corner + 1].y;
         }
         else
         {
-          x = (int) this._data.WayPoints[0].x;
-          y = (int) this._data.WayPoints[0].y;
+          nextX = (int) this._data.WayPoints[0].x;
+          nextY = (int) this._data.WayPoints[0].y;
         }
         // Consecutive corners must share x or y. If they differ on both axes, the y-walk runs at
         // the old x, and the next segment starts from a position that doesn't line up.
-        if (num3 == y)
+        if (cornerY == nextY)
         {
-          int num4 = (int) Mathf.Sign((float) (x - num2));
-          for (int x1 = num2; x1 != x; x1 += num4)
-            vector2List.Add(new Vector2((float) x1, (float) num3));
+          int step = (int) Mathf.Sign(nextX - cornerX);
+          for (int cellX = cornerX; cellX != nextX; cellX += step)
+            cells.Add(new Vector2(cellX, cornerY));
         }
         else
         {
-          int num4 = (int) Mathf.Sign((float) (y - num3));
-          for (int y1 = num3; y1 != y; y1 += num4)
-            vector2List.Add(new Vector2((float) num2, (float) y1));
+          int step = (int) Mathf.Sign(nextY - cornerY);
+          for (int cellY = cornerY; cellY != nextY; cellY += step)
+            cells.Add(new Vector2(cornerX, cellY));
         }
       }
-      this.WayPoints = vector2List.ToArray();
+      this.WayPoints = cells.ToArray();
       this.transform.position = (Vector3) this.WayPoints[0];
       this.LastPoint = 0;
       this.NextPoint = 1;
@@ -285,13 +285,13 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collider)
     {
-      Healthable component = (Healthable) collider.gameObject.GetComponent(typeof (Healthable));
+      Healthable healthable = (Healthable) collider.gameObject.GetComponent(typeof (Healthable));
       
-      if (component == null)
+      if (healthable == null)
         return;
       
       if (!this.currentDamagedObjects.ContainsKey(collider))
-        this.currentDamagedObjects.Add(collider, component);
+        this.currentDamagedObjects.Add(collider, healthable);
       this.OnTriggerStay2D(collider);
     }
 
@@ -362,48 +362,48 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       // If the walk ends more than 1.2 from its start, the last point is replaced with a straight
       // run back toward the start. This closes the loop, and the two ends must share a row or
       // column.
-      if ((double) Vector2.Distance(list[0], list[list.Count - 1]) > 1.20000004768372)
+      if (Vector2.Distance(list[0], list[list.Count - 1]) > 1.2f)
       {
-        int x1 = (int) list[list.Count - 1].x;
-        int y1 = (int) list[list.Count - 1].y;
-        int x2 = (int) list[0].x;
-        int y2 = (int) list[0].y;
+        int lastX = (int) list[list.Count - 1].x;
+        int lastY = (int) list[list.Count - 1].y;
+        int firstX = (int) list[0].x;
+        int firstY = (int) list[0].y;
         list.RemoveAt(list.Count - 1);
-        if (y1 == y2)
+        if (lastY == firstY)
         {
-          int num = (int) Mathf.Sign((float) (x2 - x1));
-          for (int x3 = x1; x3 != x2; x3 += num)
-            list.Add(new Vector2((float) x3, (float) y1));
+          int step = (int) Mathf.Sign(firstX - lastX);
+          for (int cellX = lastX; cellX != firstX; cellX += step)
+            list.Add(new Vector2(cellX, lastY));
         }
         else
         {
-          int num = (int) Mathf.Sign((float) (y2 - y1));
-          for (int y3 = y1; y3 != y2; y3 += num)
-            list.Add(new Vector2((float) x1, (float) y3));
+          int step = (int) Mathf.Sign(firstY - lastY);
+          for (int cellY = lastY; cellY != firstY; cellY += step)
+            list.Add(new Vector2(lastX, cellY));
         }
       }
       // Shoelace sum over the closed path, last point back to the first. A negative value means
       // the points run clockwise, so the order is reversed while list[0] stays first. The block
       // therefore always circles counter-clockwise.
-      float num1 = 0.0f;
+      float shoelaceSum = 0.0f;
       for (int index = 0; index < list.Count; ++index)
-        num1 = num1 + list[index].x * list[(index + 1) % list.Count].y - list[(index + 1) % list.Count].x * list[index].y;
-      if ((double) num1 < 0.0)
+        shoelaceSum = shoelaceSum + list[index].x * list[(index + 1) % list.Count].y - list[(index + 1) % list.Count].x * list[index].y;
+      if (shoelaceSum < 0f)
       {
-        List<Vector2> v2List = new List<Vector2>();
-        v2List.Add(list[0]);
+        List<Vector2> reversed = new List<Vector2>();
+        reversed.Add(list[0]);
         for (int index = list.Count - 1; index > 0; --index)
-          v2List.Add(list[index]);
-        list = v2List;
+          reversed.Add(list[index]);
+        list = reversed;
       }
       GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(MoveRoundBlock.prefabTemplate);
       gameObject.transform.SetParent(Singleton<Map>.Instance.transform);
-      MoveRoundBlock component = gameObject.GetComponent<MoveRoundBlock>();
+      MoveRoundBlock block = gameObject.GetComponent<MoveRoundBlock>();
       gameObject.transform.position = (Vector3) blockData.Position;
-      component.transform.position = (Vector3) blockData.Position;
-      component.LastPoint = 0;
-      component.NextPoint = 1;
-      component.WayPoints = list.ToArray();
+      block.transform.position = (Vector3) blockData.Position;
+      block.LastPoint = 0;
+      block.NextPoint = 1;
+      block.WayPoints = list.ToArray();
       MoveRoundBlock.SearchLine();
     }
 
@@ -416,18 +416,18 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     {
       line.Add(startPoint.Position);
       MoveRoundBlock.pointList.Remove(startPoint);
-      MoveRoundBlockData blockData1 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x + 1f, startPoint.Position.y) && el.Number == startPoint.Number));
-      if (blockData1 != null)
-        line = MoveRoundBlock.SearchLineRecurs(line, blockData1);
-      MoveRoundBlockData blockData2 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x - 1f, startPoint.Position.y) && el.Number == startPoint.Number));
-      if (blockData2 != null)
-        line = MoveRoundBlock.SearchLineRecurs(line, blockData2);
-      MoveRoundBlockData blockData3 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y + 1f) && el.Number == startPoint.Number));
-      if (blockData3 != null)
-        line = MoveRoundBlock.SearchLineRecurs(line, blockData3);
-      MoveRoundBlockData blockData4 = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y - 1f) && el.Number == startPoint.Number));
-      if (blockData4 != null)
-        line = MoveRoundBlock.SearchLineRecurs(line, blockData4);
+      MoveRoundBlockData right = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x + 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      if (right != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, right);
+      MoveRoundBlockData left = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x - 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      if (left != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, left);
+      MoveRoundBlockData up = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y + 1f) && el.Number == startPoint.Number));
+      if (up != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, up);
+      MoveRoundBlockData down = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y - 1f) && el.Number == startPoint.Number));
+      if (down != null)
+        line = MoveRoundBlock.SearchLineRecurs(line, down);
       return line;
     }
   }
