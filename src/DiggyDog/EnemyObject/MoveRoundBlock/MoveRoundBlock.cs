@@ -34,7 +34,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     /// Buffer of track cells gathered during level generation. SearchLine consumes it.
     /// </summary>
     public static List<MoveRoundBlockData> pointList = new List<MoveRoundBlockData>();
-    public static GameObject prefabTemplate = (GameObject) null;
+    public static GameObject prefabTemplate = null;
     public DBDataRoundMoveBlock data
     {
       get
@@ -54,7 +54,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     {
       get
       {
-        if ((UnityEngine.Object) this.guidForObject == (UnityEngine.Object) null)
+        if (this.guidForObject == null)
           this.guidForObject = this.GetComponent<GuidForObject>();
         return this.guidForObject;
       }
@@ -104,7 +104,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     {
       if (MoveRoundBlock.moveRoundBlockList.Count <= 0)
         return;
-      MoveRoundBlock.moveRoundBlockList.ForEach((Action<MoveRoundBlock>) (x => x.Save()));
+      MoveRoundBlock.moveRoundBlockList.ForEach(x => x.Save());
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       }
       catch (Exception ex)
       {
-        Console.WriteLine((object) ex);
+        Console.WriteLine(ex);
       }
     }
 
@@ -212,7 +212,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
         }
       }
       this.WayPoints = cells.ToArray();
-      this.transform.position = (Vector3) this.WayPoints[0];
+      this.transform.position = this.WayPoints[0];
       this.LastPoint = 0;
       this.NextPoint = 1;
       this.rb.velocity = this.moveVector;
@@ -229,10 +229,10 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     /// </summary>
     private IEnumerator DestroyCor()
     {
-      yield return (object) new WaitForEndOfFrame();
-      Singleton<DBController>.Instance.AddToDeletableList((DBDataAbstract) this._data);
+      yield return new WaitForEndOfFrame();
+      Singleton<DBController>.Instance.AddToDeletableList(this._data);
       MoveRoundBlock.moveRoundBlockList.Remove(this);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
 
     public void OnEnable()
@@ -259,9 +259,9 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     /// </summary>
     private void CheckChange()
     {
-      if (this.WayPoints.Length == 0 || (double) (this.WayPoints[this.LastPoint] - (Vector2) this.transform.position).magnitude < 1.0)
+      if (this.WayPoints.Length == 0 || (this.WayPoints[this.LastPoint] - (Vector2) this.transform.position).magnitude < 1f)
         return;
-      this.transform.position = (Vector3) this.WayPoints[this.NextPoint];
+      this.transform.position = this.WayPoints[this.NextPoint];
       this.LastPoint = this.NextPoint;
       ++this.NextPoint;
       if (this.NextPoint >= this.WayPoints.Length)
@@ -338,7 +338,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     /// </summary>
     public static void AddStartPoint(Vector2 startPosition, int number)
     {
-      MoveRoundBlock.pointList.First<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (p => Vector2.Distance(p.Position, startPosition) <= Mathf.Epsilon && p.Number == number)).StartPosition = true;
+      MoveRoundBlock.pointList.First<MoveRoundBlockData>(p => Vector2.Distance(p.Position, startPosition) <= Mathf.Epsilon && p.Number == number).StartPosition = true;
     }
 
     public static void GenerateBufferFlush()
@@ -355,7 +355,7 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       if (MoveRoundBlock.pointList.Count <= 0)
         return;
       List<Vector2> line = new List<Vector2>();
-      MoveRoundBlockData blockData = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (p => p.StartPosition == true));
+      MoveRoundBlockData blockData = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>(p => p.StartPosition == true);
       if (blockData == null)
         return;
       List<Vector2> list = MoveRoundBlock.SearchLineRecurs(line, blockData);
@@ -399,8 +399,8 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
       GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(MoveRoundBlock.prefabTemplate);
       gameObject.transform.SetParent(Singleton<Map>.Instance.transform);
       MoveRoundBlock block = gameObject.GetComponent<MoveRoundBlock>();
-      gameObject.transform.position = (Vector3) blockData.Position;
-      block.transform.position = (Vector3) blockData.Position;
+      gameObject.transform.position = blockData.Position;
+      block.transform.position = blockData.Position;
       block.LastPoint = 0;
       block.NextPoint = 1;
       block.WayPoints = list.ToArray();
@@ -416,16 +416,16 @@ namespace DiggyDog.EnemyObject.MoveRoundBlock
     {
       line.Add(startPoint.Position);
       MoveRoundBlock.pointList.Remove(startPoint);
-      MoveRoundBlockData right = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x + 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      MoveRoundBlockData right = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>(el => el.Position == new Vector2(startPoint.Position.x + 1f, startPoint.Position.y) && el.Number == startPoint.Number);
       if (right != null)
         line = MoveRoundBlock.SearchLineRecurs(line, right);
-      MoveRoundBlockData left = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x - 1f, startPoint.Position.y) && el.Number == startPoint.Number));
+      MoveRoundBlockData left = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>(el => el.Position == new Vector2(startPoint.Position.x - 1f, startPoint.Position.y) && el.Number == startPoint.Number);
       if (left != null)
         line = MoveRoundBlock.SearchLineRecurs(line, left);
-      MoveRoundBlockData up = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y + 1f) && el.Number == startPoint.Number));
+      MoveRoundBlockData up = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>(el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y + 1f) && el.Number == startPoint.Number);
       if (up != null)
         line = MoveRoundBlock.SearchLineRecurs(line, up);
-      MoveRoundBlockData down = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>((Func<MoveRoundBlockData, bool>) (el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y - 1f) && el.Number == startPoint.Number));
+      MoveRoundBlockData down = MoveRoundBlock.pointList.FirstOrDefault<MoveRoundBlockData>(el => el.Position == new Vector2(startPoint.Position.x, startPoint.Position.y - 1f) && el.Number == startPoint.Number);
       if (down != null)
         line = MoveRoundBlock.SearchLineRecurs(line, down);
       return line;
