@@ -79,10 +79,10 @@ namespace DiggyDog.EnemyObject.Thicket
             try
             {
                 var thicketPrefab = LevelController.currentMainUniLocationData.prefabList.Find(x => x.type == PrefabLibrary.PrefabType.thicket).prefab;
-                List<DBDataThicket> thickets = Singleton<DBController>.Instance.GetObjects<DBDataThicket>((int)LevelController.currentLevel);
+                List<DBDataThicket> thickets = Singleton<DBController>.Instance.GetObjects<DBDataThicket>(LevelController.currentLevel);
                 foreach (var thicket in thickets)
                 {
-                    var tb = (GameObject)GameObject.Instantiate(thicketPrefab, new Vector3(thicket.positionX, thicket.positionY, 0), Quaternion.identity);
+                    var tb = GameObject.Instantiate(thicketPrefab, new Vector3(thicket.positionX, thicket.positionY, 0), Quaternion.identity);
                     tb.GetComponent<ThicketBehaviour>().data = thicket;
                     tb.transform.SetParent(Singleton<Map>.Instance.transform);
                 }
@@ -95,7 +95,7 @@ namespace DiggyDog.EnemyObject.Thicket
         public static void Generate(float posX, float posY)
         {
             var thicketPrefab = LevelController.currentMainUniLocationData.prefabList.Find(x => x.type == PrefabLibrary.PrefabType.thicket).prefab;
-            var tb = (GameObject)GameObject.Instantiate(thicketPrefab, new Vector3(posX, posY, 0), Quaternion.identity);
+            var tb = GameObject.Instantiate(thicketPrefab, new Vector3(posX, posY, 0), Quaternion.identity);
             tb.transform.SetParent(Singleton<Map>.Instance.transform);
         }
 
@@ -145,7 +145,7 @@ namespace DiggyDog.EnemyObject.Thicket
                 audioSource.StartPlay(SoundsController.instance.GetSoundClip(AudioTypes.ROCK_FALL));
                 audioSourceDistance.enabled = true;
             }
-            GameObject newGO = (GameObject)GameObject.Instantiate(this.DropDustAnimation, base.transform.position, this.DropDustAnimation.transform.rotation);
+            GameObject newGO = GameObject.Instantiate(this.DropDustAnimation, base.transform.position, this.DropDustAnimation.transform.rotation);
             // Toggling active re-runs OnDisable and OnEnable on the fresh dust object.
             newGO.SetActive(false);
             newGO.SetActive(true);
@@ -172,7 +172,7 @@ namespace DiggyDog.EnemyObject.Thicket
         {
             MapController.Instance.ExplodeZone(0, new Vector2(posX, posY), false, false, null, false, false, true);
             var thicketPrefab = LevelController.currentMainUniLocationData.prefabList.Find(x => x.type == PrefabLibrary.PrefabType.thicket).prefab;
-            GameObject tb = (GameObject)GameObject.Instantiate(this.gameObject, new Vector3(posX, posY, 0), Quaternion.identity);
+            GameObject tb = GameObject.Instantiate(this.gameObject, new Vector3(posX, posY, 0), Quaternion.identity);
             tb.transform.SetParent(Singleton<Map>.Instance.transform);
         }
     }
