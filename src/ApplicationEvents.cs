@@ -7,7 +7,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new InitByLocation());
+        InternalCall(new InitByLocation());
       }
     }
 
@@ -15,7 +15,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnLoad());
+        InternalCall(new OnLoad());
       }
     }
 
@@ -23,7 +23,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnFinishLoad());
+        InternalCall(new OnFinishLoad());
       }
     }
 
@@ -52,7 +52,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnFinishInitDB());
+        InternalCall(new OnFinishInitDB());
       }
     }
 
@@ -60,7 +60,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnFinishInitDogs());
+        InternalCall(new OnFinishInitDogs());
       }
     }
 
@@ -68,7 +68,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnFinishInitMap());
+        InternalCall(new OnFinishInitMap());
       }
     }
 
@@ -76,7 +76,7 @@ public class ApplicationEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnStartMainMenu());
+        InternalCall(new OnStartMainMenu());
       }
     }
 
