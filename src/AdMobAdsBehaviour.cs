@@ -6,8 +6,7 @@ public class AdMobAdsBehaviour : IADSBehaviour {
     {
         get
         {
-			var appId = "ADMOB_APP_ID_PLACEHOLDER";
-            return appId;
+            return "ADMOB_APP_ID_PLACEHOLDER";
         }
     }
 
@@ -15,8 +14,7 @@ public class AdMobAdsBehaviour : IADSBehaviour {
     {
         get
         {
-			var unitId = "ADMOB_UNIT_ID_PLACEHOLDER";
-            return unitId;
+            return "ADMOB_UNIT_ID_PLACEHOLDER";
         }
     }
 
