@@ -339,10 +339,10 @@ public class ComicsBehaviour : Singleton<ComicsBehaviour>, IWindow
     /// </summary>
     private Image GetImage()
     {
-        var coin = diactiveImages.FirstOrDefault();
-        coin.gameObject.SetActive(true);
-        diactiveImages.Remove(coin);
-        return coin;
+        var image = diactiveImages.FirstOrDefault();
+        image.gameObject.SetActive(true);
+        diactiveImages.Remove(image);
+        return image;
     }
 
     private void OnDisable()
