@@ -160,11 +160,11 @@ public class AchievementsController : EventBehaviour {
 				// The last three characters of the id are two achievement digits and one stage
 				// digit.
 				int achNum = int.Parse(id.Substring (id.Length - 3,2));
-				int num = int.Parse(id.Substring (id.Length - 1,1));
+				int stageNum = int.Parse(id.Substring (id.Length - 1,1));
 				var stage = stages.FirstOrDefault ( ( data ) => data.achievementData.numberInGameCenter == achNum );
-				if (stage.indexInAchievement == num && stage.status != AchievementStageStatus.IN_PROGRESS) {
+				if (stage.indexInAchievement == stageNum && stage.status != AchievementStageStatus.IN_PROGRESS) {
 					GameCenterController.ReportAchievement(stage, Callback);
-				} else if (stage.indexInAchievement > num) {
+				} else if (stage.indexInAchievement > stageNum) {
 					GameCenterController.ReportAchievement(stage, Callback);
 				}
 			}
