@@ -110,15 +110,15 @@ public class AchievementWindow : AbstractWindow<AchievementWindow>{
 	/// Scrolls the group so the child sits mid-screen, clamped between 0 and groupHeight minus the
 	/// screen height.
 	/// </summary>
-	void CenterOnChild(RectTransform obj) {
-		if ( obj == null ) {
+	void CenterOnChild(RectTransform child) {
+		if ( child == null ) {
 			ScrollRect.verticalNormalizedPosition = 1;
 			return;
 		}
 
 		float groupHeight = group.GetComponent<RectTransform>().sizeDelta.y;
-		float obposition = -obj.anchoredPosition.y;
-		float anchoredLowUp = groupHeight - obposition;
+		float childPosition = -child.anchoredPosition.y;
+		float anchoredLowUp = groupHeight - childPosition;
 		Vector2 newPos = new Vector2( 0, (groupHeight / 2) + ((groupHeight / 2) - anchoredLowUp ) - screenRect.sizeDelta.y + screenRect.sizeDelta.y / 2);
 		if ( newPos.y < 0 ) {
 			newPos.y = 0;
