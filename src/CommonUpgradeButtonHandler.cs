@@ -11,9 +11,9 @@ public class CommonUpgradeButtonHandler : MonoBehaviour
 
     public void Start()
     {
-        button.ForEach(delegate(Button button1)
+        button.ForEach(delegate(Button listedButton)
         {
-            button1.onClick.AddListener(OnClick);
+            listedButton.onClick.AddListener(OnClick);
         });
     }
 
