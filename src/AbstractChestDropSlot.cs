@@ -93,8 +93,7 @@ public abstract class AbstractChestDropSlot : SlotContainer, IDropHandler
         go.transform.localScale = new Vector3(1, 1, 1);
         go.transform.rotation = Quaternion.Euler(0, 0, 0);
         currentItem = go.GetComponent<ChestWindowDraggableObject>();
-        var ds = go.GetComponent<ChestWindowDraggableObject>();
-        ds.SetItem(item);
+        go.GetComponent<ChestWindowDraggableObject>().SetItem(item);
         go.SetActive(true);
     }
 
