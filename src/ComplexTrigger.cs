@@ -38,13 +38,13 @@ public class ComplexTrigger : MonoBehaviour
             TriggerGroups.Add(Group, null);
         if (TriggerGroups.ContainsKey(Group))
         {
-            var List = TriggerGroups[Group];
-            if (List == null)
+            var members = TriggerGroups[Group];
+            if (members == null)
             {
-                List = new HashSet<ComplexTrigger>();
-                TriggerGroups[Group] = List;
+                members = new HashSet<ComplexTrigger>();
+                TriggerGroups[Group] = members;
             }
-            List.Add(this);
+            members.Add(this);
         }
     }
 
