@@ -351,7 +351,7 @@ public class ItemPanelController : Singleton<ItemPanelController>
         TouchBehaviour.Instance.DisableTouchCircle();
 
 
-        var opended_on_right = false;
+        var opened_on_right = false;
 
         float width = InterfaceController.instance.mainUiCanvas.GetComponent<RectTransform>().rect.width;
         float height = InterfaceController.instance.mainUiCanvas.GetComponent<RectTransform>().rect.height;
@@ -359,13 +359,13 @@ public class ItemPanelController : Singleton<ItemPanelController>
         // The ring needs 180 units of room on every side. If any side would leave the canvas, the
         // panel falls back to the column at horizontalPosition. Example: width 1080, x 400 gives
         // 580 > 540, so column.
-        opended_on_right |= (180 + ScreenPoint.x) > width / 2;
-        opended_on_right |= (-180 + ScreenPoint.x) < -width / 2;
-        opended_on_right |= (180 + ScreenPoint.y) > height / 2;
-        opended_on_right |= (-180 + ScreenPoint.y) < -height / 2;
+        opened_on_right |= (180 + ScreenPoint.x) > width / 2;
+        opened_on_right |= (-180 + ScreenPoint.x) < -width / 2;
+        opened_on_right |= (180 + ScreenPoint.y) > height / 2;
+        opened_on_right |= (-180 + ScreenPoint.y) < -height / 2;
 
-        openedOnRightSide = opended_on_right;
-        if (!opended_on_right)
+        openedOnRightSide = opened_on_right;
+        if (!opened_on_right)
         {
             transform.localPosition = ScreenPoint;
         }
@@ -385,12 +385,12 @@ public class ItemPanelController : Singleton<ItemPanelController>
         VerticalLayoutGroup.enabled = false;
         gameObject.SetActive(true);
         Canvas.ForceUpdateCanvases();
-        CircleLayoutGroup.enabled = opended_on_right == false;
-        VerticalLayoutGroup.enabled = opended_on_right == true;
+        CircleLayoutGroup.enabled = opened_on_right == false;
+        VerticalLayoutGroup.enabled = opened_on_right == true;
         
         foreach (var element in elements)
         {
-            element.SetBlockedObjectsToDown(opended_on_right == false);
+            element.SetBlockedObjectsToDown(opened_on_right == false);
         }
         OpenAnimation();
         SoundsController.instance.PlaySoundUI(AudioTypes.INVENTORY_OPEN, 0);
