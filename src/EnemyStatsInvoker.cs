@@ -10,14 +10,14 @@ public class EnemyStatsInvoker : MonoBehaviour
         while (true)
         {
             StatsController.instance.ShowEnemyStatAnim();
-            yield return (object) new WaitForSeconds(1.5f);
+            yield return new WaitForSeconds(1.5f);
         }
     }
 
     public virtual void OnTriggerExit2D(Collider2D other)
     {
-        PlayerController component = other.gameObject.GetComponent<PlayerController>();
-        if (!(bool)((UnityEngine.Object)component))
+        PlayerController player = other.gameObject.GetComponent<PlayerController>();
+        if (!player)
             return;
         // This stops every coroutine on the component, not only the stats loop.
         this.StopAllCoroutines();
@@ -25,8 +25,8 @@ public class EnemyStatsInvoker : MonoBehaviour
 
     public virtual void OnTriggerEnter2D(Collider2D other)
     {
-        PlayerController component = other.gameObject.GetComponent<PlayerController>();
-        if (!(bool)((UnityEngine.Object)component))
+        PlayerController player = other.gameObject.GetComponent<PlayerController>();
+        if (!player)
             return;
         this.StartCoroutine(this.StatsCoroutine());
         if (Singleton<IngameTutorial>.Instance != null) IngameTutorial.OnFirstEnemy();

@@ -39,7 +39,7 @@ public class GameBird : MonoBehaviour
         if (this.visible && DogBehaviour.DOG_POS_IN_CURRENT_FRAME.y > 0.0f)
         {
             this.timeOfVisible += Time.deltaTime;
-            if ((double)this.timeOfVisible > 10.0)
+            if (this.timeOfVisible > 10.0f)
             {
                 AchievementEvents.OnProgressAdd.Call(AchievementConditionTypes.LOOK_FOR_BIRD, 1f);
                 this.visible = false;
