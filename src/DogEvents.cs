@@ -22,7 +22,7 @@ public class DogEvents
         BuffType type,
         bool value)
       {
-        InternalCall((BaseEvent) new OnChageTempBuffState(type, value));
+        InternalCall(new OnChageTempBuffState(type, value));
       }
     }
     #endregion
@@ -49,7 +49,7 @@ public class DogEvents
         int oldValue,
         int newValue)
       {
-        InternalCall((BaseEvent) new OnChageWearBuffState(type, oldValue, newValue));
+        InternalCall(new OnChageWearBuffState(type, oldValue, newValue));
       }
     }
     #endregion
@@ -59,7 +59,7 @@ public class DogEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new DogEvents.OnDeath());
+        InternalCall(new DogEvents.OnDeath());
       }
     }
     #endregion
@@ -69,7 +69,7 @@ public class DogEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new DogEvents.OnRevive());
+        InternalCall(new DogEvents.OnRevive());
       }
     }
     #endregion
@@ -79,7 +79,7 @@ public class DogEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new DogEvents.OnFailDigStone());
+        InternalCall(new DogEvents.OnFailDigStone());
       }
     }
     #endregion
@@ -89,7 +89,7 @@ public class DogEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new DogEvents.OnFailDigAnyProblem());
+        InternalCall(new DogEvents.OnFailDigAnyProblem());
       }
     }
     #endregion
@@ -99,7 +99,7 @@ public class DogEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new DogEvents.OnSleep());
+        InternalCall(new DogEvents.OnSleep());
       }
     }
     #endregion

@@ -17,7 +17,7 @@ public class LoaderEvents
 
       public static void Call(GameObject window)
       {
-        InternalCall((BaseEvent) new OnWindowShow(window));
+        InternalCall(new OnWindowShow(window));
       }
     }
   }
