@@ -767,9 +767,9 @@ public class IngameTutorial : Singleton<IngameTutorial>
         }
     }
 
-    public void StartTutorial(IngameTutorialTypes firstDamageFromFall)
+    public void StartTutorial(IngameTutorialTypes key)
     {
-        StartTutorialNS(firstDamageFromFall);
+        StartTutorialNS(key);
         
     }
 
@@ -838,9 +838,9 @@ public class IngameTutorial : Singleton<IngameTutorial>
         // finished.
         if (Singleton<BagController>.Instance.HaveItems())
         {
-            var ff = Singleton<IngameTutorial>.Instance.FinishTutorialST(IngameTutorialTypes.FIND_FIRST_ITEM);
+            var finished = Singleton<IngameTutorial>.Instance.FinishTutorialST(IngameTutorialTypes.FIND_FIRST_ITEM);
             Singleton<IngameTutorial>.Instance.CheckOtherTutorials();
-            return ff;
+            return finished;
         }
         return false;
     }
