@@ -138,9 +138,9 @@ public class DoorsController : Singleton<DoorsController>, ISaveObjectOnPause
         }
     }
 
-    public void Remove(DoorBehaviour cb)
+    public void Remove(DoorBehaviour door)
     {
-        _doors.Remove(cb);
+        _doors.Remove(door);
     }
 
     /// <summary>
