@@ -106,13 +106,13 @@ public class DBDataStone : DBDataAbstract
     public override void UpdateTable()
     {
         base.UpdateTable();
-        ChechUpdate1();
+        CheckUpdate1();
     }
     /// <summary>
     /// Reads the current column list and adds each column that is absent, so running it again does
     /// nothing.
     /// </summary>
-    private void ChechUpdate1()
+    private void CheckUpdate1()
     {
         try
         {
