@@ -24,18 +24,18 @@ public class TemplateObject
     /// list unchanged. name, typ and prefab are assigned straight from the source. The source
     /// parametrs must not be null.
     /// </summary>
-    public static TemplateObject Spawn(TemplateObject tmpObj)
+    public static TemplateObject Spawn(TemplateObject source)
     {
-        TemplateObject go = new TemplateObject();
-        go.name =tmpObj.name;
-        go.typ = tmpObj.typ;
-        go.prefab = tmpObj.prefab;
-        go.parametrs = new List<KeyValuePairSer>();
-        foreach (var param in tmpObj.parametrs)
+        TemplateObject copy = new TemplateObject();
+        copy.name =source.name;
+        copy.typ = source.typ;
+        copy.prefab = source.prefab;
+        copy.parametrs = new List<KeyValuePairSer>();
+        foreach (var param in source.parametrs)
         {
-            go.parametrs.Add(new KeyValuePairSer() { key=param.key,value=param.value});
+            copy.parametrs.Add(new KeyValuePairSer() { key=param.key,value=param.value});
         }
-        return go;
+        return copy;
     }
 }
 [Serializable]
