@@ -159,10 +159,10 @@ public class MapGenerator : System.IDisposable
                         EnemiesController.Instance.SetIncellEnemyToBlock(new Vector2(x + i, -(y + j)));
                         break;
                     case GenerateTemplateDesignations.S3:
-                        var eee = new Vector2(x + i, -(y + j));
+                        var shellPosition = new Vector2(x + i, -(y + j));
                         // The second position sits 0.444 below the cell. The same offset is used
                         // for randomly placed shell enemies.
-                        EnemiesController.Instance.SpawnShellEnemy(eee, eee - new Vector2(0f, .444f), EnemyState.Sleep, new DBDataEnemy { Type = EnemiesTypes.SHELL }, false);
+                        EnemiesController.Instance.SpawnShellEnemy(shellPosition, shellPosition - new Vector2(0f, .444f), EnemyState.Sleep, new DBDataEnemy { Type = EnemiesTypes.SHELL }, false);
                         break;
                     case GenerateTemplateDesignations.MB:
                         MapController.Instance.ExplodeZone(0, new Vector2(x + i, -(y + j)),false,false,null,false,false,false,true);
@@ -174,24 +174,24 @@ public class MapGenerator : System.IDisposable
                         MapController.Instance.ExplodeZone(0, new Vector2(x + i, -(y + j)),false,false,null,false,false,false,true);
                         // One SB cell can carry both "number" and "start". Each one is registered
                         // separately, and each value must parse as an int.
-                        foreach (var kvps2 in template.GetTileObject(i, j).parametrs)
+                        foreach (var cellParameter in template.GetTileObject(i, j).parametrs)
                         {
-                            if (kvps2.key == "number")
+                            if (cellParameter.key == "number")
                             {
                                 DiggyDog.EnemyObject.MoveRoundBlock.MoveRoundBlock.AddGeneratePoint(
                                     new MoveRoundBlockData
                                     {
                                         Position = new Vector2(x + i, -(y + j)),
-                                        Number = int.Parse(kvps2.value)
+                                        Number = int.Parse(cellParameter.value)
                                     },
                                     template.GetTileObject(i, j).prefab.gameObject);
                             }
 
-                            if (kvps2.key == "start")
+                            if (cellParameter.key == "start")
                             {
                                 DiggyDog.EnemyObject.MoveRoundBlock.MoveRoundBlock.AddStartPoint(
                                     new Vector2(x + i, -(y + j)),
-                                    int.Parse(kvps2.value));
+                                    int.Parse(cellParameter.value));
                             }
                         }
 
@@ -518,8 +518,8 @@ public class MapGenerator : System.IDisposable
             {
                 continue;
             }
-            var d = block.Position;
-            EnemiesController.Instance.SpawnShellEnemy(d, d - new Vector2(0f, .444f), EnemyState.Sleep, new DBDataEnemy {Type = EnemiesTypes.SHELL},false);
+            var shellPosition = block.Position;
+            EnemiesController.Instance.SpawnShellEnemy(shellPosition, shellPosition - new Vector2(0f, .444f), EnemyState.Sleep, new DBDataEnemy {Type = EnemiesTypes.SHELL},false);
             // An admin stone goes into the block below unless the enemy's own block already holds
             // a stone.
             if (block.ContainType != ContainObjectType.AdminStone && block.ContainType != ContainObjectType.Stone)
@@ -893,8 +893,8 @@ public class MapGenerator : System.IDisposable
         {
             if ((currentLocation as PreCreatedLocationData).template.notRandomPos)
             {
-                var redc = (currentLocation as PreCreatedLocationData).template.notRandomPosCpprds;
-                DrawGenerateTemplate((currentLocation as PreCreatedLocationData).template, (int) redc.x, (int) redc.y,
+                var templatePosition = (currentLocation as PreCreatedLocationData).template.notRandomPosCpprds;
+                DrawGenerateTemplate((currentLocation as PreCreatedLocationData).template, (int) templatePosition.x, (int) templatePosition.y,
                     currentLocation.layers[0]);
             }
             else
@@ -936,7 +936,7 @@ public class MapGenerator : System.IDisposable
                     {
                         continue;
                     }
-                    DrawStone(position, (int) 0, false, true);
+                    DrawStone(position, 0, false, true);
                 }
             }
             // generate empty cells
@@ -949,7 +949,7 @@ public class MapGenerator : System.IDisposable
                     {
                         continue;
                     }
-                    MapController.Instance.ExplodeZone(0, new Vector2(position, (int) 0),false,false,null,false,false,false,true);
+                    MapController.Instance.ExplodeZone(0, new Vector2(position, 0),false,false,null,false,false,false,true);
                 }
             }
 
@@ -973,16 +973,16 @@ public class MapGenerator : System.IDisposable
 
         if (currentLocation is PreCreatedLocationData)
         {
-            var pccld = currentLocation as PreCreatedLocationData;
+            var preCreatedLocation = currentLocation as PreCreatedLocationData;
             // Uses blocks from row 1 to Height - 1 of the whole map, one block for each copy.
             var blocks = Singleton<ItemsController>.Instance.GetSpawnAbleBlocks(1, currentLocation.Height - 1, 1f);
-            int b = 0;
-            if (pccld.items != null)
-                for (int i = 0; i < pccld.items.Length; i++)
+            int blockIndex = 0;
+            if (preCreatedLocation.items != null)
+                for (int i = 0; i < preCreatedLocation.items.Length; i++)
                 {
-                    for (int c = 0; c < pccld.items[i].count; c++)
+                    for (int c = 0; c < preCreatedLocation.items[i].count; c++)
                     {
-                        DrawItem(pccld.items[i].item,blocks[b++]);
+                        DrawItem(preCreatedLocation.items[i].item,blocks[blockIndex++]);
                     }
                 }
         }
