@@ -194,12 +194,12 @@ public class PushNotifyController : MonoBehaviour
 		}
 		for (int i = 0; i < daysForNotify.Length; i++)
 		{
-			long time = (long) (daysForNotify[i]*24*60*60);
+			long time = daysForNotify[i]*24*60*60;
 			QueuePush(GetRandomTextForComebackNotifies(), time);
 		}
 		DateTime comebackTime = UnbiasedTime.Now();
-		if (comebackTime.TimeOfDay.TotalHours > 20) comebackTime = comebackTime.AddDays(1);
-		comebackTime = comebackTime.Date.AddHours(20);
+		if (comebackTime.TimeOfDay.TotalHours > hourOfEveningPush) comebackTime = comebackTime.AddDays(1);
+		comebackTime = comebackTime.Date.AddHours(hourOfEveningPush);
 		QueuePush(LanguageManager.Instance.GetTextValue("Push.14"), (long) (comebackTime - UnbiasedTime.Now()).TotalSeconds);
 		SocialEvents.RegisterPushes.Call();
 		pushes.RemoveAll(entry => entry.seconds < sleepPushTime);
@@ -282,14 +282,14 @@ public class PushNotifyController : MonoBehaviour
 		{
 			return time;
 		}
-		DateTime dateTime = UnbiasedTime.Now().AddSeconds((double)time);
+		DateTime dateTime = UnbiasedTime.Now().AddSeconds(time);
 		if (dateTime.TimeOfDay.TotalHours > 23.0)
 		{
-			time += (long)(60 * (long)(540 + (60 - dateTime.TimeOfDay.Minutes)));
+			time += 60 * (540 + (60 - dateTime.TimeOfDay.Minutes));
 		}
 		if (dateTime.TimeOfDay.TotalHours < 9.0)
 		{
-			time += (long)((int)(3600.0 * (9.0 - dateTime.TimeOfDay.TotalHours)));
+			time += (int)(3600.0 * (9.0 - dateTime.TimeOfDay.TotalHours));
 		}
 		
 		CrossPlatformNotification _crossPlatformNotification = CreateNotification(time, eNotificationRepeatInterval.NONE, string.Empty, text);
