@@ -22,11 +22,11 @@ public class QuestTargetController : MonoBehaviour
         if (Image == null) throw new NullReferenceException("Image");
     }
 
-    //type is ItemGUID
-    public void SetSprite(Guid type)
+    //itemGuid is ItemGUID
+    public void SetSprite(Guid itemGuid)
     {
         var item = Singleton<ItemsController>.Instance
-            .SearchByGUID((Guid)type)
+            .SearchByGUID(itemGuid)
             .GetComponent<ItemBehaviour>();
         Image.sprite = item.SpriteRenderer.sprite;
         var aspect = Image.GetComponent<AspectRatioFitter>();
