@@ -92,7 +92,7 @@ public class StickersManager : Singleton<StickersManager>
 			else
 			{
 				// Created once per type under the sticker, then reused by reactivating it.
-				GameObject instance = (GameObject)Instantiate(_arrowPrefab, GetStickersWidget(stickerType).GO.transform, false);
+				GameObject instance = Instantiate(_arrowPrefab, GetStickersWidget(stickerType).GO.transform, false);
 			    instance.transform.localScale = new Vector3(150f, 150f, 150f);
 			    instance.GetComponent<RectTransform>().anchoredPosition = new Vector2(50f, 0f);
 				_arrowList.Add(stickerType, instance);
