@@ -11,7 +11,7 @@ public class NewBagEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new NewBagEvents.OnShowBagPanel());
+        InternalCall(new NewBagEvents.OnShowBagPanel());
       }
     }
     #endregion
@@ -21,7 +21,7 @@ public class NewBagEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new NewBagEvents.OnHidewBagPanel());
+        InternalCall(new NewBagEvents.OnHidewBagPanel());
       }
     }
     #endregion

@@ -21,7 +21,7 @@ public class SocialEvents
 
       public static void Call(string code, System.Collections.Hashtable param)
       {
-        InternalCall((BaseEvent) new AnaliticsEvent(code, param));
+        InternalCall(new AnaliticsEvent(code, param));
       }
     }
     #endregion
@@ -31,7 +31,7 @@ public class SocialEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new RegisterPushes());
+        InternalCall(new RegisterPushes());
       }
     }
     #endregion
