@@ -14,7 +14,7 @@ public class MiniMapManager : EventBehaviour
     public static MiniMapManager Instance;
 
     private const string MINI_MAP_FOG_INIT_PLAYERPREFS = "mini_map_fog_init";
-    private const string MINI_MAP_FOG_PLAYEEPREFS = "mmf";
+    private const string MINI_MAP_FOG_PLAYERPREFS = "mmf";
 
     public const int CELL_SIZE = 16;
 
@@ -162,7 +162,7 @@ public class MiniMapManager : EventBehaviour
         // One extra row is added on top of the level height. The top row is drawn as a border in
         // both textures.
         _mapHeight = LevelController.currentLevelData.Height + 1;
-        _initLevel = MINI_MAP_FOG_PLAYEEPREFS + LevelController.currentLevel + "_";
+        _initLevel = MINI_MAP_FOG_PLAYERPREFS + LevelController.currentLevel + "_";
 
         // Width and height are in 8x4 blocks. For example, a width of 20 gives ceil(2.5) = 3
         // blocks.
