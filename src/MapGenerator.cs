@@ -921,7 +921,6 @@ public class MapGenerator : System.IDisposable
             });
         MapController.Instance.loadingProgress = 60;
         yield return null;
-        int count = 0;
         if (fullLocationInfo != null)
         {
             //generate building stones
@@ -991,7 +990,6 @@ public class MapGenerator : System.IDisposable
             DrawAllItemForLayer(layersList[i]);
             yield return null;
         }
-        var achivedItemsSetted = 0;
         
         MapController.Instance.loadingProgress = 70;
         yield return null;
