@@ -151,7 +151,7 @@ public class PushNotifyController : MonoBehaviour
 		return LanguageManager.Instance.GetTextValue(textForComebackNotifies[UnityEngine.Random.Range(0, textForComebackNotifies.Length)]);
 	}
 	
-	void OnApplicationPause(bool val)
+	void OnApplicationPause(bool pause)
 	{
 		try
 		{
@@ -159,7 +159,7 @@ public class PushNotifyController : MonoBehaviour
 				return;
 			
 			pushes.Clear();
-			if (!val)
+			if (!pause)
 			{
 				NPBinding.NotificationService.ClearNotifications();
 				NPBinding.NotificationService.CancelAllLocalNotification();
