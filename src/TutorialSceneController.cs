@@ -551,8 +551,7 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         Vector3 scale = currentTutorial.DialogNPC.localScale;
         scale.x = Mathf.Abs(scale.x) * (flip ? 1 : -1);
         currentTutorial.DialogNPC.localScale = scale;
-        var d = (DogBehaviour.DOG_POS_IN_CURRENT_FRAME - position).x;
-        npcCloud.InitAndShow(text, position, d > 0 ? true : false);
+        npcCloud.InitAndShow(text, position, (DogBehaviour.DOG_POS_IN_CURRENT_FRAME - position).x > 0);
         if (currentTutorial.dialogSounder)
             currentTutorial.dialogSounder.StartTalk();
     }
@@ -572,10 +571,10 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
             {
                 if (!string.IsNullOrEmpty(list[i]))
                 {
-                    string[] ss = list[i].Split('|');
+                    string[] parts = list[i].Split('|');
                     // Loaded states go through SetKey with save set to false, so loading alone
                     // does not mark the data for saving.
-                    SetKey((TutorialSceneTypes) int.Parse(ss[0]), (TutorialState) int.Parse(ss[1]), false);
+                    SetKey((TutorialSceneTypes) int.Parse(parts[0]), (TutorialState) int.Parse(parts[1]), false);
                 }
             }
         }
@@ -989,17 +988,17 @@ public class TutorialSceneController : Singleton<TutorialSceneController>
         // not have blockFoodTutorial set, and only if LOW_FOOD has never started.
         if (Singleton<FoodController>.Instance.GetValuePercent() < 0.5)
         {
-            bool show = false;
+            bool blocked = false;
             for (int i = 0; i < stages.Length; i++)
             {
                 if (GetKey(stages[i].type) != TutorialState.FINISHED)
                 {
-                    show = stages[i].blockFoodTutorial;
+                    blocked = stages[i].blockFoodTutorial;
                     break;
                 }
             }
 
-            if (!show && GetKey(TutorialSceneTypes.LOW_FOOD) == TutorialState.NOT_STARTED)
+            if (!blocked && GetKey(TutorialSceneTypes.LOW_FOOD) == TutorialState.NOT_STARTED)
             {
                 StartTutorial(TutorialSceneTypes.LOW_FOOD);
             }
