@@ -94,12 +94,12 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 		}
 		else
 		{
-			long i;
+			long storedBinary;
 			// Unparsable stored text is replaced by a fresh delay, rather than throwing.
-			bool success = Int64.TryParse(PlayerPrefs.GetString(NEXT_QUEST_ISSUE_PLAYERPREF), out i);
+			bool success = Int64.TryParse(PlayerPrefs.GetString(NEXT_QUEST_ISSUE_PLAYERPREF), out storedBinary);
 			if (success)
 			{
-				_nextQuestIssue = DateTime.FromBinary(i);
+				_nextQuestIssue = DateTime.FromBinary(storedBinary);
 			}
 			else
 			{
@@ -425,7 +425,7 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 		// AchievementStageLink.award is the condition award that GetNextTaskQuestData writes. Once
 		// paid, the stage moves on as a paid achievement's does, so the next task can be finished.
 		foreach (AchivementAwardEntry award in currentData.AchievementStageLink.award)
-			award.item.OnGetByRoll(award.countSize, true, (Vector2) Singleton<PlayerController>.Instance.transform.position);
+			award.item.OnGetByRoll(award.countSize, true, Singleton<PlayerController>.Instance.transform.position);
 		StickerCompleted.SetActive(false);
 		SetStateOfTask(TaskLocationState.COMPLETED);
 		AchievementsController.instance.MoveStageOn(new AchievementEvents.OnGetAwardAchievementStage(currentData.AchievementStageLink));
@@ -520,19 +520,19 @@ public class TaskLocationController : Singleton<TaskLocationController>, ITimerS
 		list.Remove(list.FirstOrDefault(st => st.achievementData.numberInGameCenter == (int)AchievementID.CARGO_RECEIVED));
 		
 		// Find needed quest
-        bool large = true;
-        IEnumerable<AchievementStage> rretemp = new List<AchievementStage>();
+        bool searching = true;
+        IEnumerable<AchievementStage> candidates = new List<AchievementStage>();
         int indexInAchievement = 0;
-        while (large)
+        while (searching)
         {
             
             // Stages in progress are pooled from index 0 upward until the pool holds at least two;
             // null when even indices 0–2 together give fewer.
-            rretemp =  rretemp.Concat(list.Where(s => s.indexInAchievement == indexInAchievement && s.status == AchievementStageStatus.IN_PROGRESS)).ToList();
-            if (rretemp.Count() > 1)//at least 2 tasks that can be selected
+            candidates =  candidates.Concat(list.Where(s => s.indexInAchievement == indexInAchievement && s.status == AchievementStageStatus.IN_PROGRESS)).ToList();
+            if (candidates.Count() > 1)//at least 2 tasks that can be selected
             {
-                dataQuest.AchievementStageLink = Utility.Random(rretemp);
-                large = false;
+                dataQuest.AchievementStageLink = Utility.Random(candidates);
+                searching = false;
             }
             else
             {
