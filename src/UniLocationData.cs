@@ -55,12 +55,12 @@ public class LocationVersionEntry
 	/// </summary>
 	public int CurrentVesion {
 		get {
-			var avg = version.FirstOrDefault (e => e.platform == Platforms.GOOGLE_PLAY);
-			if (avg == null) {
+			var googlePlayEntry = version.FirstOrDefault (e => e.platform == Platforms.GOOGLE_PLAY);
+			if (googlePlayEntry == null) {
 				return int.MaxValue;
 			}
 
-			return avg.version;
+			return googlePlayEntry.version;
 		}
 	}
 }
