@@ -365,9 +365,9 @@ public class WorldButton : MonoBehaviour
         }
     }
 
-    public void SetActiveArrow(bool b)
+    public void SetActiveArrow(bool active)
     {
-        arrow.SetActive(b);
+        arrow.SetActive(active);
         // The scale is reset on every call. Vector3(x, y) sets z to 0.
         arrow.transform.localScale = new Vector3(200, -200);
 
@@ -375,8 +375,8 @@ public class WorldButton : MonoBehaviour
         {
             // The tutorial arrow and the screen arrow are shown only while this button's arrow is
             // off, so only one arrow is visible.
-            TutorialSceneController.Instance._currentTutorial.arrow.SetActive(!b);
-            InterfaceController.instance.screenArrow.gameObject.SetActive(!b);
+            TutorialSceneController.Instance._currentTutorial.arrow.SetActive(!active);
+            InterfaceController.instance.screenArrow.gameObject.SetActive(!active);
         }
     }
 }
