@@ -27,7 +27,6 @@ public static class TransformExtensions
     public static AudioClip GetRandomClip(this AudioClip[] clips)
     {
         // Throws IndexOutOfRangeException on an empty array, since Range(0, 0) returns 0.
-        AudioClip clip = clips[Random.Range(0, clips.Length)];
-        return clip;
+        return clips[Random.Range(0, clips.Length)];
     }
 }
