@@ -8,7 +8,7 @@ public class TutorialEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnClickWearButton());
+        InternalCall(new OnClickWearButton());
       }
     }
     #endregion
@@ -38,7 +38,7 @@ public class TutorialEvents
         WearState state,
         WearShopWindowElement element)
       {
-        InternalCall((BaseEvent) new OnWearState(wear, state, element));
+        InternalCall(new OnWearState(wear, state, element));
       }
     }
     #endregion
@@ -61,7 +61,7 @@ public class TutorialEvents
 
       public static void Call(GameObject bottomButton, GameObject backButton)
       {
-        InternalCall((BaseEvent) new OnStartWearShopWindow(bottomButton, backButton));
+        InternalCall(new OnStartWearShopWindow(bottomButton, backButton));
       }
     }
     #endregion
@@ -71,7 +71,7 @@ public class TutorialEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new OnFinishTutorialText());
+        InternalCall(new OnFinishTutorialText());
       }
     }
     #endregion

@@ -18,7 +18,7 @@ public class UIEvents
 
       public static void Call(string window)
       {
-        InternalCall((BaseEvent) new ShowWindow(window));
+        InternalCall(new ShowWindow(window));
       }
     }
 
@@ -33,7 +33,7 @@ public class UIEvents
 
       public static void Call(IWindow window)
       {
-        InternalCall((BaseEvent) new OnWindowShow(window));
+        InternalCall(new OnWindowShow(window));
       }
     }
 
@@ -48,7 +48,7 @@ public class UIEvents
 
       public static void Call(IWindow window)
       {
-        InternalCall((BaseEvent) new OnWindowHide(window));
+        InternalCall(new OnWindowHide(window));
       }
     }
 
@@ -56,7 +56,7 @@ public class UIEvents
     {
       public static void Call()
       {
-        InternalCall((BaseEvent) new ShowPause());
+        InternalCall(new ShowPause());
       }
     }
   }
