@@ -457,14 +457,15 @@ public class MainSceneTests : GameTest
         Frames(10);
         Assert.All(MultipleTrigger.Instance.Animators, sticker => Assert.False(sticker.gameObject.activeSelf));
 
-        // Digging at the stone only TNT breaks, from two cells above or beside it, the dog stops against it and
+        // Digging at the stone only TNT breaks, from two cells above, beside or below it, the dog stops against it and
         // gets its button, which blows it up.
         // A fearless dog digs to it however deep it lies.
         ScareController.Instance.Upgrader.SetValue(ScareController.Instance.Upgrader.ValuePerUpgrade.Length - 1);
         DropStoneBehaviour stone = MapTest.OnMap<DropStoneBehaviour>().Single(s => s.IsUnDestroy);
         int sx = Mathf.RoundToInt(stone.transform.position.x), sRow = -Mathf.RoundToInt(stone.transform.position.y);
-        var from = new[] { new { x = sx, row = sRow - 2, dx = 0, toward = Direction.Down }, new { x = sx - 2, row = sRow, dx = 1, toward = Direction.Right },
-            new { x = sx + 2, row = sRow, dx = -1, toward = Direction.Left } }.Where(a => a.x >= 0 && a.x < MapController.MAP_WIDTH && Open(a.x + a.dx, a.row + 1 - System.Math.Abs(a.dx)))
+        var from = new[] { new { x = sx, row = sRow - 2, dx = 0, dy = -1, toward = Direction.Down }, new { x = sx - 2, row = sRow, dx = 1, dy = 0, toward = Direction.Right },
+            new { x = sx + 2, row = sRow, dx = -1, dy = 0, toward = Direction.Left }, new { x = sx, row = sRow + 2, dx = 0, dy = 1, toward = Direction.Up } }
+            .Where(a => a.x >= 0 && a.x < MapController.MAP_WIDTH && Open(a.x + a.dx, a.row - a.dy))
             .Select(a => new { a.x, a.row, a.toward, column = Way(a.x, a.row) }).First(a => a.column >= 0);
         DigDown(from.column, from.x, from.row);
         Drag(from.toward, () => false, 30);
